@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class AnalyticsManager : MonoBehaviour {
+
+    public static AnalyticsManager instance;
+
+    void Awake()
+    {
+        if (instance != null)
+            return;
+        instance = this;
+    }
+
+    public void CreateEvent(string Category, string Name)
+    {
+        GoogleAnalyticsV4.instance.LogEvent(Category, Name, string.Empty, (long)0);
+    }
+
+    public void CreateScreen(string Name)
+    {
+        GoogleAnalyticsV4.instance.LogScreen (Name);
+    }
+}

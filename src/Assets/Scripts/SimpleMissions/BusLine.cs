@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace WelbeVel.SimpleMissions
+{
+    public class BusLine : MonoBehaviour
+    {
+
+    }
+}

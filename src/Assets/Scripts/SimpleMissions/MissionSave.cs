@@ -1,0 +1,59 @@
+using UnityEngine;
+
+namespace WelbeVel.SimpleMissions
+{
+    public class MissionSave : MonoBehaviour
+    {
+        public MissionSaveData SaveData;
+        public MissionSaveData LoadData;
+        public MissionSaveData MissionSaveData;
+
+        public MissionDatabase Database;
+        public MissionManager MissionManager;
+
+        public void Save(string name, bool completed)
+        {
+            Database = (MissionDatabase)Resources.Load("MissionDatabase");
+            MissionSaveData missionData = new MissionSaveData();
+            missionData.Completed = completed;
+            missionData.LevelName = name;
+            if (completed)
+            {
+                SaveUnlocked(missionData.LevelName, missionData);
+            }
+            Database.Save(missionData);
+            
+            Debug.Log("Save: "+ missionData.LevelName + "Completed: " + missionData.Completed);
+            
+        }
+
+        public void SaveUnlocked(string data, MissionSaveData missionDatabase)
+        {
+            for (int i = 0; i < Database.RegularMissions.Length; i++)
+            {
+                if (Database.RegularMissions[i].name == data)
+                {
+                    if (missionDatabase.LevelName != Database.RegularMissions[19].name)
+                    {
+                        missionDatabase.LevelName = Database.RegularMissions[i + 1].name;
+                    }
+                        missionDatabase.Unlocked = true;
+                        Database.Save(missionDatabase);
+                }
+            }
+        }
+
+
+        public void Load(string name)
+        {
+
+            LoadData = Database.Load(name);
+            if (LoadData == null)
+            {
+                Debug.Log("LoadData name: " + LoadData.LevelName + " or  LoadData score: " + LoadData.Score + " is 0");
+            }
+            
+            MissionManager.LoadCurrentMission(LoadData.LevelName);
+        }
+    }
+}

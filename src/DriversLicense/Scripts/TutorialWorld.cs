@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaviour attached to the tutorial world.
+/// </summary>
+public class TutorialWorld : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class NPCRemove : MonoBehaviour {
+	public NPC myNPC;
+	void OnBecameInvisible() {
+        if(myNPC == null){
+            myNPC = GetComponent<NPC>();
+        }
+		myNPC.Despawn();
+	}
+}
