@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using InControl;
 
 public class RoadBlock : MonoBehaviour {
 	public Transform PropsParent;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 using System;
 using SidarLoadingScreen;
 using WelbeVel.Rateme;

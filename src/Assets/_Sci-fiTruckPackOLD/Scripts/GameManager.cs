@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using TruckControls;
-using UnityEngine.Serialization;
 
 public class GameManager : MonoBehaviour {
 	public static GameManager instance;
@@ -135,7 +134,7 @@ public class GameManager : MonoBehaviour {
 
 	public void QuitGame(){
 		ResetWorld();
-		WelnoliaLoadingScreen.LoadingScreen.Instance.Load("Menu");
+		SidarLoadingScreen.LoadingScreen.Instance.Load("Menu");
 	}
 	
 	//RESET WORLD and Leaving GameState

@@ -1,0 +1,187 @@
+// The host's part of Unity: registers the scene builders, runs the frame loop, moves bodies, and reads typed commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Host;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static class Host
+    {
+        public static bool Quitting;
+
+        /// <summary>An empty world with the game's scenes registered and the first scene (Menu) loaded.</summary>
+        public static void Start()
+        {
+            Engine.Reset();
+            Scenes.Register();
+            Engine.PhysicsStep += MoveBodies;
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+        }
+
+        static void MoveBodies()
+        {
+            foreach (Rigidbody body in UnityEngine.Object.FindObjectsOfType<Rigidbody>())
+                if (!body.isKinematic) body.transform.position += body.velocity * Time.deltaTime;
+        }
+
+        public static GameObject Find(string name)
+        {
+            var all = Engine.Objects().Where(g => g.name == name).ToList();
+            return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no object named " + name);
+        }
+
+        static Type FindType(string name)
+        {
+            foreach (Assembly a in new[] { typeof(MenuManager).Assembly, typeof(Engine).Assembly })
+            {
+                Type t = a.GetTypes().FirstOrDefault(x => x.Name == name || x.FullName == name);
+                if (t != null) return t;
+            }
+            throw new ArgumentException("no type " + name);
+        }
+
+        static Component FindComponent(string spec, out string member)
+        {
+            string obj = null;
+            int slash = spec.LastIndexOf('/');
+            if (slash >= 0) { obj = spec.Substring(0, slash); spec = spec.Substring(slash + 1); }
+            int dot = spec.IndexOf('.');
+            member = dot < 0 ? null : spec.Substring(dot + 1);
+            Type type = FindType(dot < 0 ? spec : spec.Substring(0, dot));
+            if (obj != null)
+                return Find(obj).GetComponent(type) ?? throw new ArgumentException(obj + " has no " + type.Name);
+            return (Component)UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + type.Name);
+        }
+
+        static object Convert(string arg, Type type)
+        {
+            if (type == typeof(int)) return int.Parse(arg, CultureInfo.InvariantCulture);
+            if (type == typeof(float)) return float.Parse(arg, CultureInfo.InvariantCulture);
+            if (type == typeof(bool)) return bool.Parse(arg);
+            if (type.IsEnum) return Enum.Parse(type, arg);
+            return arg;
+        }
+
+        static Vector3 V(string[] w, int i)
+        {
+            return new Vector3(float.Parse(w[i], CultureInfo.InvariantCulture), float.Parse(w[i + 1], CultureInfo.InvariantCulture), float.Parse(w[i + 2], CultureInfo.InvariantCulture));
+        }
+
+        static Collider ColliderOf(GameObject g) { return g.GetComponent<Collider>() ?? g.AddComponent<BoxCollider>(); }
+
+        static string Path(Transform t) { return t.parent == null ? t.name : Path(t.parent) + "/" + t.name; }
+
+        static string Show(object v)
+        {
+            if (v == null) return "null";
+            if (v is string s) return "\"" + s + "\"";
+            if (v is UnityEngine.Object o) return o ? o.name : "null";
+            if (v is System.Collections.ICollection c) return v.GetType().Name + "[" + c.Count + "]";
+            return System.Convert.ToString(v, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Runs one typed command; returns false on quit.</summary>
+        public static bool Execute(string line)
+        {
+            string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0 || w[0].StartsWith("#")) return true;
+            string rest = line.Trim().Substring(w[0].Length).Trim();
+            try
+            {
+                switch (w[0])
+                {
+                    case "load": UnityEngine.SceneManagement.SceneManager.LoadScene(w[1]); break;
+                    case "call":
+                        {
+                            Component c = FindComponent(w[1], out string method);
+                            string arg = w.Length > 2 ? rest.Substring(w[1].Length).Trim() : null;
+                            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1))
+                                ?? throw new ArgumentException(c.GetType().Name + " has no public " + method + (arg == null ? "()" : "(arg)"));
+                            object r = m.Invoke(c, arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) });
+                            if (r is System.Collections.IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
+                            else if (m.ReturnType != typeof(void)) Console.WriteLine("=> " + Show(r));
+                            break;
+                        }
+                    case "click":
+                        {
+                            Button b = Find(w[1]).GetComponent<Button>() ?? throw new ArgumentException(w[1] + " has no Button");
+                            if (!b.interactable || !b.gameObject.activeInHierarchy) Console.WriteLine(w[1] + " can't be pressed now");
+                            else b.onClick.Invoke();
+                            break;
+                        }
+                    case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
+                    case "run": Engine.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
+                    case "move": Find(w[1]).transform.position = V(w, 2); break;
+                    case "velocity": (Find(w[1]).GetComponent<Rigidbody>() ?? throw new ArgumentException(w[1] + " has no Rigidbody")).velocity = V(w, 2); break;
+                    case "trigger": Engine.SendMessage(Find(w[1]), "OnTriggerEnter", ColliderOf(Find(w[2]))); break;
+                    case "exit": Engine.SendMessage(Find(w[1]), "OnTriggerExit", ColliderOf(Find(w[2]))); break;
+                    case "collide":
+                        {
+                            float speed = w.Length > 3 ? float.Parse(w[3], CultureInfo.InvariantCulture) : 10f;
+                            Engine.SendMessage(Find(w[1]), "OnCollisionEnter", new Collision(Find(w[2]), Vector3.forward * speed));
+                            break;
+                        }
+                    case "show":
+                        {
+                            Component c = FindComponent(w[1], out string member);
+                            foreach (MemberInfo mi in c.GetType().GetMembers(BindingFlags.Instance | BindingFlags.Public))
+                            {
+                                if (member != null && mi.Name != member) continue;
+                                if (mi is FieldInfo f) Console.WriteLine(f.Name + " = " + Show(f.GetValue(c)));
+                                else if (mi is PropertyInfo p && p.GetIndexParameters().Length == 0 && p.CanRead && p.DeclaringType.Assembly != typeof(Engine).Assembly)
+                                    Console.WriteLine(p.Name + " = " + Show(p.GetValue(c)));
+                            }
+                            break;
+                        }
+                    case "texts":
+                        {
+                            IEnumerable<Text> texts = w.Length > 1 ? Find(w[1]).GetComponentsInChildren<Text>() : UnityEngine.Object.FindObjectsOfType<Text>();
+                            foreach (Text t in texts) Console.WriteLine(Path(t.transform) + ": " + t.text);
+                            break;
+                        }
+                    case "seed": UnityEngine.Random.InitState(int.Parse(w[1])); break;
+                    case "quit": Quit(); return false;
+                    default: Console.WriteLine("unknown command: " + w[0]); break;
+                }
+            }
+            catch (Exception ex)
+            {
+                Exception inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
+                if (inner is ArgumentException || inner is FormatException || inner is IndexOutOfRangeException && ex == inner) Console.WriteLine("error: " + inner.Message);
+                else Engine.LogException(inner);
+            }
+            Engine.ProcessPending();
+            return !Quitting;
+        }
+
+        /// <summary>OnApplicationQuit to every object, then PlayerPrefs saved, as Unity does on quit.</summary>
+        public static void Quit()
+        {
+            foreach (GameObject g in Engine.Objects()) Engine.SendMessage(g, "OnApplicationQuit");
+            PlayerPrefs.Save();
+            Quitting = true;
+        }
+    }
+
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            Application.Quitting += Host.Quit;
+            Host.Start();
+            TextReader input = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+            string line;
+            while ((line = input.ReadLine()) != null)
+            {
+                if (args.Length > 0 || Console.IsInputRedirected) Console.WriteLine("> " + line);
+                if (!Host.Execute(line)) break;
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace WelbeVel.Weights {
+    [Serializable]
+    public class Weight {
+        public string Name;
+        public float Value;
+    }
+}

@@ -1,0 +1,5 @@
+namespace WelbeVel.RoadRules.Api {
+    public interface IGradeFactory {
+        Grade GetGrade(float value);
+    }
+}

@@ -1,0 +1,3 @@
+namespace WelbeVel.RoadRules.Api {
+    public enum TaskResult { Succes, Failed }
+}

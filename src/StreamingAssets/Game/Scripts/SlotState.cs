@@ -1,0 +1,6 @@
+// State of a trucker slot (saved as its int by EmployeeManager).
+public enum SlotState {
+    Empty,
+    Hired,
+    Forhire
+}

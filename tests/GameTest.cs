@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Each test: an empty world, empty PlayerPrefs in a temp file, the Menu scene loaded by the example's builders.</summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly string Prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+
+        protected GameTest()
+        {
+            Environment.SetEnvironmentVariable("PLAYERPREFS", Prefs);
+            Host.Quitting = false;
+            Host.Start();
+        }
+
+        /// <summary>Runs typed commands as the example does and returns what they printed.</summary>
+        protected string Do(params string[] commands)
+        {
+            TextWriter was = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try { foreach (string c in commands) Host.Execute(c); }
+            finally { Console.SetOut(was); }
+            return output.ToString();
+        }
+
+        /// <summary>Quits (saving) and starts a new run on the same PlayerPrefs file.</summary>
+        protected void Restart()
+        {
+            Do("quit");
+            Host.Quitting = false;
+            Host.Start();
+        }
+
+        public void Dispose() { File.Delete(Prefs); }
+    }
+}
