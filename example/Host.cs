@@ -59,6 +59,8 @@ namespace Example
             return (Component)UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + type.Name);
         }
 
+        static bool Typed(Type t) { return t == typeof(int) || t == typeof(float) || t == typeof(bool) || t == typeof(string) || t.IsEnum; }
+
         static object Convert(string arg, Type type)
         {
             if (type == typeof(int)) return int.Parse(arg, CultureInfo.InvariantCulture);
@@ -101,7 +103,8 @@ namespace Example
                         {
                             Component c = FindComponent(w[1], out string method);
                             string arg = w.Length > 2 ? rest.Substring(w[1].Length).Trim() : null;
-                            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1))
+                            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1)
+                                    && (arg == null || Typed(x.GetParameters()[0].ParameterType)))
                                 ?? throw new ArgumentException(c.GetType().Name + " has no public " + method + (arg == null ? "()" : "(arg)"));
                             object r = m.Invoke(c, arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) });
                             if (r is System.Collections.IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);

@@ -30,6 +30,10 @@ namespace Example
                 typeof(VideoAdHandler), typeof(HeyzapHandler), typeof(TutorialManager), typeof(MenuManager) })
                 Wire.Child(root, t.Name).AddComponent(t);
             MenuContent(root);
+            ShopContent(root);
+            AchievementContent(root);
+            EmpireContent(root);
+            BusMenuContent(root);
             Wire.All(root.gameObject);
         }
 
@@ -38,15 +42,26 @@ namespace Example
             var root = new GameObject("City").transform;
             Add<GameManager>(root);
             CityContent(root);
+            RoadRulesCityContent(root);
+            EffectsContent(root);
             Wire.All(root.gameObject);
         }
 
         static void HeyzapTest()
         {
             var root = new GameObject("HeyzapTest").transform;
-            Add<HeyzapTest>(root);
+            HeyzapContent(root);
             Wire.All(root.gameObject);
         }
+
+        // Content of the jobs, one file an area (each a partial method; unset ones do nothing).
+        static partial void ShopContent(Transform root);
+        static partial void AchievementContent(Transform root);
+        static partial void EmpireContent(Transform root);
+        static partial void BusMenuContent(Transform root);
+        static partial void RoadRulesCityContent(Transform root);
+        static partial void EffectsContent(Transform root);
+        static partial void HeyzapContent(Transform root);
 
         static void MenuContent(Transform root) { }
         static void CityContent(Transform root) { }
