@@ -42,6 +42,7 @@ namespace Example
             var root = new GameObject("City").transform;
             Add<GameManager>(root);
             CityContent(root);
+            TutorialContent(root);
             RoadRulesCityContent(root);
             EffectsContent(root);
             Wire.All(root.gameObject);
@@ -62,8 +63,9 @@ namespace Example
         static partial void RoadRulesCityContent(Transform root);
         static partial void EffectsContent(Transform root);
         static partial void HeyzapContent(Transform root);
+        static partial void CityContent(Transform root);
+        static partial void TutorialContent(Transform root);
 
         static void MenuContent(Transform root) { }
-        static void CityContent(Transform root) { }
     }
 }
