@@ -22,7 +22,15 @@ namespace Heyzap {
         readonly HashSet<string> available = new HashSet<string>();
         public System.Action<string, string> Listener;
 
-        public HZAds(string kind) { this.kind = kind; }
+        static readonly List<HZAds> all = new List<HZAds>();
+
+        public HZAds(string kind) { this.kind = kind; all.Add(this); }
+
+        // The engine's reset (tests): nothing fetched, no listeners, no banner, as in a new process.
+        internal static void ResetAll() {
+            foreach (HZAds ads in all) { ads.available.Clear(); ads.Listener = null; }
+            HZBannerAd.Reset();
+        }
 
         public static string TagOf(string tag) { return string.IsNullOrEmpty(tag) ? DefaultTag : tag; }
 
@@ -90,6 +98,8 @@ namespace Heyzap {
         public delegate void AdDisplayListener(string adState, string adTag);
         static System.Action<string, string> listener;
         static string shownTag;
+
+        internal static void Reset() { listener = null; shownTag = null; }
 
         public static void SetDisplayListener(AdDisplayListener l) { listener = l == null ? null : new System.Action<string, string>(l); }
 

@@ -19,6 +19,13 @@ public static class Unibiller {
     public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
     public static event Action<bool> onTransactionsRestored;
 
+    // The engine's reset (tests): an empty catalog and no listeners, as in a new process.
+    internal static void Reset() {
+        catalog.Clear();
+        onPurchaseCompleteEvent = null;
+        onTransactionsRestored = null;
+    }
+
     public static PurchasableItem[] AllPurchasableItems { get { return new List<PurchasableItem>(catalog.Values).ToArray(); } }
 
     // Adds the given product ids to the catalog (null: keeps the catalog as it is).
