@@ -30,6 +30,7 @@ namespace Example
                 typeof(VideoAdHandler), typeof(HeyzapHandler), typeof(TutorialManager), typeof(MenuManager) })
                 Wire.Child(root, t.Name).AddComponent(t);
             MenuContent(root);
+            GarageContent(root);
             ShopContent(root);
             AchievementContent(root);
             EmpireContent(root);
@@ -56,6 +57,7 @@ namespace Example
         }
 
         // Content of the jobs, one file an area (each a partial method; unset ones do nothing).
+        static partial void GarageContent(Transform root);
         static partial void ShopContent(Transform root);
         static partial void AchievementContent(Transform root);
         static partial void EmpireContent(Transform root);
@@ -66,6 +68,5 @@ namespace Example
         static partial void CityContent(Transform root);
         static partial void TutorialContent(Transform root);
 
-        static void MenuContent(Transform root) { }
     }
 }
