@@ -16,12 +16,12 @@ namespace Example
             UnibillPack gold3 = Pack(packs, "e34_pack_gold3", 9.99f, 700, "Chest of gold", "Best value", "700 gold");
             UnibillPack noAds = Pack(packs, "e34_pack_noads", 2.99f, 0, "No ads", "", "Removes the ads");
             noAds.NonConsumable = noAds.RemovesAds = true;
-            UnibillPack truck = Pack(packs, "e34_pack_truck", 4.99f, 100, "Super truck", "Special offer", "Unlocks the super truckNEWLINE+100 gold");
+            UnibillPack truck = Pack(packs, TruckPack, 4.99f, 100, "Goliath", "Special offer", "Unlocks the Goliath truckNEWLINE+100 gold");
             truck.NonConsumable = true;
             truck.UnlockThisTruck = 5;
             UnibillPack santa = Pack(packs, "e34_pack_santahelper", 3.99f, 0, "Santa's help", "Ho ho ho", "Santa Claus joins your truckers");
             santa.NonConsumable = santa.GetASantaHelper = true;
-            UnibillPack santaTruck = Pack(packs, "e34_pack_santatruck", 4.99f, 0, "Christmas truck", "Christmas", "Unlocks the Christmas truckNEWLINEand the Christmas mission");
+            UnibillPack santaTruck = Pack(packs, SantaTruckPack, 4.99f, 0, "Christmas truck", "Christmas", "Unlocks the Christmas truckNEWLINEand the Christmas mission");
             santaTruck.NonConsumable = true;
             santaTruck.UnlockThisTruck = 6;
 
@@ -62,6 +62,7 @@ namespace Example
             // Screens of other areas that sell a pack, when their content is already built.
             Garage garage = root.GetComponentInChildren<Garage>(true);
             if (garage != null && garage.IAPPack == null) garage.IAPPack = MenuItem(garage.transform, "IAPPack", truck);
+            else if (garage != null && garage.IAPPack.myPack == null) garage.IAPPack.myPack = truck;
             foreach (ChristmasMission m in root.GetComponentsInChildren<ChristmasMission>(true)) m.myPack = santaTruck;
             foreach (ChristmasPopup p in root.GetComponentsInChildren<ChristmasPopup>(true)) p.TruckPack = santaTruck;
         }
@@ -79,6 +80,8 @@ namespace Example
         {
             var item = Wire.Add<UnibillMenuItem>(parent, name);
             item.myPack = pack;
+            item.Purchased = Wire.Child(item.transform, "Purchased");
+            item.Purchased.SetActive(false);
             item.gameObject.AddComponent<Button>().onClick.AddListener(item.OnClick);
             return item;
         }

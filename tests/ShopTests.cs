@@ -1,0 +1,107 @@
+using Xunit;
+
+namespace Tests
+{
+    public class ShopTests : GameTest
+    {
+        string OpenShop() { return Do("run 0.1", "call MenuManager.OpenShop", "run 1"); }
+
+        string Gold() { return Do("show Account.HardCurrency"); }
+
+        // J11: the shop lists the packs; buying asks the store, which answers unpaid: nothing is given.
+        [Fact]
+        public void BuyingAPackAsksTheStoreAndGivesNothingUnpaid()
+        {
+            OpenShop();
+            Assert.Contains("Buy_e34_pack_gold2/Price: 4.99", Do("texts Shop"));
+            Assert.Contains("the store answers unpaid, nothing is bought", Do("click Buy_e34_pack_gold2"));
+            Assert.Contains("HardCurrency = 0", Gold());
+        }
+
+        [Fact]
+        public void RestoringPurchasesFails()
+        {
+            OpenShop();
+            Do("click RestoreButton");
+            Assert.Contains("RestorePopup/Result: RESTORE FAILED", Do("texts RestorePopup"));
+        }
+
+        // A purchase the store completes pays the pack asked for, and only that one.
+        [Fact]
+        public void ACompletedPurchasePaysThePackAskedFor()
+        {
+            OpenShop();
+            Unibiller.CompletePurchaseForTest("e34_pack_gold1");
+            Assert.Contains("HardCurrency = 0", Gold());
+            Do("click Buy_e34_pack_gold1");
+            Unibiller.CompletePurchaseForTest("e34_pack_gold1");
+            Assert.Contains("HardCurrency = 50", Gold());
+            Do("click Buy_e34_pack_noads");
+            Unibiller.CompletePurchaseForTest("e34_pack_noads");
+            Assert.Contains("NoAds = 1", Do("show Account.NoAds"));
+        }
+
+        // Bought non-consumables are marked in the shop and never offered again; consumables stay on offer.
+        [Fact]
+        public void ANonConsumableIsNotOfferedTwice()
+        {
+            OpenShop();
+            Do("click Buy_e34_pack_noads");
+            Unibiller.CompletePurchaseForTest("e34_pack_noads");
+            for (int i = 0; i < 5; i++)
+                Assert.DoesNotContain("CallToActionText: No ads", Do("call MenuManager.SetMenu", "texts SpecialOffer"));
+            Assert.True(Example.Host.Find("Buy_e34_pack_noads").transform.Find("Purchased").gameObject.activeSelf);
+            Assert.False(Example.Host.Find("Buy_e34_pack_gold1").transform.Find("Purchased").gameObject.activeSelf);
+        }
+
+        // J11: a video gives 5 gold, three times; then the button locks and shows the time left, also after a restart.
+        [Fact]
+        public void VideoForGoldLocksAfterThreeWithATimer()
+        {
+            OpenShop();
+            for (int i = 0; i < 3; i++) Do("click WatchVideoForGold", "click WatchVideoForGold");
+            Assert.Contains("HardCurrency = 15", Gold());
+            Assert.Matches(@"LockedTime: [23]:\d\d:\d\d", Do("run 0.1", "texts WatchVideoForGold"));
+            Assert.Contains("can't be pressed now", Do("click WatchVideoForGold"));
+            Restart();
+            OpenShop();
+            Assert.Contains("can't be pressed now", Do("click WatchVideoForGold"));
+        }
+    
+        // J12: from the second start the free-gold popup shows; its video (the first request only fetches one) gives 10 gold.
+        [Fact]
+        public void FreeGoldPopupVideoGivesTenGoldFromTheSecondStart()
+        {
+            Assert.Contains("can't be pressed now", Do("run 0.1", "click WatchFreeGold"));
+            Restart();
+            Assert.Contains("incentivized_result_complete", Do("run 0.1", "click WatchFreeGold", "click WatchFreeGold"));
+            Assert.Contains("HardCurrency = 10", Gold());
+            Assert.Contains("can't be pressed now", Do("click WatchFreeGold"));
+        }
+
+        // The ads test screen prints each button's result; the debugger logs only the kinds of its mode.
+        [Fact]
+        public void HeyzapTestButtonsPrintAndTheDebuggerLogsItsMode()
+        {
+            Do("load HeyzapTest", "run 0.1");
+            Assert.Contains("HeyzapDebugger - RewardedVideoAd ResultComplete with tag default", Do("click ShowRewardedVideo"));
+            Do("click IsRewardedVideoAvailable", "click ShowBanner");
+            string labels = Do("texts Messages");
+            Assert.Contains("Result Complete RewardedVideoAd with ad tag : default", labels);
+            Assert.Contains("IsRewardedVideoAvailable : False", labels);
+            Assert.Contains("Loaded BannerAd with ad tag : default", labels);
+            Do("call HeyzapDebugger.SetDebugMode Interstitial");
+            Assert.DoesNotContain("HeyzapDebugger", Do("click ShowRewardedVideo"));
+            Assert.Contains("HeyzapDebugger - InterstitialAd Show with tag default", Do("click ShowInterstitial"));
+        }
+
+        // J13: screens and events are reported to analytics.
+        [Fact]
+        public void AnalyticsReportsScreensAndEvents()
+        {
+            Assert.Contains("Analytics screen: 'Main Menu'", Do("run 0.1"));
+            Assert.Contains("Analytics screen: 'Shop'", Do("call MenuManager.OpenShop"));
+            Assert.Contains("Analytics event: category 'Video Reward', action 'Free Gold Shop'", Do("click WatchVideoForGold", "click WatchVideoForGold"));
+        }
+    }
+}
