@@ -12,6 +12,8 @@ namespace Example
     public static class Wire
     {
         static readonly HashSet<Component> done = new HashSet<Component>();
+        // The level's own pieces: the builders place them; a reference to one that a builder leaves unset is set at run time.
+        static readonly Type[] placed = { typeof(Location), typeof(RoadBlock), typeof(Node), typeof(Player), typeof(Trailer), typeof(GasStation), typeof(NPC) };
 
         /// <summary>A new child object holding T (and what T requires).</summary>
         public static T Add<T>(Transform parent, string name) where T : Component
@@ -69,7 +71,7 @@ namespace Example
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!Serialized(f) || !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) continue;
+                    if (!Serialized(f) || !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || placed.Contains(f.FieldType)) continue;
                     var value = f.GetValue(c) as UnityEngine.Object;
                     if (value) continue;
                     object made = Make(f.FieldType, f.Name, c.transform);

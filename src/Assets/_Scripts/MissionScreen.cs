@@ -111,6 +111,11 @@ public class MissionScreen : MonoBehaviour
 
 
         Debug.Log("OpenMissionSelection - toCategory : " + toCategory);
+        if (GameData.instance.GeneratedMissions.Count == 0)
+        {
+            MissionManager.instance.GenerateMissions();
+            MissionManager.instance.GenerateDailies();
+        }
         SetLabels();
         MissionSelection.SetActive(false);
         MissionsButton.interactable = true;
@@ -362,6 +367,7 @@ public class MissionScreen : MonoBehaviour
 
 	public void AcceptMission()
 	{
+        GameData.instance.UpdateMission(curMission);
         MenuManager.instance.StartGame();
 		gameObject.SetActive (false);
 	}

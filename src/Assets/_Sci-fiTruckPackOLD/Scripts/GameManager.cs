@@ -115,6 +115,8 @@ public class GameManager : MonoBehaviour {
 		
 		//WorldManager		
 		WorldManager.instance.SetWorld();
+		if (GameData.instance.gameState == GameData.GameState.Realistic && !GameData.instance.IsTutorial)
+			MissionManager.instance.StartMission(GameData.instance.curMission);
 		GameData.instance.Hour = Account.instance.lastRecordedTime/60;
 		GameData.instance.Minute = Account.instance.lastRecordedTime%60;
 		TimeManager.instance.InitSun();
