@@ -22,6 +22,17 @@ namespace Example
             Scenes.Register();
             Engine.PhysicsStep += MoveBodies;
             UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+            Settle(0);
+        }
+
+        /// <summary>A scene that was loaded gets its first frame (Awake/Start) before the next command, as it would in the player.</summary>
+        static void Settle(int loadsBefore)
+        {
+            for (int i = 0; i < 5 && Engine.Loads != loadsBefore && !Quitting; i++)
+            {
+                loadsBefore = Engine.Loads;
+                Engine.Frame();
+            }
         }
 
         static void MoveBodies()
@@ -94,6 +105,7 @@ namespace Example
             string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0 || w[0].StartsWith("#")) return true;
             string rest = line.Trim().Substring(w[0].Length).Trim();
+            int loads = Engine.Loads;
             try
             {
                 switch (w[0])
@@ -103,10 +115,11 @@ namespace Example
                         {
                             Component c = FindComponent(w[1], out string method);
                             string arg = w.Length > 2 ? rest.Substring(w[1].Length).Trim() : null;
-                            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1)
-                                    && (arg == null || Typed(x.GetParameters()[0].ParameterType)))
+                            int given = arg == null ? 0 : 1;
+                            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= given
+                                    && x.GetParameters().Count(p => !p.IsOptional) <= given && (arg == null || Typed(x.GetParameters()[0].ParameterType)))
                                 ?? throw new ArgumentException(c.GetType().Name + " has no public " + method + (arg == null ? "()" : "(arg)"));
-                            object r = m.Invoke(c, arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) });
+                            object r = m.Invoke(c, m.GetParameters().Select((p, i) => i < given ? Convert(arg, p.ParameterType) : p.DefaultValue).ToArray());
                             if (r is System.Collections.IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
                             else if (m.ReturnType != typeof(void)) Console.WriteLine("=> " + Show(r));
                             break;
@@ -156,10 +169,11 @@ namespace Example
             catch (Exception ex)
             {
                 Exception inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
-                if (inner is ArgumentException || inner is FormatException || inner is IndexOutOfRangeException && ex == inner) Console.WriteLine("error: " + inner.Message);
+                if (ex == inner && (inner is ArgumentException || inner is FormatException || inner is IndexOutOfRangeException)) Console.WriteLine("error: " + inner.Message);
                 else Engine.LogException(inner);
             }
             Engine.ProcessPending();
+            Settle(loads);
             return !Quitting;
         }
 

@@ -44,6 +44,7 @@ namespace Example
             Add<GameManager>(root);
             CityContent(root);
             TutorialContent(root);
+            CareerContent(root);
             RoadRulesCityContent(root);
             EffectsContent(root);
             Wire.All(root.gameObject);

@@ -428,8 +428,12 @@ namespace UnityEngine.Host
             if (!InFrame && suspend == 0 && loading == 0) ProcessPending();
         }
 
+        /// <summary>How many scenes have been loaded so far.</summary>
+        public static int Loads { get; private set; }
+
         static void DoLoad(string name)
         {
+            Loads++;
             foreach (GameObject g in Objects().Where(g => g.transform._parent == null && !g.persistent).ToList()) DoDestroy(g);
             coroutines.RemoveAll(c => c.owner.destroyed);
             ActiveScene = name;

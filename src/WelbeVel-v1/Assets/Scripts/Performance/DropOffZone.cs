@@ -26,7 +26,8 @@ public class DropOff : MonoBehaviour {
 					myGasStation.OpenGasStation ();
 					inZone = false;
 				} else {
-
+					GameManager.instance.HookTrailer ();
+					inZone = false;
 				}
 
 			}

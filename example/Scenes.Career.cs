@@ -1,0 +1,16 @@
+// CityScene's part of the career missions: the parking spot where the truck hooks its trailer (two wheel triggers).
+using UnityEngine;
+
+namespace Example
+{
+    public static partial class Scenes
+    {
+        static void CareerContent(Transform root)
+        {
+            GameObject spot = Wire.Child(root, "TrailerParkingSpot");
+            spot.AddComponent<BoxCollider>().isTrigger = true;
+            spot.AddComponent<DropOff>();
+            root.GetComponentInChildren<GameManager>().TrailerParkingSpot = spot;
+        }
+    }
+}
