@@ -43,7 +43,7 @@ namespace Example
 
         public static GameObject Find(string name)
         {
-            var all = Engine.Objects().Where(g => g.name == name).ToList();
+            var all = Engine.Objects().Where(g => g.name == name || name.Contains('/') && ("/" + Path(g.transform)).EndsWith("/" + name)).ToList();
             return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no object named " + name);
         }
 

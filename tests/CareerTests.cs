@@ -1,0 +1,107 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>J4: career missions, from the mission screen through the drive to the end screen.</summary>
+    public class CareerTests : GameTest
+    {
+        MissionManager.Mission Choose(int category, string accept = "AcceptMission")
+        {
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType " + category, "call MissionScreen.SelectMission 0");
+            MissionManager.Mission mission = MissionScreen.instance.categoryCards[0].curMission;
+            Do("call MissionScreen." + accept);
+            return mission;
+        }
+
+        string Park(string dropOff, string truck)
+        {
+            return Do("trigger " + dropOff + " " + truck, "trigger " + dropOff + " " + truck, "run 0.1");
+        }
+
+        [Fact]
+        public void ADeliveredMissionPaysItsRewardAndStartsTheNextFromTheEndLocation()
+        {
+            Account.instance.TutorialCompleted = 1;
+            string screen = Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType 0", "call MissionScreen.SelectMission 0", "texts MissionScreen");
+            Assert.Contains("Start in <color=orange>Harbour</color>", screen);
+            MissionManager.Mission mission = MissionScreen.instance.categoryCards[0].curMission;
+            Assert.Contains("Deliver the cargo to <color=orange>" + mission.endLocation.name, screen);
+            Assert.Contains(mission.Reward + ",-", screen);
+
+            Do("call MissionScreen.AcceptMission");
+            Assert.Equal("CityScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(mission.startLocation.PlayerStart.position, GameData.instance.curPlayer.transform.position);
+            Assert.NotNull(GameData.instance.curTrailer);   // truck 0 starts hooked
+            Assert.True(mission.endLocation.DropOffPoint.activeSelf);
+
+            string end = Park(mission.endLocation.name + "/DropOffPoint", "Truck0(Clone)") + Do("texts EndScreen");
+            Assert.Contains("CashReward: " + mission.Reward + ",-", end);
+            Assert.Equal(mission.Reward, Account.instance.SoftCurrency);
+            Assert.Equal(mission.XPReward, Account.instance.Experience);
+            Assert.Same(mission.endLocation, GameData.instance.LastLocation);
+            Assert.All(GameData.instance.GeneratedMissions, m => Assert.Same(mission.endLocation, m.startLocation));
+
+            Do("call EndScreen.Claim", "run 1");
+            Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void ARentedTruckHooksTheTrailerAtItsParkingSpotAndPaysHalfWithItsBonus()
+        {
+            int fullReward = GameDataFirstPickup();
+            MissionManager.Mission mission = Choose(2, "RentTruck");
+            Assert.Equal(fullReward / 2, mission.Reward);
+            Assert.Null(GameData.instance.curTrailer);
+            Assert.Equal(mission.cargoLocation.CargoSpawn.position, mission.curTrailer.transform.position);
+
+            Park("TrailerParkingSpot", "Truck1(Clone)");
+            Assert.NotNull(GameData.instance.curTrailer);
+            Assert.True(mission.endLocation.DropOffPoint.activeSelf);
+            Assert.Equal(GameData.instance.curTrailer.Health, GameData.instance.MaxHealth);
+
+            Park(mission.endLocation.name + "/DropOffPoint", "Truck1(Clone)");
+            Assert.Equal((int)(mission.Reward * 1.5f), Account.instance.SoftCurrency);
+            Assert.Equal(0, Account.instance.CurrentTruck);   // the rent ends with the mission
+        }
+
+        int GameDataFirstPickup()
+        {
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType 2", "call MissionScreen.SelectMission 0");
+            return MissionScreen.instance.categoryCards[0].curMission.Reward;
+        }
+
+        [Fact]
+        public void DamageLowersTheRewardAndTooMuchFailsTheMissionWithItsPenalty()
+        {
+            MissionManager.Mission mission = Choose(0);
+            Do("collide Truck0(Clone) GameManager 50");   // half the trailer's health
+            Park(mission.endLocation.name + "/DropOffPoint", "Truck0(Clone)");
+            int buffer = mission.Reward / 100 * 25;
+            Assert.Equal(buffer / 2, mission.Penalty);
+            Assert.Equal(mission.Reward - buffer / 2, Account.instance.SoftCurrency);
+
+            Do("call EndScreen.Claim", "run 1");
+            int before = Account.instance.SoftCurrency;
+            mission = Choose(0);
+            string failed = Do("collide Truck0(Clone) GameManager 150", "texts EndScreen");
+            Assert.False(mission.Completed);
+            Assert.True(EndScreen.instance.Failed.activeSelf);
+            Assert.Equal(before - mission.Reward / 100 * 25, Account.instance.SoftCurrency);
+        }
+
+        [Fact]
+        public void TheDayAndNightCardsLockByTheSavedTime()
+        {
+            Account.instance.TutorialCompleted = 1;
+            Account.instance.lastRecordedTime = 22 * 60;
+            Do("call MenuManager.PlayRealistic");
+            Assert.True(MissionScreen.instance.missionCards[0].Locked.activeSelf);
+            Assert.False(MissionScreen.instance.missionCards[1].Locked.activeSelf);
+            Do("call MissionScreen.SelectMissionType 0");
+            Assert.Null(MissionScreen.instance.categoryCards[0].curMission);
+        }
+    }
+}
