@@ -7,7 +7,7 @@ public class ColorModifier : MonoBehaviour {
 
     public void SetColor(int c)
     {
-        SetColor(c);
+        SetColor(new Color((c >> 16 & 255) / 255f, (c >> 8 & 255) / 255f, (c & 255) / 255f));
     }
 
     public void SetColor(Color c)
