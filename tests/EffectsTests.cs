@@ -85,6 +85,20 @@ namespace Tests
         }
 
         [Fact]
+        public void SetCameraCopiesTheChosenCarCameraToTheMainCamera()
+        {
+            Do("load CityScene", "run 0.1");
+            GameData.instance.curPlayer = new GameObject("Truck").AddComponent<Player>();
+            Do("call InterfaceManager.SwitchCamera 3");
+            CarCameras main = GameManager.instance.mainCamera, chosen = GameManager.instance.CarCameras[3];
+            Assert.Equal("Truck", main.target.name);
+            Assert.Equal(new[] { chosen.distance, chosen.height, chosen.yawAngle, chosen.pitchAngle, chosen.rotationDamping, chosen.heightDamping, chosen.OrbitAngle, chosen.PauseFollowTime },
+                new[] { main.distance, main.height, main.yawAngle, main.pitchAngle, main.rotationDamping, main.heightDamping, main.OrbitAngle, main.PauseFollowTime });
+            Assert.Equal(chosen.MayOrbit, main.MayOrbit);
+            Assert.Same(chosen.mycamera, main.mycamera);
+        }
+
+        [Fact]
         public void J26_EffectsRunInTheCity()
         {
             Do("load CityScene", "run 1.3", "call ColorModifier.SetColor 16744448", "trigger Lamppost Billboard");
