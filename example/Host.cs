@@ -70,6 +70,8 @@ namespace Example
             return (Component)UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + type.Name);
         }
 
+        static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
         static bool Typed(Type t) { return t == typeof(int) || t == typeof(float) || t == typeof(bool) || t == typeof(string) || t.IsEnum; }
 
         static object Convert(string arg, Type type)
@@ -150,7 +152,7 @@ namespace Example
                             {
                                 if (member != null && mi.Name != member) continue;
                                 if (mi is FieldInfo f) Console.WriteLine(f.Name + " = " + Show(f.GetValue(c)));
-                                else if (mi is PropertyInfo p && p.GetIndexParameters().Length == 0 && p.CanRead && p.DeclaringType.Assembly != typeof(Engine).Assembly)
+                                else if (mi is PropertyInfo p && p.GetIndexParameters().Length == 0 && p.CanRead && (member != null || p.DeclaringType.Assembly != typeof(Engine).Assembly))
                                     Console.WriteLine(p.Name + " = " + Show(p.GetValue(c)));
                             }
                             break;
@@ -161,6 +163,25 @@ namespace Example
                             foreach (Text t in texts) Console.WriteLine(Path(t.transform) + ": " + t.text);
                             break;
                         }
+                    case "touch":
+                        Input.touches.Clear();
+                        for (int i = 1; i + 3 < w.Length; i += 4)
+                            Input.touches.Add(new Touch { position = new Vector2(F(w[i]), F(w[i + 1])), deltaPosition = new Vector2(F(w[i + 2]), F(w[i + 3])), phase = TouchPhase.Moved });
+                        break;
+                    case "pointer":
+                        {
+                            var data = new UnityEngine.EventSystems.PointerEventData { delta = w.Length > 4 ? new Vector2(F(w[3]), F(w[4])) : new Vector2(0, 0) };
+                            foreach (Component c in Find(w[2]).GetComponents<Component>())
+                                switch (w[1])
+                                {
+                                    case "down": (c as UnityEngine.EventSystems.IPointerDownHandler)?.OnPointerDown(data); break;
+                                    case "up": (c as UnityEngine.EventSystems.IPointerUpHandler)?.OnPointerUp(data); break;
+                                    case "drag": (c as UnityEngine.EventSystems.IDragHandler)?.OnDrag(data); break;
+                                    case "enddrag": (c as UnityEngine.EventSystems.IEndDragHandler)?.OnEndDrag(data); break;
+                                }
+                            break;
+                        }
+                    case "visible": Engine.SendMessage(Find(w[1]), bool.Parse(w[2]) ? "OnBecameVisible" : "OnBecameInvisible"); break;
                     case "seed": UnityEngine.Random.InitState(int.Parse(w[1])); break;
                     case "quit": Quit(); return false;
                     default: Console.WriteLine("unknown command: " + w[0]); break;
