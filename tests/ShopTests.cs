@@ -99,7 +99,7 @@ namespace Tests
         [Fact]
         public void AnalyticsReportsScreensAndEvents()
         {
-            Assert.Contains("Analytics screen: 'Main Menu'", Do("run 0.1"));
+            Assert.Contains("Analytics screen: 'Main Menu'", Do("call MenuManager.SetMenu"));
             Assert.Contains("Analytics screen: 'Shop'", Do("call MenuManager.OpenShop"));
             Assert.Contains("Analytics event: category 'Video Reward', action 'Free Gold Shop'", Do("click WatchVideoForGold", "click WatchVideoForGold"));
         }
