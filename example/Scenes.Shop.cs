@@ -41,11 +41,11 @@ namespace Example
             restore._result = Wire.Add<Text>(restore._resultPopup.transform, "Result");
 
             var store = root.Find("UnibillManager").GetComponent<UnibillManager>();
-            store.VideoRewardButton = Wire.Add<Button>(shop.transform, "WatchVideoForGold");
-            store.VideoRewardButton.onClick.AddListener(store.WatchVideoForGold);
-            store.VideoRewardDisabled = Wire.Child(store.VideoRewardButton.transform, "Locked");
-            store.VideoRewardDisabled.SetActive(false);
-            store.LockedTime = Wire.Add<Text>(store.VideoRewardDisabled.transform, "LockedTime");
+            store.VideoRewardButton = VideoButton(shop.transform, "WatchVideoForGold", store, out store.VideoRewardDisabled, out store.LockedTime);
+            // The same video offered where a payment is short of funds (the purchase confirmation, when built).
+            GameObject shortOnFunds = mm.confirmPurchase != null ? mm.confirmPurchase.NotEnoughCurrencyScreen : null;
+            store.ShortOnFundsVideoRewardButton = VideoButton(shortOnFunds != null ? shortOnFunds.transform : store.transform, "ShortOnFundsWatchVideo",
+                store, out store.ShortOnFundsVideoRewardDisabled, out store.ShortOnFundsLockedTime);
             Wire.Add<Button>(shop.transform, "CloseShop").onClick.AddListener(mm.CloseShop);
 
             // The main menu's special offer: one of the packs not yet bought.
@@ -74,6 +74,16 @@ namespace Example
             p.CallToActionText = callToAction; p.PromotionalText = promotion; p.DescriptionText = description;
             Unibiller.GetPurchasableItemById(id);
             return p;
+        }
+
+        static Button VideoButton(Transform parent, string name, UnibillManager store, out GameObject locked, out Text lockedTime)
+        {
+            var button = Wire.Add<Button>(parent, name);
+            button.onClick.AddListener(store.WatchVideoForGold);
+            locked = Wire.Child(button.transform, "Locked");
+            locked.SetActive(false);
+            lockedTime = Wire.Add<Text>(locked.transform, "LockedTime");
+            return button;
         }
 
         static UnibillMenuItem MenuItem(Transform parent, string name, UnibillPack pack)
