@@ -34,6 +34,7 @@ namespace Example
             AchievementContent(root);
             EmpireContent(root);
             BusMenuContent(root);
+            TutorialMenuContent(root);
             Wire.All(root.gameObject);
         }
 
@@ -63,6 +64,7 @@ namespace Example
         static partial void RoadRulesCityContent(Transform root);
         static partial void EffectsContent(Transform root);
         static partial void HeyzapContent(Transform root);
+        static partial void TutorialMenuContent(Transform root);
         static partial void CityContent(Transform root);
         static partial void TutorialContent(Transform root);
 

@@ -66,6 +66,7 @@ public class SpawnManager : MonoBehaviour
 		{
 			go = Instantiate(NPCs[carIndex].Car,Vector3.zero,Quaternion.identity) as GameObject;   // Spawn the car
             go.transform.parent = transform;    // Set its parent to be the spawnmanager
+            NPCs[carIndex].Pool.Add(go);    // Keep it in its pool for reuse
 		}
 		return go;  // Return spawned car
 	}
@@ -78,7 +79,7 @@ public class SpawnManager : MonoBehaviour
     {
         if (carToDelete != null)
         {
-            Destroy(carToDelete);  // Destroy the no longer used car
+            carToDelete.SetActive(false);  // Put the no longer used car back in its pool
         }
     }
 }

@@ -156,7 +156,7 @@ public class TimeManager : MonoBehaviour
     /// </summary>
     private void ProgressTime()
     {
-        System.DateTime now = System.DateTime.Now;  // This contains the current real time
+        System.DateTime now = new System.DateTime(0).AddSeconds(Time.time);  // This contains the current real time (the play time, which stops with the game)
 
         if (lastFrame == -1)    // Initialize last frame variable
         {

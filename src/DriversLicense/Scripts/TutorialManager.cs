@@ -273,6 +273,7 @@ public class TutorialManager : MonoBehaviour
     {
         Viewports.SetActive(false); // Hide interface element
         TimeWindow.SetActive(false);    // Hide interface element
+        GameData.instance.curMission.curTrailer = Instantiate(Database.instance.AllTrailers[0], CargoSpawnLocation.position, CargoSpawnLocation.rotation) as GameObject;  // Spawn the cargo trailer at its spawn location
         tutState = 1;   // Start from first tutorial window
         isActive = true;    // Say that the tutorial is actively running
         ShowNextTutorial(); // Show next tutorial window

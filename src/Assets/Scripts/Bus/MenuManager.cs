@@ -267,6 +267,7 @@ public class MenuManager : MonoBehaviour
 
     public void PlayFreeRide() {
         GameData.instance.gameState = GameData.GameState.FreeRide;
+        GameData.instance.UpdateMission(new MissionManager.Mission());
         StartGame();
     }
 

@@ -67,6 +67,7 @@ public class GameManager : MonoBehaviour {
 		Database.instance.Save();
 		PlayerPrefs.Save();
 		Mute(false);
+		MenuManager.instance.SetGame();
 				
 		LocationManager.instance.SetLocations();
 
@@ -134,6 +135,7 @@ public class GameManager : MonoBehaviour {
 
 	public void QuitGame(){
 		ResetWorld();
+		QuitGameAfterLoading();
 		SidarLoadingScreen.LoadingScreen.Instance.Load("Menu");
 	}
 	

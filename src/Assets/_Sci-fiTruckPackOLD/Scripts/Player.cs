@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // The player's truck: its Stats, lights, horn and trailer hitch, and what it reports to GameData while driving.
-[RequireComponent(typeof(Stats))]
+[RequireComponent(typeof(Stats), typeof(AudioSource))]
 public class Player : MonoBehaviour {
 	public GameObject Windows;
 	public GameObject Flares;
