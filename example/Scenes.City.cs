@@ -1,6 +1,5 @@
-// The CityScene's foundation: the drive's managers and HUD under City (wired by Wire.All), and the road world under its own
-// root World (a 3×3 grid of road blocks 200 apart with node networks, 2 gas stations, the trailer parking spot), which the
-// builder wires by hand because some of its references must stay empty (a block without a location, a gas station's DropOff).
+// The CityScene's foundation: the drive's managers, cameras and HUD, and the road world (a 3×3 grid of road blocks 200 apart
+// with node networks and neighbours, 2 gas stations in the centre block); the tutorial's windows (Menu) and places (city).
 using System.Collections.Generic;
 using System.Linq;
 using TruckControls;
@@ -13,13 +12,12 @@ namespace Example
     {
         public const int GridSize = 3, BlockSpacing = 200;
         static Transform world;
-        static readonly string[] CameraNames = { "Chase", "FarChase", "Cabin", "Front", "Top" };
+        static readonly string[] CameraNames = { "Chase", "FarChase", "Cabin", "Top", "Side" };
 
         static partial void CityContent(Transform root)
         {
-            RemovePlaceholderWorld();
             GameManager gm = root.Find("GameManager").GetComponent<GameManager>();
-            world = new GameObject("World").transform;
+            world = Wire.Child(root, "World").transform;
             List<RoadBlock> blocks = RoadGrid(world);
 
             Add<GPS>(root);
@@ -27,18 +25,17 @@ namespace Example
             TimeLine(Add<TimeManager>(root));
             Traffic(Add<SpawnManager>(root));
 
+            gm.mainCamera = Add<CarCameras>(gm.transform, "MainCamera");
+            Camera view = gm.mainCamera.gameObject.AddComponent<Camera>();
+            float[,] set = { { 10, 4, 0, 10, 1 }, { 18, 7, 0, 15, 1 }, { 0.5f, 2.2f, 0, 0, 0 }, { 25, 20, 0, 60, 0 }, { 12, 5, 90, 10, 1 } };
             for (int i = 0; i < CameraNames.Length; i++)
             {
                 var cam = Add<CarCameras>(gm.transform, "Camera" + CameraNames[i]);
-                cam.distance = new[] { 10f, 16f, 0.5f, 8f, 25f }[i];
-                cam.height = new[] { 4f, 7f, 2.2f, 3f, 15f }[i];
-                cam.yawAngle = i == 3 ? 180 : 0;
-                cam.pitchAngle = i == 4 ? 60 : 10;
-                cam.MayOrbit = i != 2;
-                cam.mycamera = cam.gameObject.AddComponent<Camera>();
+                cam.mycamera = view;
+                cam.distance = set[i, 0]; cam.height = set[i, 1]; cam.yawAngle = set[i, 2]; cam.pitchAngle = set[i, 3]; cam.MayOrbit = set[i, 4] > 0;
+                cam.rotationDamping = 3; cam.heightDamping = 2; cam.OrbitAngle = 180; cam.PauseFollowTime = 2;
                 gm.CarCameras.Add(cam);
             }
-            gm.mainCamera = Add<CarCameras>(gm.transform, "MainCamera");
             gm.gpsCamera = Add<CarCameras>(gm.transform, "GPSCamera");
             gm.interfaceManager = Hud(root, blocks[0]);
             gm.Pause = Add<Pause>(root).gameObject;
@@ -50,22 +47,6 @@ namespace Example
             gm.endScreen.gameObject.AddComponent<CanvasGroup>();
             gm.endScreen.VideoRewardTween = Add<Image>(gm.endScreen.transform, "VideoRewardTween").rectTransform;
             gm.endScreen.VideoPenaltyTween = Add<Image>(gm.endScreen.transform, "VideoPenaltyTween").rectTransform;
-
-            GameObject parking = Wire.Child(world, "TrailerParkingSpot");
-            parking.AddComponent<BoxCollider>().isTrigger = true;
-            parking.AddComponent<DropOff>();
-            parking.SetActive(false);
-            gm.TrailerParkingSpot = parking;
-        }
-
-        /// <summary>The Menu's fill makes placeholder world objects for its unset world references (GameData.curBlock,
-        /// Location.myBlock…); a drive's world is the city's own, so those go.</summary>
-        static void RemovePlaceholderWorld()
-        {
-            var locations = LocationManager.instance != null ? LocationManager.instance.Locations : new List<Location>();
-            foreach (System.Type t in new[] { typeof(RoadBlock), typeof(Location), typeof(Node), typeof(GasStation), typeof(Player), typeof(Trailer) })
-                foreach (Component c in Object.FindObjectsOfType(t).Cast<Component>().ToList())
-                    if (c && !(c is Location l && locations.Contains(l))) Object.DestroyImmediate(c.gameObject);
         }
 
         /// <summary>The road blocks: block (i, j) at x = 200 i, z = 200 j with its grid neighbours; the centre one holds the 2 gas stations.</summary>

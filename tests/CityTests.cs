@@ -98,7 +98,7 @@ namespace Tests
             Account.instance.SoftCurrency = 1000;
             Do("call GameData.UpdateFuel 50", "trigger GasStation1 Truck0(Clone)", "trigger GasStation1 Truck0(Clone)", "run 1");
             Assert.True(Find("FuelShop").activeSelf);
-            Assert.Equal("¤272", Text("SoftPrice"));
+            Assert.Equal(MenuManager.instance.ConvertToMoney(272), Text("SoftPrice"));
             Do("call FuelShop/FuelShop.BuyFuel true", "run 1", "call ConfirmPurchase.ProcessPayment");
             Do("exit GasStation1 Truck0(Clone)", "exit GasStation1 Truck0(Clone)", "run 1");
             Assert.Equal(100f, GameData.instance.Fuel);
@@ -115,53 +115,49 @@ namespace Tests
             Assert.Equal(0f, GameData.instance.Fuel);
             Assert.Contains("action 'Out of Fuel'", o);
             Assert.True(Find("EmergencyFuel").activeSelf);
-            Assert.Equal("¤1.088", GameManager.instance.emergencyFuel.SoftPrice.text);
+            Assert.Equal(MenuManager.instance.ConvertToMoney(1088), GameManager.instance.emergencyFuel.SoftPrice.text);
         }
 
-        // J16: a career drive from Harbour (block 00) to Warehouse (block 22)
+        // J16: a career delivery (truck 0 starts hooked) routes from the start location's block to the end location's
         [Fact]
         public void GpsRoutesOverTheBlocksAndTheMapsFollow()
         {
-            var locations = LocationManager.instance.Locations;
-            GameData.instance.gameState = GameData.GameState.Realistic;
-            GameData.instance.UpdateMission(new MissionManager.Mission { startLocation = locations[0], cargoLocation = locations[0], endLocation = locations[3], curTrailer = Database.instance.AllTrailers[0] });
-            Do("call MenuManager.StartGame", "run 0.1");
-            GameData.instance.UpdateGPSBlocks(locations[0].myBlock, locations[3].myBlock);
-            Do("run 1");
-            Assert.Equal("Block00 Block10 Block20 Block21 Block22", Route());
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType 0", "call MissionScreen.SelectMission 0", "call MissionScreen.AcceptMission", "run 1");
+            MissionManager.Mission mission = GameData.instance.curMission;
+            Assert.Equal("Harbour Farm", mission.startLocation.name + " " + mission.endLocation.name);
+            Assert.Equal("Block00 Block10 Block20", Route());
             LineRenderer line = GPS.instance.lineRenderer;
             Assert.True(line.gameObject.activeSelf);
-            Vector3[] onNodes(RoadBlock block) => block.myNodeNetwork.Nodes.Select(n => n.transform.position + new Vector3(0, 5, 0)).ToArray();
-            Assert.All(Enumerable.Range(0, line.positionCount), i => Assert.Contains(line.GetPosition(i), onNodes(Block("Block00"))));
+            Vector3[] onNodes(string block) => Block(block).myNodeNetwork.Nodes.Select(n => n.transform.position + new Vector3(0, 5, 0)).ToArray();
+            Assert.All(Enumerable.Range(0, line.positionCount), i => Assert.Contains(line.GetPosition(i), onNodes("Block00")));
             GPSMap map = GPSMap.instance;
             Assert.Equal("Map00", map.CenterMap.sprite.name);
             Assert.Equal(new[] { true, true, false, false }, map.NeighbourMaps.Select(m => m.gameObject.activeSelf));
-            Assert.True(map.CargoPickupIcon.gameObject.activeSelf);
+            Assert.True(map.BorderFinishIcon.gameObject.activeSelf);
             Assert.False(map.GasStationIcon.gameObject.activeSelf);
+            Transform arrow = GameData.instance.curPlayer.GetComponentInChildren<GPSArrow>().transform;
+            Vector3 toEnd = mission.endLocation.transform.position - arrow.position;
+            Assert.True(Vector3.Angle(arrow.forward, new Vector3(toEnd.x, 0, toEnd.z)) < 1);
 
             Do("move Truck0(Clone) 200 0 0", "run 0.5");
             Assert.Equal("Block10", GameData.instance.curBlock.name);
-            Assert.Contains(line.GetPosition(line.positionCount - 1), onNodes(Block("Block10")));
-            Assert.True(map.GasStationIcon.gameObject.activeSelf);
+            Assert.Contains(line.GetPosition(line.positionCount - 1), onNodes("Block10"));
+            Assert.True(map.FinishIcon.gameObject.activeSelf && map.GasStationIcon.gameObject.activeSelf);
+            Assert.False(map.BorderFinishIcon.gameObject.activeSelf);
 
             Do("move Truck0(Clone) 0 0 200", "run 0.05");
             Assert.True(map.CalculatingGPS.activeSelf);
             Do("run 1");
             Assert.False(map.CalculatingGPS.activeSelf);
-            Assert.Contains(line.GetPosition(line.positionCount - 1), onNodes(Block("Block01")));
-
-            Do("move Truck0(Clone) 400 0 400", "run 0.5");
-            Assert.True(map.BorderCargoPickupIcon.gameObject.activeSelf);
-            Transform arrow = GameData.instance.curPlayer.GetComponentInChildren<GPSArrow>().transform;
-            Vector3 toCargo = locations[0].transform.position - arrow.position;
-            Assert.True(Vector3.Angle(arrow.forward, new Vector3(toCargo.x, 0, toCargo.z)) < 1);
+            Assert.Contains(line.GetPosition(line.positionCount - 1), onNodes("Block01"));
 
             Do("call InterfaceManager.OpenWorldMap", "call WorldMap.GenerateWorldMap", "run 0.5");
             WorldMap world = InterfaceManager.instance.worldMap;
             Assert.True(world.gameObject.activeSelf);
             Assert.Equal(9, world.Tiles.Count);
-            Assert.True(world.MissionPickup.gameObject.activeSelf);
-            Assert.Equal(new Vector3(420, 400, 0) / 10, world.MissionEnd.rectTransform.localPosition);
+            Assert.False(world.MissionPickup.gameObject.activeSelf);
+            Assert.Equal(new Vector3(420, 0, 0) / 10, world.MissionEnd.rectTransform.localPosition);
         }
     }
 }
