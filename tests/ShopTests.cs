@@ -95,6 +95,28 @@ namespace Tests
             Assert.Contains("HeyzapDebugger - InterstitialAd Show with tag default", Do("click ShowInterstitial"));
         }
 
+        // In a drive: the banner shows and quitting hides it; the end screen's and the fuel shop's videos pay once watched.
+        [Fact]
+        public void DriveVideosPayTheEndScreenAndTheFuelShop()
+        {
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType 0", "call MissionScreen.SelectMission 0");
+            MissionManager.Mission mission = MissionScreen.instance.categoryCards[0].curMission;
+            Assert.Contains("Banner ad shown", Do("call MissionScreen.AcceptMission"));
+            string dropOff = mission.endLocation.name + "/DropOffPoint";
+            Do("collide Truck0(Clone) GameManager 50", "trigger " + dropOff + " Truck0(Clone)", "trigger " + dropOff + " Truck0(Clone)", "run 0.1");
+            int paid = Account.instance.SoftCurrency;
+            Do("call EndScreen.WatchVideoReward");
+            Assert.Equal(paid, Account.instance.SoftCurrency);   // the first request only fetches a video
+            Do("call EndScreen.WatchVideoReward", "call EndScreen.WatchVideoPenalty", "call EndScreen.WatchVideoPenalty");
+            Assert.Equal(paid + mission.VideoReward + mission.Penalty, Account.instance.SoftCurrency);
+
+            GameData.instance.Fuel = 10;
+            Do("call GameManager.OpenFuelShop", "run 1", "call FuelShop.WatchVideo", "call FuelShop.WatchVideo");
+            Assert.True(GameData.instance.Fuel > 10);
+            Assert.Contains("Banner ad hidden", Do("call GameManager.QuitGame"));
+        }
+
         // J13: screens and events are reported to analytics.
         [Fact]
         public void AnalyticsReportsScreensAndEvents()
