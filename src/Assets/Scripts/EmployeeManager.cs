@@ -73,6 +73,7 @@ public class EmployeeManager : MonoBehaviour {
         }
 
         Load();
+        EmpireManager.instance.PreLoad();
 
         // ADD JOBS
         JobManager.instance.Load();

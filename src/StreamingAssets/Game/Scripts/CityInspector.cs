@@ -89,6 +89,7 @@ public class CityInspector : MonoBehaviour
 
     public void PlaceEmpire ()
     {
+        EmpireManager.instance.lastChecked = System.DateTime.Now;
         EmpireManager.instance.setHQ(currSelected);
         PlaceEmpireBtn.gameObject.SetActive(false);
     }

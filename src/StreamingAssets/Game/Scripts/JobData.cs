@@ -66,7 +66,7 @@ public class JobData
         }
         else
         {
-            locA = CityDatabase.instance.cityDataList[0];
+            locA = myTrucker.CurrentLocation = CityDatabase.instance.cityDataList[0];
         }
         return locA.cityName;
     }

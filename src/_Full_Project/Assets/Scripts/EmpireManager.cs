@@ -184,6 +184,7 @@ public class EmpireManager : MonoBehaviour {
         Debug.Log("EMPIRE unlocked");
         HeadquarterLocation = HQ;
         Account.instance.BaseLocation = HQ.cityIndex;
+        Account.instance.empireUnlocked = 1;
         StageImage.texture = StageSprite[Mathf.Clamp(Account.instance.EmpireStage - 1, 0, 4)];
         EmpireStats.gameObject.SetActive(true);
         Debug.Log(HQ);
@@ -254,7 +255,7 @@ public class EmpireManager : MonoBehaviour {
         lastChecked = DateTime.FromBinary(temp);
         Debug.Log(lastChecked);
 
-        if (temp < -1000) { // so that it will reset at the beginning
+        if (temp == 0) { // so that it will reset at the beginning
             lastChecked = System.DateTime.Now;
             Save();
         }
