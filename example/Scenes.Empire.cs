@@ -125,7 +125,7 @@ namespace Example
         {
             empire.EmpireStats = Panel(home, "EmpireStats", false);
             Transform stats = empire.EmpireStats;
-            empire.amountEmployeesLoc = Label(stats, "Employees", "0");
+            empire.amountEmployeesLoc = Label(stats, "EmployeeCount", "0");
             empire.totalCashEarnedLoc = Label(stats, "TotalCash", "0");
             empire.monthleyBalancePlusLoc = Label(stats, "Profit", "0");
             empire.monthleyBalanceMinLoc = Label(stats, "Wages", "0");

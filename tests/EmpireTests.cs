@@ -1,0 +1,219 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Example;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class EmpireTests : GameTest
+    {
+        const string Slot = "call TruckerSlot(Clone)/TruckerSlot.";
+
+        /// <summary>A new empire: HQ placed in Amsterdam and levelled to 1, a slot bought, the first offer hired; returns the offers.</summary>
+        string HireFirstOffer()
+        {
+            Do("seed 4", "call MenuManager.SetEmpire true", "click WorldMapButton", "click Amsterdam", "click PlaceHQ", "click EmpireHomeButton",
+                "call Account.GainSoftCurrency 100000", "click HQLevel1Cash", "run 0.5", "call ConfirmPurchase.ProcessPayment", "run 0.5", "click CloseLevelUp",
+                "click EmployeesButton", "click BuySlot1", "run 0.5", "call ConfirmPurchase.ProcessPayment", "run 0.5", Slot + "toHire", "run 0.1");
+            string offers = Do("texts ForHire");
+            Do(Slot + "HireTrucker", "run 0.1");
+            return offers;
+        }
+
+        /// <summary>The hired trucker takes truck 0 (Scout) and its first job.</summary>
+        void StartFirstJob()
+        {
+            Do(Slot + "toTrucks", "run 0.1", "click Vehicle0", "click EquipOK", Slot + "ToJobs", "run 0.1", "call JobSlot(Clone)/JobSlot.AssignTrucker");
+        }
+
+        static string Text(string texts, string path) { return Regex.Match(texts, Regex.Escape(path) + ": (.*)").Groups[1].Value; }
+
+        int Money() { return int.Parse(Do("show Account.SoftCurrency").Split('=')[1]); }
+
+        /// <summary>Quits, changes the saved progress as time passing while the game is closed would, and starts again.</summary>
+        void RestartAfter(Action whileClosed)
+        {
+            Do("quit");
+            whileClosed();
+            Host.Quitting = false;
+            Host.Start();
+        }
+
+        [Fact]
+        public void HeadquartersArePlacedLevelledRememberedAndRemoved()
+        {
+            string city = Do("call MenuManager.SetEmpire true", "click WorldMapButton", "click Utrecht", "texts CityInspector");
+            Assert.Contains("City/CityName: Utrecht", city);
+            Assert.Contains("City/Level1: Amsterdam\nRotterdam\n", city);
+            Assert.Contains("City/Level3: Groningen\n", city);
+
+            Do("click PlaceHQ", "click EmpireHomeButton", "call Account.GainSoftCurrency 6000", "click HQLevel1Cash", "run 0.5", "call ConfirmPurchase.ProcessPayment", "run 0.5");
+            string home = Do("texts EmpireCanvas");
+            Assert.Contains("HQLevelUp/Level: 1", home);
+            Assert.DoesNotContain("HQLevel1Gold", home);
+            Assert.Equal(1000, Money());
+            Assert.True(Host.Find("HQLevel2Cash").GetComponent<Button>().interactable);
+
+            Restart();
+            Do("call MenuManager.SetEmpire true");
+            Assert.Equal("HeadquarterLocation = Utrecht", Do("show EmpireManager.HeadquarterLocation").Trim());
+            Assert.Equal("HQIcon1", Host.Find("Utrecht").transform.Find("Icon").GetComponent<Image>().sprite.name);
+            home = Do("texts EmpireStats");
+            Assert.Contains("EmpireStats/HQLevel: 1", home);
+            Assert.DoesNotContain("HQLevel1Cash", home);
+
+            Do("click RemoveHQ");
+            Assert.Equal("HeadquarterLocation = null", Do("show EmpireManager.HeadquarterLocation").Trim());
+            Assert.Equal("CityIcon", Host.Find("Utrecht").transform.Find("Icon").GetComponent<Image>().sprite.name);
+            Assert.False(Host.Find("EmpireStats").activeSelf);
+            Assert.Contains("empireUnlocked = 0", Do("show Account.empireUnlocked"));
+        }
+
+        [Fact]
+        public void EmpireWindowsOpenAndClose()
+        {
+            Do("call MenuManager.SetEmpire true");
+            Assert.True(Host.Find("EmpireHome").activeInHierarchy);
+            Do("click BalanceHandle", "run 0.5");
+            Assert.Equal(0, Host.Find("EmpireStats").transform.localPosition.x);
+            Do("click BalanceHandle", "run 0.5");
+            Assert.Equal(-300, Host.Find("EmpireStats").transform.localPosition.x);
+
+            Do("click EmployeesButton");
+            Assert.True(Host.Find("Employees").activeSelf);
+            Assert.False(Host.Find("EmpireHome").activeSelf);
+            Do("click WorldMapButton");
+            Assert.True(Host.Find("WorldMap").activeSelf);
+            Assert.False(Host.Find("Employees").activeSelf);
+            Do("click CloseWindowButton");
+            Assert.False(Host.Find("WorldMap").activeSelf);
+
+            Do("call MenuManager.SetEmpire false");
+            Assert.False(Host.Find("EmpireCanvas").activeSelf);
+        }
+
+        [Fact]
+        public void TruckersAreOfferedHiredEquippedAndKept()
+        {
+            string offers = HireFirstOffer();
+            var levels = Regex.Matches(offers, @"Filled/Level: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToList();
+            var wages = Regex.Matches(offers, @"Filled/Wage: (\d+)").Select(m => int.Parse(m.Groups[1].Value)).ToList();
+            Assert.Equal(5, levels.Count);
+            Assert.Equal(levels.Select(l => 500 + 150 * l), wages);
+            string name = Text(offers, "ForHire/TruckerSlot(Clone)/Filled/Name");
+            string mine = Do("texts MyEmployees");
+            Assert.Contains("Filled/Name: " + name, mine);
+            Assert.Contains("SlotPlus/BuySlot2", mine);
+            Assert.DoesNotContain("BuySlot1", mine);
+
+            Do(Slot + "toTrucks", "run 0.1", "click Vehicle0");
+            string popup = Do("texts EquipPopup");
+            Assert.Contains("TruckName: Scout", popup);
+            Assert.Contains("DriverName: " + name, popup);
+            Do("click EquipOK");
+
+            Restart();
+            Do("call MenuManager.SetEmpire true", "click EmployeesButton", "run 0.1");
+            mine = Do("texts MyEmployees");
+            Assert.Contains("Filled/Name: " + name, mine);
+            Assert.Contains("Filled/Truck: Scout", mine);
+            Assert.Contains("Filled/Wage: " + wages[0], mine);
+        }
+
+        [Fact]
+        public void OnlyAnUnlockedFreeTruckCanBeEquipped()
+        {
+            HireFirstOffer();
+            Do(Slot + "toTrucks", "run 0.1");
+            Assert.Contains("cannot equip", Do("call Vehicle1/VehicleSlot.AssignTruck"));
+            Do("click OldVehicle", Slot + "ToJobs", "run 0.1");
+            string board = Do("texts JobBoard");
+            Assert.Equal(Text(board, "JobSlot(Clone)/To") == "Utrecht" ? "0:03:38" : "0:06:21", Text(board, "JobSlot(Clone)/Time"));
+
+            StartFirstJob();
+            Assert.True(Database.instance.AllTrucks[0].myStats.inUse);
+            Assert.Contains("cannot equip", Do("call Vehicle0/VehicleSlot.AssignTruck"));
+        }
+
+        [Fact]
+        public void TruckerJobRunsOnTheMapAndPaysWithTheVideoBonus()
+        {
+            HireFirstOffer();
+            Do(Slot + "toTrucks", "run 0.1", "click Vehicle0", "click EquipOK", Slot + "ToJobs", "run 0.1");
+            string board = Do("texts JobBoard");
+            Assert.Equal(3, Regex.Matches(board, @"JobSlot\(Clone\)/Title: (Deliver|Haul|Transport|Bring|Ship) [a-z ]+ to (Utrecht|Rotterdam)\.\n").Count);
+            // Amsterdam–Utrecht is 4 long, Amsterdam–Rotterdam 7: distance 2.7 × length, time length / 90 (Scout) × 1200 s.
+            string to = Text(board, "JobSlot(Clone)/To");
+            bool utrecht = to == "Utrecht";
+            Assert.Equal(utrecht ? "10.8" : "18.9", Text(board, "JobSlot(Clone)/Distance"));
+            Assert.Equal(utrecht ? "0:00:53" : "0:01:33", Text(board, "JobSlot(Clone)/Time"));
+            int pay = int.Parse(Text(board, "JobSlot(Clone)/Money")), xp = int.Parse(Text(board, "JobSlot(Clone)/XP"));
+            TruckerData trucker = EmployeeManager.instance.OwnedTruckers[0].myData;
+            int xpBefore = trucker.myXP;
+
+            Do("call JobSlot(Clone)/JobSlot.AssignTrucker", "click WorldMapButton");
+            Transform avatar = Host.Find("TruckerAvatar").transform;
+            Assert.Equal("Map", avatar.parent.name);
+            Assert.Equal(Host.Find("Amsterdam").transform.position, avatar.position);
+            Assert.True(Database.instance.AllTrucks[0].myStats.inUse);
+            Thread.Sleep(1100);
+            Do("run 30");
+            Assert.NotEqual(Host.Find("Amsterdam").transform.position, avatar.position);
+            Assert.DoesNotContain("JobResult", Do("texts PopupParent"));
+
+            Do("run " + (utrecht ? 24 : 64));
+            string result = Do("texts PopupParent");
+            Assert.Contains("JobResult/Money: " + pay, result);
+            Do("call JobFunctions.startVideo", "call JobFunctions.startVideo");
+            Assert.Contains("JobResult/MoneyBonus: + " + pay / 2, Do("texts PopupParent"));
+
+            int before = Money();
+            Do("call JobFunctions.EndingCall", "run 0.1");
+            Assert.Equal(before + (int)(pay * 1.5f), Money());
+            Assert.Equal(xpBefore + (int)(xp * 1.5f), trucker.myXP);
+            Assert.False(Database.instance.AllTrucks[0].myStats.inUse);
+            Do("click EmployeesButton", Slot + "ToJobs", "run 0.1");
+            Assert.Equal(to, Text(Do("texts JobBoard"), "JobSlot(Clone)/From"));
+        }
+
+        [Fact]
+        public void MissedPayDaysAreEachPaidOnTheNextStart()
+        {
+            int wage = int.Parse(Text(HireFirstOffer(), "ForHire/TruckerSlot(Clone)/Filled/Wage"));
+            int money = Money();
+            RestartAfter(() => PlayerPrefs.SetString("lastPayDay", DateTime.Now.AddDays(-3).AddHours(-1).ToBinary().ToString()));
+            Assert.Equal(money - 3 * wage, Money());
+            Assert.Equal(wage.ToString(), Text(Do("call MenuManager.SetEmpire true", "texts EmpireStats"), "EmpireStats/Wages"));
+
+            Restart();
+            Assert.Equal(money - 3 * wage, Money());
+        }
+
+        [Fact]
+        public void RunningJobIsRestoredAfterARestartAndEndsOnceItsTimeHasPassed()
+        {
+            HireFirstOffer();
+            StartFirstJob();
+            string end = Do("show JobFunctions.endTime");
+
+            Restart();
+            Assert.Equal(end, Do("show JobFunctions.endTime"));
+            Assert.Equal("Map", Host.Find("TruckerAvatar").transform.parent.name);
+            Assert.False(EmployeeManager.instance.OwnedTruckers[0].AssignJobRect.GetComponent<Button>().interactable);
+            Assert.DoesNotContain("JobResult", Do("run 1", "texts PopupParent"));
+
+            // Finished while the game was closed, by a trucker one XP short of level 3.
+            RestartAfter(() => { PlayerPrefs.SetInt("endTime0", 0); PlayerPrefs.SetInt("truckermyXP0", 1007); });
+            string result = Do("texts PopupParent");
+            Assert.Contains("JobResult/LevelUp/Text: Level up!", result);
+            Do("call JobFunctions.EndingCall", "call MenuManager.SetEmpire true", "click EmployeesButton", "run 0.1");
+            string mine = Do("texts MyEmployees");
+            Assert.Contains("Filled/Level: 3", mine);
+            Assert.Contains("Filled/Wage: 950", mine);
+        }
+    }
+}
