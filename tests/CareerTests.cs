@@ -37,7 +37,7 @@ namespace Tests
             Assert.True(mission.endLocation.DropOffPoint.activeSelf);
 
             string end = Park(mission.endLocation.name + "/DropOffPoint", "Truck0(Clone)") + Do("texts EndScreen");
-            Assert.Contains("CashReward: " + mission.Reward + ",-", end);
+            Assert.Contains("CashReward: ¤" + mission.Reward + ",-", end);
             Assert.Equal(mission.Reward, Account.instance.SoftCurrency);
             Assert.Equal(mission.XPReward, Account.instance.Experience);
             Assert.Same(mission.endLocation, GameData.instance.LastLocation);
@@ -48,9 +48,11 @@ namespace Tests
         }
 
         [Fact]
-        public void ARentedTruckHooksTheTrailerAtItsParkingSpotAndPaysHalfWithItsBonus()
+        public void ARentedTruckHooksTheTrailerAtItsParkingSpotAndEarnsHalf()
         {
-            int fullReward = GameDataFirstPickup();
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType 2", "call MissionScreen.SelectMission 0");
+            int fullReward = MissionScreen.instance.categoryCards[0].curMission.Reward;
             MissionManager.Mission mission = Choose(2, "RentTruck");
             Assert.Equal(fullReward / 2, mission.Reward);
             Assert.Null(GameData.instance.curTrailer);
@@ -62,15 +64,9 @@ namespace Tests
             Assert.Equal(GameData.instance.curTrailer.Health, GameData.instance.MaxHealth);
 
             Park(mission.endLocation.name + "/DropOffPoint", "Truck1(Clone)");
-            Assert.Equal((int)(mission.Reward * 1.5f), Account.instance.SoftCurrency);
-            Assert.Equal(0, Account.instance.CurrentTruck);   // the rent ends with the mission
-        }
-
-        int GameDataFirstPickup()
-        {
-            Account.instance.TutorialCompleted = 1;
-            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType 2", "call MissionScreen.SelectMission 0");
-            return MissionScreen.instance.categoryCards[0].curMission.Reward;
+            Assert.Equal(mission.Reward, Account.instance.SoftCurrency);
+            Assert.Equal(0, Account.instance.CurrentTruck);   // the rent ends with the mission and is paid after
+            Assert.True(MissionManager.instance.RentPayment.activeSelf);
         }
 
         [Fact]
@@ -80,13 +76,13 @@ namespace Tests
             Do("collide Truck0(Clone) GameManager 50");   // half the trailer's health
             Park(mission.endLocation.name + "/DropOffPoint", "Truck0(Clone)");
             int buffer = mission.Reward / 100 * 25;
-            Assert.Equal(buffer / 2, mission.Penalty);
-            Assert.Equal(mission.Reward - buffer / 2, Account.instance.SoftCurrency);
+            Assert.Equal(Mathf.RoundToInt(buffer / 100f * 50), mission.Penalty);
+            Assert.Equal(mission.Reward - mission.Penalty, Account.instance.SoftCurrency);
 
             Do("call EndScreen.Claim", "run 1");
             int before = Account.instance.SoftCurrency;
             mission = Choose(0);
-            string failed = Do("collide Truck0(Clone) GameManager 150", "texts EndScreen");
+            Do("collide Truck0(Clone) GameManager 150");
             Assert.False(mission.Completed);
             Assert.True(EndScreen.instance.Failed.activeSelf);
             Assert.Equal(before - mission.Reward / 100 * 25, Account.instance.SoftCurrency);

@@ -101,7 +101,7 @@ namespace Tests
         [Fact]
         public void J26_EffectsRunInTheCity()
         {
-            Do("load CityScene", "run 1.3", "call ColorModifier.SetColor 16744448", "trigger Lamppost Billboard");
+            Do("load CityScene", "run 1.28", "call ColorModifier.SetColor 16744448", "trigger Lamppost Billboard");
             Assert.Equal(new Color(1, 128 / 255f, 0), Get<MeshRenderer>("Cab").material.GetColor("_Color"));
             Assert.Equal(117, Host.Find("Blades").transform.eulerAngles.z, 1);
             Assert.False(Get<Rigidbody>("Lamppost").isKinematic);
@@ -144,7 +144,7 @@ namespace Tests
         [Fact]
         public void LoadingAnimationFillsBackAndForthUntilDisabled()
         {
-            Do("load CityScene", "run 0.5");
+            Do("load CityScene", "run 0.48");   // the load's first frame makes 0.5 s
             Image icon = Get<Image>("LoadingIcon");
             Assert.Equal(0.75f, icon.fillAmount, 2);             // DOTween's default ease, OutQuad
             Do("run 0.8");
