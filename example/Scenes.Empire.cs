@@ -66,6 +66,7 @@ namespace Example
             var map = root.Find("MapManager").GetComponent<MapManager>();
             var ui = root.Find("UIManager").GetComponent<UIManager>();
             var menu = root.Find("MenuManager").GetComponent<MenuManager>();
+            var cities = root.Find("CityDatabase").GetComponent<CityDatabase>();
 
             Truckers(root.Find("TruckerDatabase").GetComponent<TruckerDatabase>());
 
@@ -91,19 +92,17 @@ namespace Example
 
             Home(empire, ui.MainMenuWindow.transform);
             Employees(empire, employees, jobs, root.Find("Database").GetComponent<Database>(), ui.EmployeesWindow.transform);
-            CityMap(root.Find("CityDatabase").GetComponent<CityDatabase>(), empire, jobs, map, ui.WorldmapWindow);
+            CityMap(cities, empire, jobs, map, ui.WorldmapWindow);
 
             empire.lvlUpScreen = Panel(c, "HQLevelUp", false);
             Label(empire.lvlUpScreen, "Title", "Headquarters level up!");
             empire.empireLevelDisplay = new[] { empire.empireLevelDisplay[0], Label(empire.lvlUpScreen, "Level", "0") };
             Press(empire.lvlUpScreen, "CloseLevelUp", () => empire.lvlUpScreen.gameObject.SetActive(false));
 
-            LeaveUnset(empire, "HeadquarterLocation", CityDatabaseOf(root).cityDataList[0]);
+            LeaveUnset(empire, "HeadquarterLocation", cities.cityDataList[0]);
             LeaveUnset(employees, "currSelectedSlot", map.mapInspector.customTruckerSlot);
             LeaveUnset(jobs.JobEndPrefab.GetComponent<JobFunctions>(), "mySlot", map.mapInspector.customTruckerSlot);
         }
-
-        static CityDatabase CityDatabaseOf(Transform root) { return root.Find("CityDatabase").GetComponent<CityDatabase>(); }
 
         static void Truckers(TruckerDatabase db)
         {
