@@ -71,6 +71,9 @@ namespace Example
             for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
+                    if (Serialized(f) && f.GetValue(c) == null && !f.FieldType.IsAbstract
+                        && (f.FieldType.Namespace == "UnityEngine.Events" || f.FieldType.BaseType?.Namespace == "UnityEngine.Events"))
+                        f.SetValue(c, Activator.CreateInstance(f.FieldType));   // the serializer never leaves an event field null
                     if (!Serialized(f) || !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || placed.Contains(f.FieldType)) continue;
                     var value = f.GetValue(c) as UnityEngine.Object;
                     if (value) continue;
