@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using WelbeVel.Traffic.Lights.Impl;
 using Xunit;
 
 namespace Tests
@@ -42,6 +43,12 @@ namespace Tests
             FreeRide();
             Assert.Equal(clock, Text("TimeLabel"));
             Assert.True(GameData.instance.curPlayer);
+
+            Account.instance.TutorialCompleted = 1;
+            Do("call GameManager.QuitGame", "call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType 0", "call MissionScreen.SelectMission 0");
+            Assert.Contains("Analytics screen: 'Realistic'", Do("call MissionScreen.AcceptMission"));
+            Assert.Equal(GameData.instance.curMission.startLocation.PlayerStart.position, GameData.instance.curPlayer.transform.position);
+            Assert.Contains("Scene loaded: Menu", Do("call MenuManager.CloseToMenu"));
         }
 
         // J15
@@ -82,12 +89,17 @@ namespace Tests
             Assert.Equal(0f, Time.timeScale);
             Assert.True(AudioListener.pause);
             Assert.Equal(clock, Text("TimeLabel"));
-            Do("call Pause.SetControlType 0", "call GameManager.ClosePause", "run 1");
-            Assert.Equal(Account.ControlType.SteeringWheel, Account.instance.myControlType);
-            Assert.True(InterfaceManager.instance.SteeringWheel.gameObject.activeSelf);
+            Do("call Pause.SetControlType 2", "call GameManager.ClosePause", "run 1");
+            Assert.Equal(Account.ControlType.Tilt, Account.instance.myControlType);
             Assert.False(InterfaceManager.instance.LeftArrow.gameObject.activeSelf);
             Assert.Equal(1f, Time.timeScale);
             Assert.NotEqual(clock, Text("TimeLabel"));
+            Input.acceleration = new Vector3(0.3f, 0, 0);   // the device tilted right
+            Do("run 0.1");
+            Assert.Equal(0.6f, Steer(), 3);
+
+            Assert.Equal(GameData.instance.Fuel, InterfaceManager.instance.Fuel.value);
+            Assert.False(InterfaceManager.instance.Stats.activeSelf);   // no health bar in a free ride
         }
 
         // J15: the gas station's fuel shop prices the missing fuel (2.72 a unit of the doubled gauge) and buying refuels
@@ -158,6 +170,125 @@ namespace Tests
             Assert.Equal(9, world.Tiles.Count);
             Assert.False(world.MissionPickup.gameObject.activeSelf);
             Assert.Equal(new Vector3(420, 0, 0) / 10, world.MissionEnd.rectTransform.localPosition);
+        }
+
+        // J17: 30 seconds a game hour; the sun turns 15 degrees an hour, its light peaks at noon, the fog follows the period
+        [Fact]
+        public void GameTimeTurnsTheSunAndTheFog()
+        {
+            Account.instance.lastRecordedTime = 11 * 60 + 50;
+            FreeRide();
+            Assert.Equal("11:50", Text("TimeLabel"));
+            Do("run 10");
+            Assert.Equal("12:10", Text("TimeLabel"));
+            TimeManager time = TimeManager.instance;
+            Assert.Equal(2.5f, time.Sun.eulerAngles.z, 0);   // turning towards it over a second
+            Assert.Equal(1f, time.SunLight.intensity);
+            Assert.Equal(100 - 50 / 36f, RenderSettings.fogStartDistance, 1);
+            Assert.Equal(600 - 200 / 36f, RenderSettings.fogEndDistance, 1);
+        }
+
+        // J17: past midnight the fog follows the night's period, not the evening's
+        [Fact]
+        public void AfterMidnightTheFogFollowsTheNight()
+        {
+            Account.instance.lastRecordedTime = 23 * 60 + 50;
+            FreeRide();
+            Do("run 10");
+            Assert.Equal("00:10", Text("TimeLabel"));
+            Assert.Equal(20 + 30 / 36f, RenderSettings.fogStartDistance, 1);
+            Assert.Equal(0.2f, TimeManager.instance.SunLight.intensity);
+        }
+
+        // J18: cars from the pools on the road nodes around the truck, node to node and on into the next block; far ones go back to the pool
+        [Fact]
+        public void TrafficDrivesTheNodesAndGoesBackToItsPools()
+        {
+            FreeRide();
+            var npcs = WorldManager.instance.ActiveNPCs;
+            Assert.Equal(8, npcs.Count);
+            Assert.All(npcs, n => Assert.True((n.fromPoint.transform.position - n.transform.position).magnitude < 2));   // just set off from a node
+            RoadBlock BlockOf(Node node) => node.transform.parent.parent.GetComponent<RoadBlock>();
+            var startBlocks = npcs.ToDictionary(n => n, n => BlockOf(n.fromPoint));
+            Do("run 10");
+            Assert.Contains(npcs, n => startBlocks.ContainsKey(n) && BlockOf(n.fromPoint) != startBlocks[n] && startBlocks[n].RoadBlockConnections.Contains(BlockOf(n.fromPoint)));
+
+            var pooled = SpawnManager.instance.NPCs.SelectMany(c => c.Pool).ToList();
+            Do("move Truck0(Clone) 400 0 400", "run 20");
+            Vector3 truck = GameData.instance.curPlayer.transform.position;
+            Assert.Equal(8, npcs.Count);
+            Assert.All(npcs, n => Assert.True((n.transform.position - truck).magnitude < 250));
+            Assert.Contains(npcs, n => pooled.Contains(n.gameObject));   // a car that went back to its pool drives again
+
+            Do("collide Sedan(Clone) Truck0(Clone)");
+            Assert.False(Example.Host.Find("Sedan(Clone)").GetComponent<Rigidbody>().isKinematic);
+            Do("call GameManager.QuitGame");
+            Assert.Empty(npcs);
+        }
+
+        // J18: a traffic light sets a responder's car speed (12 go, 3 slow, 0 stop) unless the responder is disabled
+        [Fact]
+        public void TrafficLightsSetTheCarsSpeed()
+        {
+            FreeRide();
+            NPC car = WorldManager.instance.ActiveNPCs[0];
+            var responder = car.GetComponent<NPCTrafficLightResponder>();
+            responder.OnLightChanged(TrafficAIBase.LightState.Orange);
+            Assert.Equal(3f, car.MoveSpeed);
+            responder.OnLightChanged(TrafficAIBase.LightState.Red);
+            Assert.Equal(0f, car.MoveSpeed);
+            responder.OnLightChanged(TrafficAIBase.LightState.Green);
+            Assert.Equal(12f, car.MoveSpeed);
+            responder.enabled = false;
+            responder.OnLightChanged(TrafficAIBase.LightState.Red);
+            Assert.Equal(12f, car.MoveSpeed);
+        }
+
+        // J19
+        [Fact]
+        public void TheTutorialWalksItsStepsAndCompletesOnce()
+        {
+            TutorialManager tutorial = TutorialManager.instance;
+            GameObject Window(int i) => tutorial.TutorialWindows[i];
+            Do("call MenuManager.ToggleCareer true", "run 1");
+            Assert.True(Window(0).activeSelf);
+            Do("call TutorialManager.CloseTutorialWindow", "run 1");
+            Assert.True(GameData.instance.IsTutorial);
+            Player truck = GameData.instance.curPlayer;
+            Assert.Equal("Truck4(Clone)", truck.name);
+            Assert.True(Window(1).activeSelf);
+            Assert.False(tutorial.Viewports.activeSelf || tutorial.TimeWindow.activeSelf);
+            Assert.False(truck.GetComponentInChildren<GPSArrow>(true).gameObject.activeSelf);
+            Assert.Equal(tutorial.CargoSpawnLocation.position, GameData.instance.curMission.curTrailer.transform.position);
+
+            Do("call TutorialManager.CloseAndNext", "run 1", "call TutorialManager.CloseAndNext", "run 1", "call TutorialManager.CloseAndNext", "run 1");
+            Assert.True(Window(4).activeSelf);
+            Do("call TutorialManager.CloseTutorialWindow", "run 1");
+            Assert.Equal(Color.green, InterfaceManager.instance.CameraButtons[4].color);
+            Do("trigger TrailerParkingSpot Truck4(Clone)", "trigger TrailerParkingSpot Truck4(Clone)", "run 1");
+            Assert.NotNull(GameData.instance.curTrailer);
+            Assert.True(Window(5).activeSelf);
+            Do("call TutorialManager.CloseTutorialWindow", "run 1");
+            Assert.Equal(Color.green, InterfaceManager.instance.CameraButtons[0].color);
+
+            string done = Do("call TutorialManager.TutorialCompleted", "run 1");
+            Assert.Contains("action 'Finish'", done);
+            Assert.Contains("Scene loaded: Menu", done);
+            Assert.False(GameData.instance.IsTutorial);
+            Assert.Equal(1, PlayerPrefs.GetInt("TutorialCompleted"));
+            Assert.DoesNotContain("StartTutorial", Do("call MenuManager.ToggleCareer true"));
+        }
+
+        // J19: quitting the tutorial closes its windows, and the next drive is no tutorial
+        [Fact]
+        public void QuittingTheTutorialLeavesIt()
+        {
+            Do("call MenuManager.ToggleCareer true", "run 1", "call TutorialManager.CloseTutorialWindow", "run 1");
+            Do("call TutorialManager.QuitTutorial", "call MenuManager.CloseToMenu", "run 1");
+            Assert.All(TutorialManager.instance.TutorialWindows, w => Assert.False(w.activeSelf));
+            FreeRide();
+            Assert.Equal("Truck0(Clone)", GameData.instance.curPlayer.name);
+            Assert.Equal(0, Account.instance.TutorialCompleted);
         }
     }
 }

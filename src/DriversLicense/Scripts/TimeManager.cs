@@ -117,7 +117,7 @@ public class TimeManager : MonoBehaviour
         RenderSettings.fogStartDistance = newFogLinear.x;                                                       // Sets fog parameters
         RenderSettings.fogEndDistance = newFogLinear.y;                                                         // Sets fog parameters
 
-        if (GameData.instance.Hour * 60 + GameData.instance.Minute >= timeEnd)  // Determines whether the end of the active TimePeriod has been reached
+        if (GameData.instance.Hour * 60 + GameData.instance.Minute >= timeEnd || curTime < 0)  // Determines whether the end of the active TimePeriod has been reached (or midnight passed)
         {
             int index = TimeLine.IndexOf(curTimePeriod) + 1;    // Determines the next TimePeriod in the TimeLine
             if (index == TimeLine.Count) index = 0; // Day/Night cycles starts and ends at midnight, therefor TimeLine starts and ends at midnight, therefor when the last element is reached, the first element becomes current again

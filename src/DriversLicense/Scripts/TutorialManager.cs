@@ -127,6 +127,7 @@ public class TutorialManager : MonoBehaviour
     public void QuitTutorial()
     {
         Debug.Log("QuitTutorial");
+        GameData.instance.IsTutorial = false;   // Say that this is no longer the tutorial
         CancelInvoke("CloseAndNext");
         foreach (GameObject tut in TutorialWindows)     // Hide all tutorial windows
         {
@@ -273,7 +274,10 @@ public class TutorialManager : MonoBehaviour
     {
         Viewports.SetActive(false); // Hide interface element
         TimeWindow.SetActive(false);    // Hide interface element
-        GameData.instance.curMission.curTrailer = Instantiate(Database.instance.AllTrailers[0], CargoSpawnLocation.position, CargoSpawnLocation.rotation) as GameObject;  // Spawn the cargo trailer at its spawn location
+        GameObject trailer = Instantiate(Database.instance.AllTrailers[0], CargoSpawnLocation.position, CargoSpawnLocation.rotation) as GameObject;  // Spawn the cargo trailer at its spawn location
+        GameData.instance.curMission.curTrailer = trailer;
+        GameManager.instance.TrailerParkingSpot.transform.position = trailer.GetComponent<Trailer>().ParkingSpotLocation.position;   // The truck hooks it at its parking spot
+        GameManager.instance.TrailerParkingSpot.SetActive(true);
         tutState = 1;   // Start from first tutorial window
         isActive = true;    // Say that the tutorial is actively running
         ShowNextTutorial(); // Show next tutorial window
