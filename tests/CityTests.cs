@@ -29,6 +29,7 @@ namespace Tests
             Assert.Equal(GameData.instance.LastLocation.PlayerStart.position, truck.transform.position);
             Assert.True(GameData.instance.GameStarted);
             Assert.False(MenuManager.instance.MainMenu.activeSelf);
+            Assert.Equal("Dashboard0", InterfaceManager.instance.Dashboard.sprite.name);
             string clock = Text("TimeLabel");
             Assert.NotEqual("12:00", clock);
 
@@ -172,6 +173,35 @@ namespace Tests
             Assert.Equal(new Vector3(420, 0, 0) / 10, world.MissionEnd.rectTransform.localPosition);
         }
 
+        // J16: the route search — a target next door, a detour round a cut road, and giving up past 400 possible routes
+        [Fact]
+        public void TheRouteSearchFindsNeighboursAndDetoursAndGivesUp()
+        {
+            FreeRide();
+            GameData.instance.UpdateGPSBlocks(Block("Block00"), Block("Block10"));
+            Do("run 0.5");
+            Assert.Equal("Block00 Block10", Route());
+
+            Block("Block00").RoadBlockConnections.Remove(Block("Block10"));
+            Block("Block10").RoadBlockConnections.Remove(Block("Block00"));
+            GameData.instance.UpdateGPSBlocks(Block("Block00"), Block("Block20"));
+            Do("run 1");
+            Assert.Equal("Block00 Block01 Block11 Block21 Block20", Route());
+
+            var big = new RoadBlock[8, 8];   // a bigger map than the city's: too many equally short ways
+            for (int i = 0; i < 8; i++)
+                for (int j = 0; j < 8; j++)
+                {
+                    big[i, j] = new GameObject("Far" + i + j).AddComponent<RoadBlock>();
+                    big[i, j].Pivot = big[i, j].transform;
+                    big[i, j].transform.position = new Vector3(2000 + 200 * i, 0, 200 * j);
+                    if (i > 0) { big[i, j].RoadBlockConnections.Add(big[i - 1, j]); big[i - 1, j].RoadBlockConnections.Add(big[i, j]); }
+                    if (j > 0) { big[i, j].RoadBlockConnections.Add(big[i, j - 1]); big[i, j - 1].RoadBlockConnections.Add(big[i, j]); }
+                }
+            GameData.instance.UpdateGPSBlocks(big[0, 0], big[7, 7]);
+            Assert.Contains("Possible routes exceeds 400, aborting", Do("run 2"));
+        }
+
         // J17: 30 seconds a game hour; the sun turns 15 degrees an hour, its light peaks at noon, the fog follows the period
         [Fact]
         public void GameTimeTurnsTheSunAndTheFog()
@@ -256,6 +286,7 @@ namespace Tests
             Assert.True(GameData.instance.IsTutorial);
             Player truck = GameData.instance.curPlayer;
             Assert.Equal("Truck4(Clone)", truck.name);
+            Assert.Equal("Dashboard4", InterfaceManager.instance.Dashboard.sprite.name);
             Assert.True(Window(1).activeSelf);
             Assert.False(tutorial.Viewports.activeSelf || tutorial.TimeWindow.activeSelf);
             Assert.False(truck.GetComponentInChildren<GPSArrow>(true).gameObject.activeSelf);
