@@ -39,6 +39,9 @@ namespace Tests
             Do("click Buy_e34_pack_noads");
             Unibiller.CompletePurchaseForTest("e34_pack_noads");
             Assert.Contains("NoAds = 1", Do("show Account.NoAds"));
+            Do("click Buy_e34_pack_santahelper");
+            Unibiller.CompletePurchaseForTest("e34_pack_santahelper");
+            Assert.Contains("Filled/Name: Santa Claus", Do("call MenuManager.SetEmpire true", "click EmployeesButton", "run 0.5", "texts MyEmployees"));
         }
 
         // Bought non-consumables are marked in the shop and never offered again; consumables stay on offer.
