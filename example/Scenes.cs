@@ -30,6 +30,7 @@ namespace Example
                 typeof(VideoAdHandler), typeof(HeyzapHandler), typeof(TutorialManager), typeof(MenuManager) })
                 Wire.Child(root, t.Name).AddComponent(t);
             MenuContent(root);
+            MenuUIContent(root);
             GarageContent(root);
             ShopContent(root);
             AchievementContent(root);
@@ -57,6 +58,7 @@ namespace Example
         }
 
         // Content of the jobs, one file an area (each a partial method; unset ones do nothing).
+        static partial void MenuUIContent(Transform root);
         static partial void GarageContent(Transform root);
         static partial void ShopContent(Transform root);
         static partial void AchievementContent(Transform root);

@@ -1,14 +1,141 @@
+using Example;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
     public class MenuTests : GameTest
     {
-        [Fact]
-        public void MainMenuShowsTheTopBar()
+        /// <summary>A new run on prefs holding these values, as earlier runs (missions, purchases) left them; returns its first frame's output.</summary>
+        string StartWith(params (string key, int value)[] prefs)
         {
-            string texts = Do("texts topBar");
+            foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
+            Host.Start();
+            return Do("run 0.1");
+        }
+
+        [Fact]
+        public void MainMenuShowsTheTopBarAndStartsEachMode()
+        {
+            string texts = Do("run 0.1", "texts topBar");
+            Assert.Contains("topBar/SoftCurrency: 0", texts);
+            Assert.Contains("topBar/HardCurrency: 0", texts);
             Assert.Contains("Level: Level 1", texts);
+            Assert.Contains("License: ClassA License", texts);
+            Assert.Contains("StartTutorial", Do("call MenuManager.PlayRealistic"));
+
+            Assert.Contains("Analytics screen: 'Main Menu'", StartWith(("TutorialCompleted", 1)));
+            Assert.Contains("OpenMissionSelection", Do("call MenuManager.PlayRealistic"));
+            Assert.Contains("gameState = Realistic", Do("show GameData.gameState"));
+            Do("call MenuManager.PlayArcade");
+            Assert.Contains("gameState = Arcade", Do("show GameData.gameState"));
+            Assert.Contains("Pick a mode", Do("call MenuManager.ToggleCareer true", "run 1.5", "texts CareerPopup", "texts CareerTooltip"));
+            Assert.Equal(0f, Host.Find("CareerPopup").transform.localPosition.y);
+            Do("call MenuManager.ToggleCareer false", "run 1.5");
+            Assert.Equal(-300f, Host.Find("CareerPopup").transform.localPosition.y);
+            Assert.Contains("OpenURL: market://search?q=pub:ExampleStudio", Do("call TopBar.MoreGames"));
+            string rate = Do("call MenuManager.OpenRate", "run 1", "texts RateScreen", "call MenuManager.Rate", "run 1", "texts RateScreen");
+            Assert.Contains("Rate prompt shown", rate);
+            Assert.Contains("OpenURL: market://details?id=com.welbevel.trucksimulator", rate);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(rate, "Rate us!"));
+        }
+
+        [Fact]
+        public void ProgressLastsBetweenRuns()
+        {
+            StartWith(("SoftCurrency", 30000), ("PlayerLevel", 4));
+            Do("click FacebookButton", "call TopBar.MutePressed true",
+               "call TopBar.UpgradeLicense", "run 1", "call LicenseUpgrade.BuyBLicense true", "run 1", "call ConfirmPurchase.ProcessPayment", "run 1");
+            Restart();
+            string texts = Do("run 0.1", "texts topBar");
+            Assert.Contains("SoftCurrency: 5.000", texts);
+            Assert.Contains("HardCurrency: 2", texts);
+            Assert.Contains("Level: Level 5", texts);
+            Assert.Contains("License: ClassB License", texts);
+            Assert.Contains("SoundMuted = 1", Do("show Account.SoundMuted"));
+            Assert.Contains("FacebookButton can't be pressed now", Do("click FacebookButton"));
+        }
+
+        [Fact]
+        public void SocialBonusIsGivenOnce()
+        {
+            Assert.Contains("OpenURL: https://www.facebook.com/WelbeVel", Do("click FacebookButton"));
+            Assert.Contains("can't be pressed now", Do("click FacebookButton"));
+            Assert.Contains("OpenURL: https://instagram.com/welbevel/", Do("click InstagramButton"));
+            Assert.Contains("HardCurrency: 4", Do("texts topBar"));
+        }
+
+        [Fact]
+        public void MissionExperienceLevelsUp()
+        {
+            StartWith(("Experience", 200));
+            string shown = Do("texts LevelUpScreen", "texts topBar");
+            Assert.Contains("LevelText: Level 2", shown);
+            Assert.Contains("RewardText: +2", shown);
+            Assert.Contains("HardCurrency: 2", shown);
+            Assert.Contains("Level: Level 2", shown);
+            Assert.Equal("", Do("call LevelUpScreen.CloseLevelUp", "run 1", "texts LevelUpScreen"));
+        }
+
+        [Fact]
+        public void LevelUpNeedsTheNextStepAndPaysTenAtTheLast()
+        {
+            Assert.DoesNotContain("Level up", StartWith(("Experience", 199)));
+            Assert.Contains("Level up to 1", StartWith(("Experience", 450)));
+            Assert.DoesNotContain("Level up", Do("call LevelUpScreen.CloseLevelUp", "run 1"));
+            Assert.Contains("Experience = 250", Do("show Account.Experience"));
+            StartWith(("PlayerLevel", 29), ("Experience", 6000));
+            Assert.Contains("RewardText: +10", Do("texts LevelUpScreen"));
+        }
+
+        [Fact]
+        public void PaymentShowsTheAmountAndPays()
+        {
+            StartWith(("HardCurrency", 300), ("PlayerLevel", 4));
+            string asked = Do("call TopBar.UpgradeLicense", "run 1", "call LicenseUpgrade.BuyBLicense false", "run 1", "texts ConfirmPurchase");
+            Assert.Contains("EnoughCurrency/Amount: 250", asked);
+            Assert.DoesNotContain("Not enough", asked);
+            Assert.Contains("HardCurrency: 50", Do("call ConfirmPurchase.ProcessPayment", "run 1", "texts topBar"));
+            Assert.DoesNotContain("Buy for", Do("texts ConfirmPurchase"));
+        }
+
+        [Fact]
+        public void NotEnoughCurrencyPaysNothing()
+        {
+            StartWith(("SoftCurrency", 24999), ("PlayerLevel", 4));
+            string asked = Do("call TopBar.UpgradeLicense", "run 1", "call LicenseUpgrade.BuyBLicense true", "run 1", "texts ConfirmPurchase");
+            Assert.Contains("Not enough currency!", asked);
+            Assert.DoesNotContain("Amount", asked);
+            Assert.DoesNotContain("Not enough", Do("call ConfirmPurchase.CloseNotEnoughCurrency", "run 1", "texts ConfirmPurchase"));
+            Assert.Contains("License: ClassA License", Do("texts topBar"));
+        }
+
+        [Fact]
+        public void LicenseUpgradeRaisesTheLicenseAndRegeneratesMissions()
+        {
+            StartWith(("SoftCurrency", 30000), ("PlayerLevel", 4));
+            string screen = Do("call TopBar.UpgradeLicense", "run 1", "texts LicenseUpgrade");
+            Assert.Contains("BSoftPrice: 25.000", screen);
+            Assert.Contains("CHardPrice: 1.000", screen);
+            string bought = Do("call LicenseUpgrade.BuyBLicense true", "run 1", "call ConfirmPurchase.ProcessPayment", "run 1",
+                "texts topBar", "texts LicenseUpgrade", "show GameData.GeneratedMissions", "show GameData.GeneratedDailyMissions");
+            Assert.Contains("action 'Buy B'", bought);
+            Assert.Contains("License: ClassB License", bought);
+            Assert.Contains("ClassB owned", bought);
+            Assert.Contains("GeneratedMissions = List`1[12]", bought);
+            Assert.Contains("GeneratedDailyMissions = List`1[3]", bought);
+        }
+
+        [Theory]
+        [InlineData(3, true, true)]
+        [InlineData(4, false, true)]
+        [InlineData(14, false, false)]
+        public void LicensesLockByLevel(int level, bool bLocked, bool cLocked)
+        {
+            StartWith(("PlayerLevel", level));
+            string screen = Do("call TopBar.UpgradeLicense", "run 1", "texts LicenseUpgrade");
+            Assert.Equal(bLocked, screen.Contains("ClassB: reach level 5"));
+            Assert.Equal(cLocked, screen.Contains("ClassC: reach level 15"));
         }
     }
 }

@@ -17,7 +17,7 @@ public class LevelUpScreen : MonoBehaviour
 	{
 		FadeManager.instance.DoFade(GetComponent<CanvasGroup>(), null, null);
 		if (Account.instance.PlayerLevel < Account.instance.MaxLevel) {
-			int aRequiredEXP = Constants.instance.ExperienceRequired[Account.instance.PlayerLevel - 1];
+			int aRequiredEXP = Constants.instance.ExperienceRequired[Account.instance.PlayerLevel];
 			Account.instance.CheckExperience (aRequiredEXP);
 		}
 		MenuManager.instance.topBar.UpdateTopBar();
