@@ -22,6 +22,17 @@ namespace Example
             Scenes.Register();
             Engine.PhysicsStep += MoveBodies;
             UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+            Settle(0);
+        }
+
+        /// <summary>A scene that was loaded gets its first frame (Awake/Start) before the next command, as it would in the player.</summary>
+        static void Settle(int loadsBefore)
+        {
+            for (int i = 0; i < 5 && Engine.Loads != loadsBefore && !Quitting; i++)
+            {
+                loadsBefore = Engine.Loads;
+                Engine.Frame();
+            }
         }
 
         static void MoveBodies()
@@ -32,7 +43,7 @@ namespace Example
 
         public static GameObject Find(string name)
         {
-            var all = Engine.Objects().Where(g => g.name == name).ToList();
+            var all = Engine.Objects().Where(g => g.name == name || name.Contains('/') && ("/" + Path(g.transform)).EndsWith("/" + name)).ToList();
             return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no object named " + name);
         }
 
@@ -58,6 +69,8 @@ namespace Example
                 return Find(obj).GetComponent(type) ?? throw new ArgumentException(obj + " has no " + type.Name);
             return (Component)UnityEngine.Object.FindObjectOfType(type) ?? throw new ArgumentException("no active " + type.Name);
         }
+
+        static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
         static bool Typed(Type t) { return t == typeof(int) || t == typeof(float) || t == typeof(bool) || t == typeof(string) || t.IsEnum; }
 
@@ -94,6 +107,7 @@ namespace Example
             string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0 || w[0].StartsWith("#")) return true;
             string rest = line.Trim().Substring(w[0].Length).Trim();
+            int loads = Engine.Loads;
             try
             {
                 switch (w[0])
@@ -103,10 +117,11 @@ namespace Example
                         {
                             Component c = FindComponent(w[1], out string method);
                             string arg = w.Length > 2 ? rest.Substring(w[1].Length).Trim() : null;
-                            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1)
-                                    && (arg == null || Typed(x.GetParameters()[0].ParameterType)))
+                            int given = arg == null ? 0 : 1;
+                            MethodInfo m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= given
+                                    && x.GetParameters().Count(p => !p.IsOptional) <= given && (arg == null || Typed(x.GetParameters()[0].ParameterType)))
                                 ?? throw new ArgumentException(c.GetType().Name + " has no public " + method + (arg == null ? "()" : "(arg)"));
-                            object r = m.Invoke(c, arg == null ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) });
+                            object r = m.Invoke(c, m.GetParameters().Select((p, i) => i < given ? Convert(arg, p.ParameterType) : p.DefaultValue).ToArray());
                             if (r is System.Collections.IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
                             else if (m.ReturnType != typeof(void)) Console.WriteLine("=> " + Show(r));
                             break;
@@ -137,7 +152,7 @@ namespace Example
                             {
                                 if (member != null && mi.Name != member) continue;
                                 if (mi is FieldInfo f) Console.WriteLine(f.Name + " = " + Show(f.GetValue(c)));
-                                else if (mi is PropertyInfo p && p.GetIndexParameters().Length == 0 && p.CanRead && p.DeclaringType.Assembly != typeof(Engine).Assembly)
+                                else if (mi is PropertyInfo p && p.GetIndexParameters().Length == 0 && p.CanRead && (member != null || p.DeclaringType.Assembly != typeof(Engine).Assembly))
                                     Console.WriteLine(p.Name + " = " + Show(p.GetValue(c)));
                             }
                             break;
@@ -148,6 +163,25 @@ namespace Example
                             foreach (Text t in texts) Console.WriteLine(Path(t.transform) + ": " + t.text);
                             break;
                         }
+                    case "touch":
+                        Input.touches.Clear();
+                        for (int i = 1; i + 3 < w.Length; i += 4)
+                            Input.touches.Add(new Touch { position = new Vector2(F(w[i]), F(w[i + 1])), deltaPosition = new Vector2(F(w[i + 2]), F(w[i + 3])), phase = TouchPhase.Moved });
+                        break;
+                    case "pointer":
+                        {
+                            var data = new UnityEngine.EventSystems.PointerEventData { delta = w.Length > 4 ? new Vector2(F(w[3]), F(w[4])) : new Vector2(0, 0) };
+                            foreach (Component c in Find(w[2]).GetComponents<Component>())
+                                switch (w[1])
+                                {
+                                    case "down": (c as UnityEngine.EventSystems.IPointerDownHandler)?.OnPointerDown(data); break;
+                                    case "up": (c as UnityEngine.EventSystems.IPointerUpHandler)?.OnPointerUp(data); break;
+                                    case "drag": (c as UnityEngine.EventSystems.IDragHandler)?.OnDrag(data); break;
+                                    case "enddrag": (c as UnityEngine.EventSystems.IEndDragHandler)?.OnEndDrag(data); break;
+                                }
+                            break;
+                        }
+                    case "visible": Engine.SendMessage(Find(w[1]), bool.Parse(w[2]) ? "OnBecameVisible" : "OnBecameInvisible"); break;
                     case "seed": UnityEngine.Random.InitState(int.Parse(w[1])); break;
                     case "quit": Quit(); return false;
                     default: Console.WriteLine("unknown command: " + w[0]); break;
@@ -156,10 +190,11 @@ namespace Example
             catch (Exception ex)
             {
                 Exception inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
-                if (inner is ArgumentException || inner is FormatException || inner is IndexOutOfRangeException && ex == inner) Console.WriteLine("error: " + inner.Message);
+                if (ex == inner && (inner is ArgumentException || inner is FormatException || inner is IndexOutOfRangeException)) Console.WriteLine("error: " + inner.Message);
                 else Engine.LogException(inner);
             }
             Engine.ProcessPending();
+            Settle(loads);
             return !Quitting;
         }
 

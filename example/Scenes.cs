@@ -45,6 +45,7 @@ namespace Example
             Add<GameManager>(root);
             CityContent(root);
             TutorialContent(root);
+            CareerContent(root);
             RoadRulesCityContent(root);
             EffectsContent(root);
             Wire.All(root.gameObject);
