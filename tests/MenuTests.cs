@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -6,18 +8,22 @@ namespace Tests
 {
     public class MenuTests : GameTest
     {
-        /// <summary>A new run on prefs holding these values, as earlier runs (missions, purchases) left them; returns its first frame's output.</summary>
+        /// <summary>A new run on prefs holding these values, as earlier runs (missions, purchases) left them; returns what its start printed.</summary>
         string StartWith(params (string key, int value)[] prefs)
         {
             foreach (var p in prefs) PlayerPrefs.SetInt(p.key, p.value);
-            Host.Start();
-            return Do("run 0.1");
+            TextWriter was = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try { Host.Start(); }
+            finally { Console.SetOut(was); }
+            return output.ToString();
         }
 
         [Fact]
         public void MainMenuShowsTheTopBarAndStartsEachMode()
         {
-            string texts = Do("run 0.1", "texts topBar");
+            string texts = Do("texts topBar");
             Assert.Contains("topBar/SoftCurrency: 0", texts);
             Assert.Contains("topBar/HardCurrency: 0", texts);
             Assert.Contains("Level: Level 1", texts);
@@ -47,7 +53,7 @@ namespace Tests
             Do("click FacebookButton", "call TopBar.MutePressed true",
                "call TopBar.UpgradeLicense", "run 1", "call LicenseUpgrade.BuyBLicense true", "run 1", "call ConfirmPurchase.ProcessPayment", "run 1");
             Restart();
-            string texts = Do("run 0.1", "texts topBar");
+            string texts = Do("texts topBar");
             Assert.Contains("SoftCurrency: 5.000", texts);
             Assert.Contains("HardCurrency: 2", texts);
             Assert.Contains("Level: Level 5", texts);
