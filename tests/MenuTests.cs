@@ -40,10 +40,19 @@ namespace Tests
             Do("call MenuManager.ToggleCareer false", "run 1.5");
             Assert.Equal(-300f, Host.Find("CareerPopup").transform.localPosition.y);
             Assert.Contains("OpenURL: market://search?q=pub:ExampleStudio", Do("call TopBar.MoreGames"));
-            string rate = Do("call MenuManager.OpenRate", "run 1", "texts RateScreen", "call MenuManager.Rate", "run 1", "texts RateScreen");
-            Assert.Contains("Rate prompt shown", rate);
-            Assert.Contains("OpenURL: market://details?id=com.welbevel.trucksimulator", rate);
-            Assert.Single(System.Text.RegularExpressions.Regex.Matches(rate, "Rate us!"));
+        }
+
+        [Fact]
+        public void RatingIsAskedAfterAPurchaseUntilRated()
+        {
+            StartWith(("SoftCurrency", 200000), ("PlayerLevel", 14));
+            Do("call TopBar.UpgradeLicense", "run 1", "call LicenseUpgrade.BuyBLicense true", "run 1", "call ConfirmPurchase.ProcessPayment", "run 1");
+            Assert.Contains("Rate us!", Do("call MenuManager.SetMenu", "run 1", "texts RateScreen"));
+            string rated = Do("call MenuManager.Rate", "run 1", "texts RateScreen");
+            Assert.Contains("OpenURL: market://details?id=com.welbevel.trucksimulator", rated);
+            Assert.DoesNotContain("Rate us!", rated);
+            Assert.Contains("ClassC License", Do("call LicenseUpgrade.BuyCLicense true", "run 1", "call ConfirmPurchase.ProcessPayment", "run 1", "texts topBar"));
+            Assert.DoesNotContain("Rate prompt shown", Do("call MenuManager.SetMenu", "run 1"));
         }
 
         [Fact]
