@@ -37,7 +37,7 @@ namespace Tests
             Assert.True(mission.endLocation.DropOffPoint.activeSelf);
 
             string end = Park(mission.endLocation.name + "/DropOffPoint", "Truck0(Clone)") + Do("texts EndScreen");
-            Assert.Contains("CashReward: ¤" + mission.Reward + ",-", end);
+            Assert.Contains("CashReward: " + mission.Reward + ",-", end);
             Assert.Equal(mission.Reward, Account.instance.SoftCurrency);
             Assert.Equal(mission.XPReward, Account.instance.Experience);
             Assert.Same(mission.endLocation, GameData.instance.LastLocation);

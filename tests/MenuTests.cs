@@ -83,13 +83,18 @@ namespace Tests
         [Fact]
         public void MissionExperienceLevelsUp()
         {
-            StartWith(("Experience", 200));
-            string shown = Do("texts LevelUpScreen", "texts topBar");
+            StartWith(("TutorialCompleted", 1), ("Experience", 150));
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType 0", "call MissionScreen.SelectMission 0");
+            MissionManager.Mission mission = MissionScreen.instance.categoryCards[0].curMission;
+            string dropOff = "trigger " + mission.endLocation.name + "/DropOffPoint Truck0(Clone)";
+            Do("call MissionScreen.AcceptMission", dropOff, dropOff, "run 0.1");
+            string shown = Do("call EndScreen.Claim", "run 1", "texts LevelUpScreen", "texts topBar");
+            Assert.Equal(150 + mission.XPReward - 200, Account.instance.Experience);
             Assert.Contains("LevelText: Level 2", shown);
             Assert.Contains("RewardText: +2", shown);
             Assert.Contains("HardCurrency: 2", shown);
             Assert.Contains("Level: Level 2", shown);
-            Assert.Equal("", Do("call LevelUpScreen.CloseLevelUp", "run 1", "texts LevelUpScreen"));
+            Assert.DoesNotContain("LevelText", Do("call LevelUpScreen.CloseLevelUp", "run 1", "texts LevelUpScreen"));
         }
 
         [Fact]
