@@ -40,6 +40,7 @@ namespace Tests
             Do("call MenuManager.ToggleCareer false", "run 1.5");
             Assert.Equal(-300f, Host.Find("CareerPopup").transform.localPosition.y);
             Assert.Contains("OpenURL: market://search?q=pub:ExampleStudio", Do("call TopBar.MoreGames"));
+            Assert.Contains("Scene loaded: CityScene", Do("call MenuManager.PlayFreeRide"));
         }
 
         [Fact]
