@@ -53,7 +53,7 @@ namespace UnityEngine.Host
             foreach (GameObject g in objects) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
             objects.Clear(); coroutines.Clear(); pendingDestroy.Clear(); timedDestroy.Clear(); invokes.Clear();
             scenes.Clear(); LateTick = null; PhysicsStep = null; loading = suspend = 0; pendingScene = null; ActiveScene = ""; BuildingAsset = false;
-            Time.Reset(); Input.Reset();
+            Time.Reset(); Input.Reset(); Random.InitState(0);
         }
 
         internal static void Register(GameObject g) { objects.Add(g); }
