@@ -45,6 +45,11 @@ namespace Tests
 
             Do("call EndScreen.Claim", "run 1");
             Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+            Restart();   // the next run's career starts where the last one ended
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic");
+            Assert.Equal(mission.endLocation.name, GameData.instance.GeneratedMissions[0].startLocation.name);
         }
 
         [Fact]

@@ -37,7 +37,7 @@ public class Account : MonoBehaviour
     void Start()
     {
         GameData.instance.BaseLocation = LocationManager.instance.Locations[0];
-        GameData.instance.LastLocation = LocationManager.instance.Locations[0];
+        GameData.instance.LastLocation = LocationManager.instance.Locations[LastLocation];
     }
 
     public void GainSoftCurrency(int amount)
