@@ -190,7 +190,7 @@ public class MissionScreen : MonoBehaviour
         }
         else if(index == 2)
         {
-
+            enableCategoryScreen = DailyMissionSelection;
         }
 
         if (curCategoryScreen)
