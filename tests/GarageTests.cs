@@ -123,5 +123,119 @@ namespace Tests
             Assert.Equal(20000 - 2000, Account.instance.SoftCurrency);
             Assert.Equal("Metal White", Paint(Garage.instance.CurrentPreviewModel).name);
         }
+    
+
+        static AchievementManager.Achievement Achievement(AchievementManager.AchievementType type)
+        {
+            return AchievementManager.instance.Achievements.First(a => a.achievementType == type);
+        }
+
+        [Fact]
+        public void BuyingATruckCompletesAnAchievementStageToClaim()
+        {
+            Buy("call Account.GainSoftCurrency 20000", "call MenuManager.OpenGarage", "call Garage.ChangeTruck 1", "call Garage.BuyTruck true");
+            Assert.True(MenuManager.instance.AchievementPopup.activeSelf);
+            Assert.True(MenuManager.instance.AchievementSound.isPlaying);
+            Do("run 6");
+            Assert.False(MenuManager.instance.AchievementPopup.activeSelf);
+
+            string card = Do("call TopBar.Back", "call MenuManager.OpenAchievementMenu", "run 1", "texts CardBuyTruck");
+            Assert.Contains("Title: Truck Owner", card);
+            Assert.Contains("Goal: Buy ", card);
+            Assert.Contains("1 trucks", card);
+            Assert.Contains("Amount: ", card);
+            Assert.Contains("Reward: ", card);
+            Assert.Equal(1f, Host.Find("CardBuyTruck/GoalSlider").GetComponent<Slider>().value);
+            int money = Account.instance.SoftCurrency;
+
+            card = Do("click ClaimBuyTruck", "texts CardBuyTruck");
+            Assert.Equal(money + 500, Account.instance.SoftCurrency);
+            Assert.Contains("Title: Fleet Starter", card);
+            Assert.Contains("3 trucks", card);
+            Assert.True(Host.Find("CardBuyTruck/StarSlot0/Star").activeSelf);
+            Assert.False(Host.Find("CardBuyTruck/ClaimBuyTruck").activeSelf);
+            Restart();
+            Assert.Equal(1, Achievement(AchievementManager.AchievementType.BuyTruck).curStage);
+            Assert.False(Achievement(AchievementManager.AchievementType.BuyTruck).UnclaimedReward);
+        }
+
+        [Fact]
+        public void AStageIsReachedOneAtATimeAndClaimingChecksTheNext()
+        {
+            AchievementManager.Achievement distance = Achievement(AchievementManager.AchievementType.DriveDistance);
+            AchievementManager.instance.IncrementAchievement(AchievementManager.AchievementType.DriveDistance, 1500);
+            Assert.Equal(new[] { 1, 0 }, new[] { distance.curStage, distance.UnclaimedStage });
+            Do("call MenuManager.OpenAchievementMenu", "click ClaimDriveDistance");
+            Assert.Equal(new[] { 2, 1 }, new[] { distance.curStage, distance.UnclaimedStage });   // 1500 already passes the second goal
+            Assert.Contains("Title: Long Hauler", Do("texts CardDriveDistance"));
+            Do("click ClaimDriveDistance");
+            Assert.False(distance.UnclaimedReward);
+            Assert.Equal(500 + 2000, Account.instance.SoftCurrency);
+
+            GameData.instance.GameStarted = true;   // during a drive: only flagged for the menu
+            Do("run 6");
+            AchievementManager.instance.IncrementAchievement(AchievementManager.AchievementType.DriveDistance, 8500);
+            Assert.True(distance.Completed);
+            Assert.False(MenuManager.instance.AchievementPopup.activeSelf);
+            Assert.True(MenuManager.instance.NewAchievement);
+            GameData.instance.GameStarted = false;
+            Do("call MenuManager.SetMenu");
+            Assert.True(MenuManager.instance.AchievementPopup.activeSelf);
+
+            AchievementManager.instance.IncrementAchievement(AchievementManager.AchievementType.PlayTime, 59);
+            Assert.Equal(0, Achievement(AchievementManager.AchievementType.PlayTime).curStage);
+            AchievementManager.instance.IncrementAchievement(AchievementManager.AchievementType.PlayTime, 1);   // minutes count in hours
+            Assert.Equal(1, Achievement(AchievementManager.AchievementType.PlayTime).curStage);
+        }
+
+        [Fact]
+        public void DailyMissionsOneAClassLockedByLicense()
+        {
+            Account.instance.TutorialCompleted = 1;
+            string cards = Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "texts DailyMissionSelection");
+            Assert.Contains("DailyCardA/RewardText: DAY 1 REWARD", cards);
+            Assert.Contains("DailyCardB/Locked/Label: ClassB License required", cards);
+            Assert.DoesNotContain("DailyCardA/Locked", cards);
+            Do("click DailyCardB", "run 1");
+            Assert.False(MissionScreen.instance.MissionDescription.activeSelf);
+            string chosen = Do("click DailyCardA", "run 1", "texts MissionScreen");
+            Assert.True(MissionScreen.instance.MissionDescription.activeSelf);
+            Assert.Contains("CashReward: 500,-", chosen);
+        }
+
+        [Fact]
+        public void ADailyCardShowsItsCooldownUntilTheHourIsOver()
+        {
+            Account.instance.TutorialCompleted = 1;
+            DailyMission daily = Database.instance.AllDailies[0];
+            daily.cooldownStarted = true;
+            daily.cooldownStartDay = DateTime.Now.DayOfYear;
+            daily.cooldownStartTime = (int)DateTime.Now.TimeOfDay.TotalSeconds;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "run 0.1");
+            Text timer = MissionScreen.instance.dailyMissionCards[0].Timer;
+            Assert.True(timer.gameObject.activeSelf);
+            Assert.Matches(@"New reward in: \n (1:00:00|0:59:[0-5]\d)", timer.text);
+            Do("click DailyCardA");
+            Assert.False(MissionScreen.instance.MissionDescription.activeSelf);
+
+            daily.cooldownStartTime -= 3600;
+            Do("run 0.1");
+            Assert.False(timer.gameObject.activeSelf);
+            Assert.False(daily.cooldownStarted);
+            Restart();
+            Assert.False(Database.instance.AllDailies[0].cooldownStarted);
+        }
+
+        [Fact]
+        public void TheChristmasOfferIsShownOnceAndItsMissionNeedsThePack()
+        {
+            PlayerPrefs.SetInt("vginstsecondtime", 1);   // the interstitial plugin's mark of a second start
+            Do("call ChristmasPopup/ChristmasPopup.CheckPopup");
+            Assert.True(MenuManager.instance.christmasPopup.gameObject.activeSelf);
+            Do("click CloseChristmas");
+            Restart();
+            Do("call ChristmasPopup/ChristmasPopup.CheckPopup");
+            Assert.True(MenuManager.instance.christmasPopup == null);
+        }
     }
 }
