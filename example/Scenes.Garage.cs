@@ -104,6 +104,8 @@ namespace Example
             custom.Soft = PriceButton(custom.transform, "BuyItemSoft", () => custom.UpgradeSelected(true));
             custom.Hard = PriceButton(custom.transform, "BuyItemHard", () => custom.UpgradeSelected(false));
             db.HornImage = new Sprite { name = "Horn" };
+
+            DailyContent(root, mm);   // before the shop's content, which hands the Christmas card and popup their pack
         }
 
         static partial void AchievementContent(Transform root)
@@ -154,8 +156,6 @@ namespace Example
             Wire.Add<Text>(mm.AchievementPopup.transform, "Message").text = "Achievement completed!";
             Wire.Add<Button>(mm.AchievementPopup.transform, "ViewAchievements").onClick.AddListener(mm.OpenAchievementMenu);
             if (mm.AchievementSound == null) mm.AchievementSound = Wire.Add<AudioSource>(menu, "AchievementSound");
-
-            DailyContent(root, mm);
         }
 
         static void Achievement(AchievementManager manager, AchievementManager.AchievementType type, string description, int[] goals, params string[] titles)

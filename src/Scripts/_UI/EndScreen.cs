@@ -74,6 +74,7 @@ public class EndScreen : MonoBehaviour {
                 GameData.instance.curMission.curDaily.cooldownStarted = true;
                 GameData.instance.curMission.curDaily.CurrentDay = Mathf.Clamp(GameData.instance.curMission.curDaily.CurrentDay + 1, 0, 5);
                 Database.instance.SaveDailies();
+                MissionManager.instance.GenerateDailies();
             } else if (GameData.instance.curMission.isChristmas) {
                 MissionManager.instance.christmasMission.PlayedMission();
             }
