@@ -49,6 +49,7 @@ namespace Tests
         {
             Do("run 0.1", "call MenuManager.OpenGarage", "call Garage.ChangeTruck 5");
             Assert.False(Garage.instance.BuyButton.activeSelf);
+            Assert.False(Garage.instance.EquipButton.activeSelf);
             bool packInScene = UnityEngine.Object.FindObjectsOfType<UnibillPack>().Any(p => p.ID == Scenes.TruckPack);
             Assert.Equal(packInScene, Garage.instance.IAPPack.gameObject.activeSelf);
             Assert.Equal(!packInScene, Garage.instance.IAPbutton.activeSelf);

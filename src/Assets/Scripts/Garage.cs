@@ -308,6 +308,7 @@ public class Garage : MonoBehaviour
 			if(selectedTruck.myStats.BoughtByIAP != string.Empty)
 			{
 				BuyButton.SetActive(false);
+				EquipButton.SetActive(false);
 				LicenseRequired.SetActive(false);
 
 				UnibillPack aPack = null;
