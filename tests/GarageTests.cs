@@ -238,5 +238,26 @@ namespace Tests
             Do("call ChristmasPopup/ChristmasPopup.CheckPopup");
             Assert.True(MenuManager.instance.christmasPopup == null);
         }
+
+        [Fact]
+        public void ACompletedDailyPaysTheDaysRewardAndStartsTheCooldown()
+        {
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "click DailyCardA", "run 1", "call MissionScreen.AcceptMission");
+            Assert.True(GameData.instance.curMission.isDaily);
+            Do("call MissionManager.CompleteMission");
+            DailyMission daily = Database.instance.AllDailies[0];
+            Assert.Equal(500, Account.instance.SoftCurrency);
+            Assert.Equal(1, daily.CurrentDay);
+            Assert.True(daily.cooldownStarted);
+            Assert.Equal(1, Achievement(AchievementManager.AchievementType.DailyMission).curAmount);
+
+            string cards = Do("call EndScreen.Claim", "run 1", "call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "run 0.1", "texts DailyCardA");
+            Assert.Contains("RewardText: DAY 2 REWARD", cards);
+            Assert.Contains("New reward in: ", cards);
+            daily.cooldownStartTime -= 3600;
+            Do("run 0.1", "click DailyCardA", "run 1", "call MissionScreen.AcceptMission", "call MissionManager.CompleteMission");
+            Assert.Equal(500 + 750, Account.instance.SoftCurrency);
+        }
     }
 }
