@@ -39,6 +39,8 @@ namespace WelbeVel.SimpleMissions
             Tekst = GetComponentsInChildren<Text>();
             Images = GetComponentsInChildren<Image>();
             MissionOnCard();
+            string saved = PlayerPrefs.GetString(MissionName + "_ROADRULES_SCORE");
+            GradeOnCard(saved == string.Empty ? null : RoadRules.RoadRulesManager.Instance.LoadCollectionFromString(saved).GetTotalMissionScore().Grade.Value.ToString(), saved == string.Empty);
             MissionSelect missionselect = GetComponent<MissionSelect>();
             if (missionselect != null)
             {

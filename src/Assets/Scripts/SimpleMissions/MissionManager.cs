@@ -82,6 +82,7 @@ namespace WelbeVel.SimpleMissions
                 
             }
             currentMission.GetEndPoint.OnTrigger -= onTrigger;
+            FindObjectOfType<GameOverScreen>().Show();
         }
 
         void missionData(string name, bool completed, MissionSaveData MissionData)

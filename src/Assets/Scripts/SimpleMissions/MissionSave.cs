@@ -19,7 +19,8 @@ namespace WelbeVel.SimpleMissions
             missionData.LevelName = name;
             if (completed)
             {
-                SaveUnlocked(missionData.LevelName, missionData);
+                SaveUnlocked(missionData.LevelName, new MissionSaveData { LevelName = name });
+                missionData.Unlocked = true;
             }
             Database.Save(missionData);
             

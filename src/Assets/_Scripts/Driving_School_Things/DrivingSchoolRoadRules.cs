@@ -152,6 +152,7 @@ public class DrivingSchoolRoadRules : RoadRuleMediator {
 		float curThrottle = GameData.instance.GetThrottle ();
 
 		if(curThrottle > THROTTLE_THRESHOLD) {
+			curHour = GameData.instance.Hour;
 			checkingSeatBelt = true;
 			checkingDayTime = true;
 			checkingThrottle = false;

@@ -8,7 +8,7 @@ namespace WelbeVel.Notifications {
 
         public Text NotificationText;
 
-        private bool isEnabled = true;
+        private bool isEnabled;
         private bool antiSpam;
         private float antiSpamInterval;
         private string lastText;
