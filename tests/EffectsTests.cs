@@ -70,6 +70,7 @@ namespace Tests
             Do("load CityScene", "run 0.1");
             var orbit = Get<IngameOrbit>("IngameOrbit");
             CarCameras cam = GameManager.instance.mainCamera;
+            cam.MayOrbit = false;                                 // a plain load starts the current bus line with camera 0
             orbit.OnDrag(new PointerEventData { delta = new Vector2(-10, 0) });
             Assert.Equal(0, cam.yawAngle);                        // not while the camera may not orbit
             cam.MayOrbit = true;
@@ -159,6 +160,8 @@ namespace Tests
         {
             Do("load CityScene", "run 0.1");
             GameObject board = Host.Find("Billboard");
+            GameData.instance.GameStarted = false;                // a plain load starts the current bus line: no drive, a still camera
+            GameManager.instance.mainCamera.target = null;
             GameManager.instance.mainCamera.transform.eulerAngles = new Vector3(10, 90, 0);
             UnityEngine.Host.Engine.SendMessage(board, "OnBecameVisible");
             Do("run 0.1");
