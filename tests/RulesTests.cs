@@ -54,6 +54,11 @@ namespace Tests
             Assert.Contains("XP: 063 XP", end);
             Assert.Contains("Money: 000630", end);
             Assert.Contains("roadruleseatbelt", PlayerPrefs.GetString(ScoreKey));
+            Assert.Equal(630, Account.instance.SoftCurrency);
+            Do("click VideoReward", "click VideoReward");                // the first press fetches the video, the second shows it
+            Assert.Equal(680, Account.instance.SoftCurrency);
+            Do("click Claim");
+            Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
 
         // J21
@@ -65,6 +70,8 @@ namespace Tests
 
             string drive = StartDrive();
             Assert.Contains("Name: Shopping in Amsterdam", drive);
+            Assert.Equal(Vector3.zero, GameData.instance.curPlayer.transform.position);
+            Assert.Equal("Waypoint1", GameData.instance.MissionManager.CurrentMission.GPSTarget.name);
             string end = FinishDrive();
             Assert.Contains("index : 1", end);
             Assert.Contains("index : 2", end);
