@@ -37,7 +37,7 @@ namespace Tests
             Assert.True(mission.endLocation.DropOffPoint.activeSelf);
 
             string end = Park(mission.endLocation.name + "/DropOffPoint", "Truck0(Clone)") + Do("texts EndScreen");
-            Assert.Contains("CashReward: ¤" + mission.Reward + ",-", end);
+            Assert.Contains("CashReward: " + mission.Reward + ",-", end);
             Assert.Equal(mission.Reward, Account.instance.SoftCurrency);
             Assert.Equal(mission.XPReward, Account.instance.Experience);
             Assert.Same(mission.endLocation, GameData.instance.LastLocation);
@@ -45,6 +45,11 @@ namespace Tests
 
             Do("call EndScreen.Claim", "run 1");
             Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+            Restart();   // the next run's career starts where the last one ended
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic");
+            Assert.Equal(mission.endLocation.name, GameData.instance.GeneratedMissions[0].startLocation.name);
         }
 
         [Fact]
