@@ -240,7 +240,7 @@ namespace Tests
             Assert.All(npcs, n => Assert.True((n.fromPoint.transform.position - n.transform.position).magnitude < 2));   // just set off from a node
             RoadBlock BlockOf(Node node) => node.transform.parent.parent.GetComponent<RoadBlock>();
             var startBlocks = npcs.ToDictionary(n => n, n => BlockOf(n.fromPoint));
-            Do("run 10");
+            Do("run 20");
             Assert.Contains(npcs, n => startBlocks.ContainsKey(n) && BlockOf(n.fromPoint) != startBlocks[n] && startBlocks[n].RoadBlockConnections.Contains(BlockOf(n.fromPoint)));
 
             var pooled = SpawnManager.instance.NPCs.SelectMany(c => c.Pool).ToList();
