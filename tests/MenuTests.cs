@@ -73,6 +73,19 @@ namespace Tests
         }
 
         [Fact]
+        public void BackClosesOpenScreensInTurnThenAsksToQuit()
+        {
+            Assert.Contains("Analytics screen: 'Main Menu'", Do("call TopBar.UpgradeLicense", "run 1", "click BackBtn", "run 1"));
+            Assert.DoesNotContain("LicenseUpgrade", Do("texts LicenseUpgrade"));
+            Do("call MenuManager.OpenGarage", "run 1", "click BackBtn", "run 1");
+            Assert.Contains("no active Garage", Do("show Garage"));
+            Do("call MenuManager.PlayCareer", "run 1", "click BackBtn", "run 1");
+            Assert.Contains("no active MissionScreen", Do("show MissionScreen"));
+            Assert.Contains("Do you really want to quit?", Do("click BackBtn", "run 1", "texts QuitConfirm"));
+            Assert.Contains("Application.Quit", Do("call MenuManager.Quit"));
+        }
+
+        [Fact]
         public void SocialBonusIsGivenOnce()
         {
             Assert.Contains("OpenURL: https://www.facebook.com/WelbeVel", Do("click FacebookButton"));
@@ -141,6 +154,7 @@ namespace Tests
             string bought = Do("call LicenseUpgrade.BuyBLicense true", "run 1", "call ConfirmPurchase.ProcessPayment", "run 1",
                 "texts topBar", "texts LicenseUpgrade", "show GameData.GeneratedMissions", "show GameData.GeneratedDailyMissions");
             Assert.Contains("action 'Buy B'", bought);
+            Assert.Contains("action 'Completed: GetLicense'", bought);
             Assert.Contains("License: ClassB License", bought);
             Assert.Contains("ClassB owned", bought);
             Assert.Contains("GeneratedMissions = List`1[12]", bought);
