@@ -238,6 +238,7 @@ namespace Tests
             Do("call ChristmasPopup/ChristmasPopup.CheckPopup");
             Assert.True(MenuManager.instance.christmasPopup == null);
         }
+    
 
         [Fact]
         public void ACompletedDailyPaysTheDaysRewardAndStartsTheCooldown()
@@ -258,6 +259,26 @@ namespace Tests
             daily.cooldownStartTime -= 3600;
             Do("run 0.1", "click DailyCardA", "run 1", "call MissionScreen.AcceptMission", "call MissionManager.CompleteMission");
             Assert.Equal(500 + 750, Account.instance.SoftCurrency);
+        }
+
+        [Fact]
+        public void TheChristmasMissionIsPlayedWithTheBoughtPackThenWaitsADay()
+        {
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "click ChristmasMission");
+            Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.True(Host.Find("ChristmasMission/NotPurchased").activeSelf);
+
+            Unibiller.CompletePurchaseForTest(Scenes.SantaTruckPack);
+            Assert.True(Database.instance.AllTrucks[6].myStats.Unlocked);
+            Do("call Garage.CloseGarage", "call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2");
+            Assert.True(Host.Find("ChristmasMission/Purchased").activeSelf);
+            Do("click ChristmasMission");
+            Assert.True(GameData.instance.curMission.isChristmas);
+            Assert.Equal("CityScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Do("call MissionManager.CompleteMission", "call EndScreen.Claim", "run 1", "call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "run 0.1");
+            Assert.True(Host.Find("ChristmasMission/Locked").activeSelf);
+            Assert.Contains("New mission in: ", Do("texts ChristmasMission"));
         }
     }
 }
