@@ -195,7 +195,7 @@ public class MissionScreen : MonoBehaviour
         }
         else if(index == 2)
         {
-
+            enableCategoryScreen = DailyMissionSelection;
         }
 
         if (curCategoryScreen)
