@@ -41,6 +41,11 @@ namespace Tests
             Assert.Contains("NoAds = 1", Do("show Account.NoAds"));
             Do("click Buy_e34_pack_santahelper");
             Unibiller.CompletePurchaseForTest("e34_pack_santahelper");
+            Do("click Buy_e34_pack_goliath");
+            Unibiller.CompletePurchaseForTest("e34_pack_goliath");
+            Assert.True(Database.instance.AllTrucks[5].myStats.Unlocked);
+            Assert.Contains("Garage/TruckName: Goliath", Do("texts Garage"));
+            Assert.Contains("HardCurrency = 150", Gold());
             Assert.Contains("Filled/Name: Santa Claus", Do("call MenuManager.SetEmpire true", "click EmployeesButton", "run 0.5", "texts MyEmployees"));
         }
 
@@ -49,10 +54,17 @@ namespace Tests
         public void ANonConsumableIsNotOfferedTwice()
         {
             OpenShop();
-            Do("click Buy_e34_pack_noads");
-            Unibiller.CompletePurchaseForTest("e34_pack_noads");
-            for (int i = 0; i < 5; i++)
-                Assert.DoesNotContain("CallToActionText: No ads", Do("call MenuManager.SetMenu", "texts SpecialOffer"));
+            foreach (string id in new[] { "e34_pack_noads", "e34_pack_goliath", "e34_pack_santatruck" })
+            {
+                Do("call MenuManager.OpenShop", "run 1", "click Buy_" + id);
+                Unibiller.CompletePurchaseForTest(id);
+            }
+            Assert.Contains("SpecialOffer/CallToActionText: Santa's help", Do("call Garage.CloseGarage", "call MenuManager.SetMenu", "texts SpecialOffer"));
+            Do("click SpecialOffer");
+            Unibiller.CompletePurchaseForTest("e34_pack_santahelper");
+            Assert.True(Example.Host.Find("SpecialOffer").transform.Find("Purchased").gameObject.activeSelf);   // marked until the menu is set again
+            Do("call MenuManager.SetMenu");
+            Assert.False(Example.Host.Find("SpecialOffer").activeSelf);
             Assert.True(Example.Host.Find("Buy_e34_pack_noads").transform.Find("Purchased").gameObject.activeSelf);
             Assert.False(Example.Host.Find("Buy_e34_pack_gold1").transform.Find("Purchased").gameObject.activeSelf);
         }
