@@ -91,6 +91,10 @@ namespace Tests
             Assert.False(mission.Completed);
             Assert.True(EndScreen.instance.Failed.activeSelf);
             Assert.Equal(before - mission.Reward / 100 * 25, Account.instance.SoftCurrency);
+
+            Do("call EndScreen.Retry");   // the same mission again, with one fresh truck and trailer
+            Assert.Single(Object.FindObjectsOfType<Player>());
+            Assert.Equal(GameData.instance.MaxHealth, GameData.instance.Health);
         }
 
         [Fact]

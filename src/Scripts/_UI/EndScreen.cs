@@ -143,6 +143,8 @@ public class EndScreen : MonoBehaviour {
 
     public void Retry() {
         CloseEndScreen();
+        Destroy(GameData.instance.curPlayer.gameObject);
+        Destroy(GameData.instance.curMission.curTrailer);
         GameManager.instance.StartGame();
     }
 
