@@ -77,6 +77,8 @@ namespace Tests
             Assert.Contains("index : 2", end);
             Assert.Contains("Level is Completed Name : Shopping in Amsterdam/ Completed: True", end);
             Assert.Contains("\"Completed\":true", PlayerPrefs.GetString("Shopping in Amsterdam_MissionData"));
+            Do("call GameOverScreen.Retry");   // driven again with one fresh truck
+            Assert.Single(Object.FindObjectsOfType<Player>());
 
             Restart();
             Assert.DoesNotContain("can't be pressed", Do("click BusLine1"));

@@ -86,6 +86,7 @@ public class GameOverScreen : MonoBehaviour
     public void Retry()
     {
         Close();
+        Destroy(GameData.instance.curPlayer.gameObject);
         GameManager.instance.StartGame();
     }
 
