@@ -36,21 +36,6 @@ namespace Example
             panel.OnRelease.AddListener(() => ((Behaviour)turntable).enabled = true);
 
             var gm = root.GetComponentInChildren<GameManager>();
-            if (!gm.mainCamera) gm.mainCamera = Add<CarCameras>(gm.transform, "mainCamera");
-            if (gm.CarCameras.Count == 0)   // the smallest stand-in for the city's 5 car cameras until that content is merged
-            {
-                Camera view = gm.mainCamera.GetComponent<Camera>();
-                if (!view) view = gm.mainCamera.gameObject.AddComponent<Camera>();
-                float[,] set = { { 10, 4, 0, 10, 1 }, { 18, 7, 0, 15, 1 }, { 0.5f, 2.2f, 0, 0, 0 }, { 25, 20, 0, 60, 0 }, { 12, 5, 90, 10, 1 } };
-                for (int i = 0; i < 5; i++)
-                {
-                    var cam = Add<CarCameras>(gm.transform, "CarCamera" + i);
-                    cam.mycamera = view;
-                    cam.distance = set[i, 0]; cam.height = set[i, 1]; cam.yawAngle = set[i, 2]; cam.pitchAngle = set[i, 3]; cam.MayOrbit = set[i, 4] > 0;
-                    cam.rotationDamping = 3; cam.heightDamping = 2; cam.OrbitAngle = 180; cam.PauseFollowTime = 2;
-                    gm.CarCameras.Add(cam);
-                }
-            }
             var drag = Add<IngameOrbit>(root, "IngameOrbit");
             drag.target = gm.mainCamera;
             drag.power = 0.5f; drag.timeTillReset = 2;
