@@ -14,10 +14,9 @@ namespace Example
             Transform menu = root.Find("MenuManager");
             var mm = menu.GetComponent<MenuManager>();
             var db = root.Find("Database").GetComponent<Database>();
-            foreach (Player truck in db.AllTrucks) TruckParts(truck.gameObject);
 
             // The 3D display: a spot per truck and the camera that moves between them.
-            if (mm.MenuTrucks == null) mm.MenuTrucks = Wire.Child(menu, "MenuTrucks");
+            mm.MenuTrucks = Wire.Child(menu, "MenuTrucks");
             var garage = Wire.Add<Garage>(menu, "Garage");
             mm.garage = garage;
             garage.TruckCamera = Wire.Child(mm.MenuTrucks.transform, "TruckCamera").transform;
@@ -151,11 +150,11 @@ namespace Example
             }
 
             // The popup when a stage is reached, with its sound.
-            if (mm.AchievementPopup == null) mm.AchievementPopup = Wire.Child(menu, "AchievementPopup");
+            mm.AchievementPopup = Wire.Child(menu, "AchievementPopup");
             mm.AchievementPopup.AddComponent<CanvasGroup>();
             Wire.Add<Text>(mm.AchievementPopup.transform, "Message").text = "Achievement completed!";
             Wire.Add<Button>(mm.AchievementPopup.transform, "ViewAchievements").onClick.AddListener(mm.OpenAchievementMenu);
-            if (mm.AchievementSound == null) mm.AchievementSound = Wire.Add<AudioSource>(menu, "AchievementSound");
+            mm.AchievementSound = Wire.Add<AudioSource>(menu, "AchievementSound");
         }
 
         static void Achievement(AchievementManager manager, AchievementManager.AchievementType type, string description, int[] goals, params string[] titles)
@@ -206,22 +205,6 @@ namespace Example
             Wire.Add<Button>(popup.transform, "ClaimChristmas").onClick.AddListener(popup.Claim);
             Wire.Add<Button>(popup.transform, "CloseChristmas").onClick.AddListener(popup.Close);
             mm.christmasPopup = popup;
-        }
-
-        /// <summary>What the garage preview, customization and a drive need on a truck prefab: sound parts, a painted body,
-        /// three decal faces (positions), the license plate, and the set-up that dresses a spawned copy.</summary>
-        static void TruckParts(GameObject truck)
-        {
-            if (truck.GetComponent<AudioSource>() == null) truck.AddComponent<AudioSource>();
-            if (truck.GetComponent<AudioListener>() == null) truck.AddComponent<AudioListener>();
-            if (truck.GetComponent<TruckControls.SoundController>() == null) truck.AddComponent<TruckControls.SoundController>();
-            truck.AddComponent<MaterialModifier>().RenderObjects = new Renderer[] { Wire.Add<MeshRenderer>(truck.transform, "Body") };
-            var decals = truck.AddComponent<DecalModifier>();
-            decals.DecalFaces = new SpriteRenderer[3];
-            string[] faces = { "DecalSide", "DecalFront", "DecalBack" };
-            for (int i = 0; i < 3; i++) decals.DecalFaces[i] = Wire.Add<SpriteRenderer>(truck.transform, faces[i]);
-            truck.AddComponent<LicenseModifier>().Plates = new[] { Wire.Add<TextMesh>(truck.transform, "Plate") };
-            truck.AddComponent<CustomizationSetup>();
         }
 
         /// <summary>A buy button with its price label; returns the label.</summary>

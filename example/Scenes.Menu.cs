@@ -92,8 +92,26 @@ namespace Example
             s.MaxPowerStart = 300 + 100 * i; s.MaxPowerEnd = 600 + 100 * i;
             s.EngineInertiaStart = 0.3f; s.EngineInertiaEnd = 0.1f;
             s.TiresStart = 1f; s.TiresEnd = 2f;
+            g.tag = "Player";   // as the road rules' triggers know it
+            g.layer = 10;       // as the bus line's points know it
             Wire.All(g);
+            TruckParts(g);
             return player;
+        }
+
+        /// <summary>What the garage preview, customization and a drive need on a truck prefab: sound parts, a painted body,
+        /// three decal faces (positions), the license plate, and the set-up that dresses a spawned copy.</summary>
+        static void TruckParts(GameObject truck)
+        {
+            truck.AddComponent<AudioListener>();
+            truck.AddComponent<TruckControls.SoundController>();
+            truck.AddComponent<MaterialModifier>().RenderObjects = new Renderer[] { Wire.Add<MeshRenderer>(truck.transform, "Body") };
+            var decals = truck.AddComponent<DecalModifier>();
+            decals.DecalFaces = new SpriteRenderer[3];
+            string[] faces = { "DecalSide", "DecalFront", "DecalBack" };
+            for (int i = 0; i < 3; i++) decals.DecalFaces[i] = Wire.Add<SpriteRenderer>(truck.transform, faces[i]);
+            truck.AddComponent<LicenseModifier>().Plates = new[] { Wire.Add<TextMesh>(truck.transform, "Plate") };
+            truck.AddComponent<CustomizationSetup>();
         }
 
         /// <summary>Trailer i: three of each cargo class (A 0–2, B 3–5, C 6–8); the truck parks at its ParkingSpotLocation to hook it.</summary>

@@ -59,10 +59,8 @@ namespace Example
             Wire.Add<Button>(freeGold.Canvas.transform, "WatchFreeGold").onClick.AddListener(freeGold.ShowVideo);
             Wire.Add<Button>(freeGold.Canvas.transform, "CloseFreeGold").onClick.AddListener(freeGold.Close);
 
-            // Screens of other areas that sell a pack, when their content is already built.
-            Garage garage = root.GetComponentInChildren<Garage>(true);
-            if (garage != null && garage.IAPPack == null) garage.IAPPack = MenuItem(garage.transform, "IAPPack", truck);
-            else if (garage != null && garage.IAPPack.myPack == null) garage.IAPPack.myPack = truck;
+            // Screens of other areas that sell a pack (built before this).
+            root.GetComponentInChildren<Garage>(true).IAPPack.myPack = truck;
             foreach (ChristmasMission m in root.GetComponentsInChildren<ChristmasMission>(true)) m.myPack = santaTruck;
             foreach (ChristmasPopup p in root.GetComponentsInChildren<ChristmasPopup>(true)) p.TruckPack = santaTruck;
         }
