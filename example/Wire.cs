@@ -74,6 +74,8 @@ namespace Example
                     if (Serialized(f) && f.GetValue(c) == null && !f.FieldType.IsAbstract
                         && (f.FieldType.Namespace == "UnityEngine.Events" || f.FieldType.BaseType?.Namespace == "UnityEngine.Events"))
                         f.SetValue(c, Activator.CreateInstance(f.FieldType));   // the serializer never leaves an event field null
+                    if (Serialized(f) && f.GetValue(c) == null && (f.FieldType.IsArray || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)))
+                        f.SetValue(c, f.FieldType.IsArray ? Array.CreateInstance(f.FieldType.GetElementType(), 0) : Activator.CreateInstance(f.FieldType));   // nor an array or List
                     if (!Serialized(f) || !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType) || placed.Contains(f.FieldType)) continue;
                     var value = f.GetValue(c) as UnityEngine.Object;
                     if (value) continue;

@@ -17,7 +17,7 @@ namespace Tests
         [Fact]
         public void J25_PinchZoomsTheMapAndItsButtonRescales()
         {
-            Do("load CityScene", "run 0.1");
+            Do("call MenuManager.PlayFreeRide", "run 0.1");
             Touch(400, 360, -10, 0); Touch(880, 360, 10, 0);   // two fingers spreading: zoom in
             Do("run 0.1");
             Input.touches.Clear();
@@ -31,7 +31,7 @@ namespace Tests
         [Fact]
         public void OrbitPitchStaysBetween20And88AndIgnoresTheBands()
         {
-            Do("load CityScene", "run 0.1");
+            Do("call MenuManager.PlayFreeRide", "run 0.1");
             Transform orbit = Host.Find("OrbitCamera").transform;
             Touch(640, 100, 0, 10);                              // bottom band: not registered
             Do("run 0.2");
@@ -47,7 +47,7 @@ namespace Tests
         [Fact]
         public void TouchPanelTurnsWithFadingForceAndStopsTheTurntableWhileTouched()
         {
-            Do("load CityScene", "run 0.1");
+            Do("call MenuManager.PlayFreeRide", "run 0.1");
             var panel = Get<CameraTouchPanel>("TouchPanel");
             Transform turntable = Host.Find("Turntable").transform;
             panel.OnPointerDown(new PointerEventData());
@@ -67,7 +67,7 @@ namespace Tests
         [Fact]
         public void IngameOrbitWrapsYawAndEasesBackToZeroAfterItsDelay()
         {
-            Do("load CityScene", "run 0.1");
+            Do("call MenuManager.PlayFreeRide", "run 0.1");
             var orbit = Get<IngameOrbit>("IngameOrbit");
             CarCameras cam = GameManager.instance.mainCamera;
             cam.MayOrbit = false;                                 // a plain load starts the current bus line with camera 0
@@ -88,7 +88,7 @@ namespace Tests
         [Fact]
         public void SetCameraCopiesTheChosenCarCameraToTheMainCamera()
         {
-            Do("load CityScene", "run 0.1");
+            Do("call MenuManager.PlayFreeRide", "run 0.1");
             GameData.instance.curPlayer = new GameObject("Truck").AddComponent<Player>();
             Do("call InterfaceManager.SwitchCamera 3");
             CarCameras main = GameManager.instance.mainCamera, chosen = GameManager.instance.CarCameras[3];
@@ -102,7 +102,7 @@ namespace Tests
         [Fact]
         public void J26_EffectsRunInTheCity()
         {
-            Do("load CityScene", "run 1.28", "call ColorModifier.SetColor 16744448", "trigger Lamppost Billboard");
+            Do("call MenuManager.PlayFreeRide", "run 1.28", "call ColorModifier.SetColor 16744448", "trigger Lamppost Billboard");
             Assert.Equal(new Color(1, 128 / 255f, 0), Get<MeshRenderer>("Cab").material.GetColor("_Color"));
             Assert.Equal(117, Host.Find("Blades").transform.eulerAngles.z, 1);
             Assert.False(Get<Rigidbody>("Lamppost").isKinematic);
@@ -118,7 +118,7 @@ namespace Tests
         [Fact]
         public void ColorModifierSetsColourAndHalfBrightAmbient()
         {
-            Do("load CityScene", "run 0.1", "call ColorModifier.SetColor 16711680");
+            Do("call MenuManager.PlayFreeRide", "run 0.1", "call ColorModifier.SetColor 16711680");
             Material body = Get<MeshRenderer>("Body").material;
             Assert.Equal(new Color(1, 0, 0), body.GetColor("_Color"));
             Assert.Equal(new Color(0.5f, 0, 0, 1), body.GetColor("_AmbientColor"));
@@ -129,7 +129,7 @@ namespace Tests
         [Fact]
         public void DestructibleIgnoresItsOwnPartKeepsItsLightOffAndResetsWhenEnabled()
         {
-            Do("load CityScene", "run 0.1", "trigger Lamppost Post");
+            Do("call MenuManager.PlayFreeRide", "run 0.1", "trigger Lamppost Post");
             var lamp = Get<Destructible>("Lamppost");
             Assert.True(lamp.rigidBody.isKinematic);
             Do("trigger Lamppost Billboard");
@@ -145,7 +145,7 @@ namespace Tests
         [Fact]
         public void LoadingAnimationFillsBackAndForthUntilDisabled()
         {
-            Do("load CityScene", "run 0.48");   // the load's first frame makes 0.5 s
+            Do("call MenuManager.PlayFreeRide", "run 0.48");   // the load's first frame makes 0.5 s
             Image icon = Get<Image>("LoadingIcon");
             Assert.Equal(0.75f, icon.fillAmount, 2);             // DOTween's default ease, OutQuad
             Do("run 0.8");
@@ -158,9 +158,9 @@ namespace Tests
         [Fact]
         public void BillBoardFacesTheCameraOnlyWhileVisibleInADrive()
         {
-            Do("load CityScene", "run 0.1");
+            Do("call MenuManager.PlayFreeRide", "run 0.1");
             GameObject board = Host.Find("Billboard");
-            GameData.instance.GameStarted = false;                // a plain load starts the current bus line: no drive, a still camera
+            GameData.instance.GameStarted = false;                // as before a drive starts: no drive, a still camera
             GameManager.instance.mainCamera.target = null;
             GameManager.instance.mainCamera.transform.eulerAngles = new Vector3(10, 90, 0);
             UnityEngine.Host.Engine.SendMessage(board, "OnBecameVisible");
@@ -201,7 +201,7 @@ namespace Tests
         [Fact]
         public void SideWindowOpensClosesAndSnapsAfterADrag()
         {
-            Do("load CityScene", "run 0.1", "call SideWindow.WindowClick", "run 1", "call SideWindow.WindowClick", "run 1");
+            Do("call MenuManager.PlayFreeRide", "run 0.1", "call SideWindow.WindowClick", "run 1", "call SideWindow.WindowClick", "run 1");
             var side = Get<SideWindow>("SideWindow");
             Assert.False(side.isOpened);
             Assert.Equal(-300, side.myParent.anchoredPosition.x);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -12,9 +13,12 @@ namespace Tests
     public abstract class GameTest : IDisposable
     {
         protected readonly string Prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+        readonly TextWriter console = Console.Out;
+        readonly StringWriter printed = new StringWriter();
 
         protected GameTest()
         {
+            Console.SetOut(printed);
             Environment.SetEnvironmentVariable("PLAYERPREFS", Prefs);
             Host.Quitting = false;
             Host.Start();
@@ -28,6 +32,7 @@ namespace Tests
             Console.SetOut(output);
             try { foreach (string c in commands) Host.Execute(c); }
             finally { Console.SetOut(was); }
+            printed.Write(output);
             return output.ToString();
         }
 
@@ -39,6 +44,12 @@ namespace Tests
             Host.Start();
         }
 
-        public void Dispose() { File.Delete(Prefs); }
+        /// <summary>A test fails whose run printed an exception from a game message, coroutine, Invoke or command.</summary>
+        public void Dispose()
+        {
+            Console.SetOut(console);
+            File.Delete(Prefs);
+            Assert.Empty(Regex.Matches(printed.ToString(), @"Error: \w*Exception: .*\n.*"));
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace Tests
             var output = new StringWriter();
             Console.SetOut(output);
             try { Host.Start(); }
-            finally { Console.SetOut(was); }
+            finally { Console.SetOut(was); was.Write(output); }
             return output.ToString();
         }
 

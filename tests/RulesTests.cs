@@ -200,8 +200,10 @@ namespace Tests
         [Fact]
         public void AnUnsavedMissionIsRefusedWithItsMessage()
         {
-            Assert.Contains("Maybe the mission with name : Nowhere is not saved yet", Do("call MissionSave.Load Nowhere"));
-            Assert.Contains("Maybe the mission with name : Nowhere is not saved yet", Do("call MissionManagerTest.Load Nowhere"));
+            Assert.Contains("Maybe the mission with name : Nowhere is not saved yet",
+                Assert.Throws<System.NullReferenceException>(() => Object.FindObjectOfType<WelbeVel.SimpleMissions.MissionSave>().Load("Nowhere")).Message);
+            Assert.Contains("Maybe the mission with name : Nowhere is not saved yet",
+                Assert.Throws<System.NullReferenceException>(() => Object.FindObjectOfType<MissionManagerTest>().Load("Nowhere")).Message);
             string roundTrip = Do("call MissionManagerTest.Save", "call MissionManagerTest.Load Bus Line 1");
             Assert.Contains("Bus Line 1\n20", roundTrip.Replace("\r", ""));
         }
