@@ -222,10 +222,11 @@ namespace Example
                 t.position = new Vector3(x, 0, z);
                 return t;
             }
-            GameObject Trigger(string name, Transform at)
+            GameObject Trigger(string name, Transform at, int state)
             {
                 GameObject g = Wire.Child(at, name);
                 g.AddComponent<BoxCollider>().isTrigger = true;
+                g.AddComponent<TutorialTrigger>().TutState = state;   // the tutorial state it moves on from
                 return g;
             }
             tutorial.TutorialWorld = area.gameObject;
@@ -235,10 +236,12 @@ namespace Example
             tutorial.LearnParkLocation = Place("LearnParkLocation", 20, 40);
             tutorial.CargoSpawnLocation = Place("CargoSpawnLocation", -40, 20);
             tutorial.CargoDropLocation = Place("CargoDropLocation", 220, 20);
-            tutorial.ParkingTrigger = Trigger("ParkingTrigger", tutorial.LearnParkLocation);
-            tutorial.CargoTrigger = Trigger("CargoTrigger", tutorial.CargoSpawnLocation);
-            tutorial.FuelTrigger = Trigger("FuelTrigger", world.Find("Block11/GasStation1"));
-            tutorial.DropInstructionTrigger = Trigger("DropInstructionTrigger", tutorial.CargoDropLocation);
+            foreach (GameObject g in new[] { tutorial.ParkingTrigger, tutorial.CargoTrigger, tutorial.FuelTrigger, tutorial.DropInstructionTrigger })
+                if (g && g.transform.parent == tutorial.transform) Object.Destroy(g);   // the menu wiring's stand-ins: the triggers are the city's
+            tutorial.ParkingTrigger = Trigger("ParkingTrigger", tutorial.LearnParkLocation, 3);
+            tutorial.CargoTrigger = Trigger("CargoTrigger", tutorial.CargoSpawnLocation, 4);
+            tutorial.FuelTrigger = Trigger("FuelTrigger", world.Find("Block11/GasStation1"), 6);
+            tutorial.DropInstructionTrigger = Trigger("DropInstructionTrigger", tutorial.CargoDropLocation, -1);   // completes it, the trailer hooked
             tutorial.GPSMap = hud.gpsMap.gameObject;
             tutorial.Viewports = hud.transform.Find("Viewports").gameObject;
             tutorial.TimeWindow = hud.transform.Find("TimeWindow").gameObject;

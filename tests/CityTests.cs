@@ -292,7 +292,9 @@ namespace Tests
             Assert.False(truck.GetComponentInChildren<GPSArrow>(true).gameObject.activeSelf);
             Assert.Equal(tutorial.CargoSpawnLocation.position, GameData.instance.curMission.curTrailer.transform.position);
 
-            Do("call TutorialManager.CloseAndNext", "run 1", "call TutorialManager.CloseAndNext", "run 1", "call TutorialManager.CloseAndNext", "run 1");
+            Do("call TutorialManager.CloseAndNext", "run 1", "call TutorialManager.CloseAndNext", "run 1", "trigger DropInstructionTrigger Truck4(Clone)", "run 1");
+            Assert.True(Window(3).activeSelf);   // no trailer yet: the drop-off does nothing
+            Do("trigger ParkingTrigger Truck4(Clone)", "run 1");
             Assert.True(Window(4).activeSelf);
             Do("call TutorialManager.CloseTutorialWindow", "run 1");
             Assert.Equal(Color.green, InterfaceManager.instance.CameraButtons[4].color);
@@ -302,7 +304,9 @@ namespace Tests
             Do("call TutorialManager.CloseTutorialWindow", "run 1");
             Assert.Equal(Color.green, InterfaceManager.instance.CameraButtons[0].color);
 
-            string done = Do("call TutorialManager.TutorialCompleted", "run 1");
+            Do("trigger FuelTrigger Truck4(Clone)", "run 1");
+            Assert.True(Window(7).activeSelf);
+            string done = Do("call TutorialManager.CloseTutorialWindow", "run 1", "trigger DropInstructionTrigger Truck4(Clone)", "run 1");
             Assert.Contains("action 'Finish'", done);
             Assert.Contains("Scene loaded: Menu", done);
             Assert.False(GameData.instance.IsTutorial);
@@ -315,7 +319,7 @@ namespace Tests
         public void QuittingTheTutorialLeavesIt()
         {
             Do("call MenuManager.ToggleCareer true", "run 1", "call TutorialManager.CloseTutorialWindow", "run 1");
-            Do("call TutorialManager.QuitTutorial", "call MenuManager.CloseToMenu", "run 1");
+            Do("call MenuManager.CloseToMenu", "run 1");
             Assert.All(TutorialManager.instance.TutorialWindows, w => Assert.False(w.activeSelf));
             FreeRide();
             Assert.Equal("Truck0(Clone)", GameData.instance.curPlayer.name);

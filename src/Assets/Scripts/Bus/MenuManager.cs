@@ -365,6 +365,7 @@ public class MenuManager : MonoBehaviour
     public void CloseToMenu() {
         if (GameData.instance.IsTutorial) {
             AnalyticsManager.instance.CreateEvent("Tutorial", "Quit");
+            TutorialManager.instance.QuitTutorial();
         }
         else if (GameData.instance.gameState != GameData.GameState.FreeRide) {
             AnalyticsManager.instance.CreateEvent("Mission", "Quit: " +
