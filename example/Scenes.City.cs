@@ -168,6 +168,7 @@ namespace Example
             hud.GasButton.targetGraphic = hud.GasButton.gameObject.AddComponent<Image>();
             hud.BrakeButton = Add<Button>(hud.transform, "BrakeButton");
             hud.BrakeButton.targetGraphic = hud.BrakeButton.gameObject.AddComponent<Image>();
+            Add<Button>(hud.transform, "SeatBeltButton").onClick.AddListener(() => hud.SeatBeltPressed(true));   // fastens the belt
             Transform viewports = Wire.Child(hud.transform, "Viewports").transform;
             foreach (string name in CameraNames) hud.CameraButtons.Add(Add<Image>(viewports, "CameraButton" + name));
             hud.TimeLabel = Add<Text>(Wire.Child(hud.transform, "TimeWindow").transform, "TimeLabel");

@@ -80,7 +80,7 @@ namespace Tests
             Do("call GameOverScreen.Retry");   // driven again with one fresh truck
             Assert.Single(Object.FindObjectsOfType<Player>());
 
-            Restart();
+            Do("call MenuManager.CloseToMenu", "run 1");                // the menu again, in the same session
             Assert.DoesNotContain("can't be pressed", Do("click BusLine1"));
             Assert.True(Host.Find("BusLine0").transform.Find("Grade").gameObject.activeSelf);
         }
@@ -149,9 +149,11 @@ namespace Tests
             Assert.Equal(first, PlayerPrefs.GetString(ScoreKey));
 
             Do("click Claim");
-            StartDrive("call GameData.SetSeatBelt true", "call InterfaceManager.LightPressed true");
+            StartDrive("click SeatBeltButton", "call InterfaceManager.LightPressed true");
             Assert.Contains("We saved it!", FinishDrive());
             Assert.NotEqual(first, PlayerPrefs.GetString(ScoreKey));
+            Do("click Claim");
+            Assert.Contains("Notification: No Seatbelt On", StartDrive());   // each drive starts unbuckled
         }
 
         [Fact]

@@ -218,6 +218,11 @@ public class InterfaceManager : MonoBehaviour
 		GameData.instance.SetBlinkers(false, state);
 	}
 
+	public void SeatBeltPressed(bool state)
+	{
+		GameData.instance.SetSeatBelt(state);
+	}
+
 	public void TrailerChanged()
 	{
 	}

@@ -34,7 +34,7 @@ namespace WelbeVel.SimpleMissions
             }
                                     
         }
-        public void Start()
+        public void OnEnable()
         {
             Tekst = GetComponentsInChildren<Text>();
             Images = GetComponentsInChildren<Image>();

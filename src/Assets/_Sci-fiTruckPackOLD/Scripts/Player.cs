@@ -40,6 +40,7 @@ public class Player : MonoBehaviour {
 		SetBrakeLights(false);
 		GameData.instance.SetLights(false);
 		GameData.instance.SetBlinkers(false, false);
+		GameData.instance.SetSeatBelt(false);
 		GameManager.instance.gpsCamera.target = transform;
 		GameManager.instance.gpsCamera.gameObject.SetActive(true);
 	}

@@ -9,7 +9,7 @@ namespace WelbeVel.SimpleMissions
         
         MissionDatabase MissionDatabase;
 
-        void Awake()
+        void OnEnable()
         {
             MissionDatabase = (MissionDatabase)Resources.Load("MissionDatabase");
             MissionCards = GetComponentsInChildren<MissionCard>();
