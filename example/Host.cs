@@ -41,10 +41,20 @@ namespace Example
                 if (!body.isKinematic) body.transform.position += body.velocity * Time.deltaTime;
         }
 
+        /// <summary>The object of that name or path end; `name#k` is the k-th active one in hierarchy order.</summary>
         public static GameObject Find(string name)
         {
-            var all = Engine.Objects().Where(g => g.name == name || name.Contains('/') && ("/" + Path(g.transform)).EndsWith("/" + name)).ToList();
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int k))
+                return Named(Engine.Objects().Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Transform>()).Select(t => t.gameObject), name.Substring(0, hash))
+                    .Skip(k - 1).FirstOrDefault() ?? throw new ArgumentException("no active object " + name);
+            var all = Named(Engine.Objects(), name).ToList();
             return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no object named " + name);
+        }
+
+        static IEnumerable<GameObject> Named(IEnumerable<GameObject> objects, string name)
+        {
+            return objects.Where(g => g.name == name || name.Contains('/') && ("/" + Path(g.transform)).EndsWith("/" + name));
         }
 
         static Type FindType(string name)
@@ -133,7 +143,15 @@ namespace Example
                             else b.onClick.Invoke();
                             break;
                         }
+                    case "type":
+                        {
+                            InputField field = Find(w[1]).GetComponent<InputField>() ?? throw new ArgumentException(w[1] + " has no InputField");
+                            if (!field.interactable || !field.gameObject.activeInHierarchy) Console.WriteLine(w[1] + " can't be typed into now");
+                            else field.text = rest.Substring(w[1].Length).Trim();
+                            break;
+                        }
                     case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
+                    case "press": Input.mousePosition = new Vector3(F(w[1]), F(w[2]), 0); Input.PressKey(KeyCode.Mouse0); break;
                     case "run": Engine.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
                     case "move": Find(w[1]).transform.position = V(w, 2); break;
                     case "velocity": (Find(w[1]).GetComponent<Rigidbody>() ?? throw new ArgumentException(w[1] + " has no Rigidbody")).velocity = V(w, 2); break;

@@ -127,8 +127,13 @@ namespace UnityEngine
 
     public static class GUI
     {
-        // Immediate-mode GUI: OnGUI is an editor/IMGUI message the host never calls, so no button is ever pressed.
-        public static bool Button(Rect position, Texture image) { return false; }
+        // Immediate-mode GUI (OnGUI, sent every frame): a button answers true in the frame the mouse is pressed inside it;
+        // GUI rectangles count y from the top of the screen, the mouse from the bottom.
+        public static bool Button(Rect position, Texture image)
+        {
+            float x = Input.mousePosition.x, y = Screen.height - Input.mousePosition.y;
+            return Input.GetMouseButtonDown(0) && x >= position.x && x < position.x + position.width && y >= position.y && y < position.y + position.height;
+        }
     }
 
     public class Rigidbody : Component

@@ -378,7 +378,7 @@ namespace UnityEngine.Host
                 if (b.isActiveAndEnabled && !b.destroyed && (b.started || !needStarted)) Send(b, message);
         }
 
-        /// <summary>One frame of the player loop: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, tweens, end of frame.</summary>
+        /// <summary>One frame of the player loop: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, tweens, OnGUI, end of frame.</summary>
         public static void Frame()
         {
             InFrame = true;
@@ -399,6 +399,7 @@ namespace UnityEngine.Host
                 RunCoroutines(false);
                 Each("LateUpdate");
                 LateTick?.Invoke();
+                Each("OnGUI");
                 RunCoroutines(true);
                 foreach (var pair in timedDestroy.Where(p => p.Key <= Time.time).ToList()) { timedDestroy.Remove(pair); pendingDestroy.Add(pair.Value); }
                 Input.EndFrame();
