@@ -41,20 +41,16 @@ namespace Example
                 if (!body.isKinematic) body.transform.position += body.velocity * Time.deltaTime;
         }
 
-        /// <summary>The object of that name or path end; `name#k` is the k-th active one in hierarchy order.</summary>
+        /// <summary>The first active object of that name or path end (else an inactive one), in hierarchy order; `name#k` is the k-th active one.</summary>
         public static GameObject Find(string name)
         {
-            int hash = name.LastIndexOf('#');
-            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int k))
-                return Named(Engine.Objects().Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Transform>()).Select(t => t.gameObject), name.Substring(0, hash))
-                    .Skip(k - 1).FirstOrDefault() ?? throw new ArgumentException("no active object " + name);
-            var all = Named(Engine.Objects(), name).ToList();
-            return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no object named " + name);
-        }
-
-        static IEnumerable<GameObject> Named(IEnumerable<GameObject> objects, string name)
-        {
-            return objects.Where(g => g.name == name || name.Contains('/') && ("/" + Path(g.transform)).EndsWith("/" + name));
+            int hash = name.LastIndexOf('#'), k = 0;
+            bool nth = hash > 0 && int.TryParse(name.Substring(hash + 1), out k);
+            string plain = nth ? name.Substring(0, hash) : name;
+            var all = Engine.Objects().Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject)
+                .Where(g => g.name == plain || plain.Contains('/') && ("/" + Path(g.transform)).EndsWith("/" + plain)).ToList();
+            return all.Where(g => g.activeInHierarchy).Skip(nth ? k - 1 : 0).FirstOrDefault() ?? (nth ? null : all.FirstOrDefault())
+                ?? throw new ArgumentException("no " + (nth ? "active " : "") + "object named " + name);
         }
 
         static Type FindType(string name)

@@ -1,4 +1,5 @@
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Example;
 using TruckControls;
 using UnityEngine;
@@ -108,7 +109,11 @@ namespace Tests
             Assert.False(Get<Rigidbody>("Lamppost").isKinematic);
             Assert.False(Host.Find("LampLight").activeSelf);
             Assert.Equal(0.91f, Get<Image>("LoadingIcon").fillAmount, 2);   // a full fill and on its way back
-            Assert.NotNull(Host.Find("IndustrialArea"));
+            Assert.Single(Regex.Matches(Do("press 275 445", "run 0.1"), "Batched ON"));   // the GUI button at (250, 250) from the top, once
+            Assert.False(Host.Find("Industrial").activeSelf);
+            Assert.Equal("IndustrialArea", Host.Find("Industrial_Batched").transform.parent.name);
+            Assert.Contains("Batched OFF", Do("press 275 445", "run 0.02"));
+            Assert.True(Host.Find("Industrial").activeSelf);
             Do("call SideWindow.WindowClick", "run 1");
             Assert.True(Get<SideWindow>("SideWindow").isOpened);
             object test = typeof(WelbeVel.Voorbeeld.TestNamespace).GetField("test", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Get<WelbeVel.Voorbeeld.TestNamespace>("TestNamespace"));

@@ -194,26 +194,33 @@ namespace Tests
         }
 
         [Fact]
-        public void RunningJobIsRestoredAfterARestartAndEndsOnceItsTimeHasPassed()
+        public void RunningJobsOfTwoTruckersAreRestoredAfterARestartAndEndOnceTheirTimeHasPassed()
         {
             HireFirstOffer();
+            Do("click EmpireHomeButton", "run 0.5", "click HQLevel2Cash", "run 0.5", "call ConfirmPurchase.ProcessPayment", "run 0.5", "click CloseLevelUp", "click EmployeesButton",
+                "click BuySlot2", "run 0.5", "call ConfirmPurchase.ProcessPayment", "run 0.5", "call TruckerSlot(Clone)#2/TruckerSlot.toHire", "run 0.1",
+                "call TruckerSlot(Clone)#2/TruckerSlot.HireTrucker", "run 0.1");   // a second slot at HQ level 2, and the second offer hired into it
             StartFirstJob();
-            string end = Do("show JobFunctions.endTime");
+            Do("click EmployeesButton", "call TruckerSlot(Clone)#2/TruckerSlot.ToJobs", "run 0.1", "call JobSlot(Clone)/JobSlot.AssignTrucker");
+            string[] ends = { "JobEnd(Clone)#1/JobFunctions.endTime", "JobEnd(Clone)#2/JobFunctions.endTime" };
+            string end = Do(ends.Select(e => "show " + e).ToArray());
 
             Restart();
-            Assert.Equal(end, Do("show JobFunctions.endTime"));
-            Assert.Equal("Map", Host.Find("TruckerAvatar").transform.parent.name);
-            Assert.False(EmployeeManager.instance.OwnedTruckers[0].AssignJobRect.GetComponent<Button>().interactable);
+            Assert.Equal(end, Do(ends.Select(e => "show " + e).ToArray()));
+            Assert.Equal(new[] { "Map", "Map" }, JobManager.instance.jobExecutions.Select(j => j.myAvatar.parent.name));
+            Assert.All(EmployeeManager.instance.OwnedTruckers, t => Assert.False(t.AssignJobRect.GetComponent<Button>().interactable));
             Assert.DoesNotContain("JobResult", Do("run 1", "texts PopupParent"));
 
-            // Finished while the game was closed, by a trucker one XP short of level 3.
-            RestartAfter(() => { PlayerPrefs.SetInt("endTime0", 0); PlayerPrefs.SetInt("truckermyXP0", 1007); });
+            // Both finished while the game was closed, the first by a trucker one XP short of level 3.
+            RestartAfter(() => { PlayerPrefs.SetInt("endTime0", 0); PlayerPrefs.SetInt("endTime1", 0); PlayerPrefs.SetInt("truckermyXP0", 1007); });
             string result = Do("texts PopupParent");
+            Assert.Equal(2, Regex.Matches(result, "JobResult/Trucker").Count);
             Assert.Contains("JobResult/LevelUp/Text: Level up!", result);
-            Do("call JobFunctions.EndingCall", "call MenuManager.SetEmpire true", "click EmployeesButton", "run 0.1");
+            Do("call JobFunctions.EndingCall", "call JobFunctions.EndingCall", "call MenuManager.SetEmpire true", "click EmployeesButton", "run 0.1");
             string mine = Do("texts MyEmployees");
             Assert.Contains("Filled/Level: 3", mine);
             Assert.Contains("Filled/Wage: 950", mine);
+            Assert.Equal(2, Regex.Matches(mine, "Filled/TimeLeft: Not on a job").Count);
         }
     }
 }

@@ -93,8 +93,7 @@ namespace Tests
             Do("click Horns", "run 0.5", "click Item1");
             Assert.Equal("Horn1", CustomizationHandler.instance.GetComponent<AudioSource>().lastOneShot.name);
             Do("click LicensePlate", "run 0.5");
-            CustomizationHandler.instance.LicensePlateEditorText.text = "TRUCK 1";
-            Buy("click BuyItemSoft");
+            Buy("type LicensePlateInput TRUCK 1", "click BuyItemSoft");
             Assert.Equal("TRUCK 1", preview.transform.Find("Plate").GetComponent<TextMesh>().text);
 
             Do("call TopBar.Back");
@@ -106,6 +105,8 @@ namespace Tests
             Assert.Equal("Matte Red", Paint(spawned).name);
             Assert.Equal("Decal2", spawned.GetComponent<DecalModifier>().DecalFaces[1].sprite.name);
             Assert.Equal("TRUCK 1", spawned.transform.Find("Plate").GetComponent<TextMesh>().text);
+            Do("call Garage.CloseGarage", "call MenuManager.PlayFreeRide", "run 0.1");
+            Assert.Equal("TRUCK 1", GameData.instance.curPlayer.transform.Find("Plate").GetComponent<TextMesh>().text);
         }
 
         [Fact]
