@@ -41,10 +41,16 @@ namespace Example
                 if (!body.isKinematic) body.transform.position += body.velocity * Time.deltaTime;
         }
 
+        /// <summary>The first active object of that name or path end (else an inactive one), in hierarchy order; `name#k` is the k-th active one.</summary>
         public static GameObject Find(string name)
         {
-            var all = Engine.Objects().Where(g => g.name == name || name.Contains('/') && ("/" + Path(g.transform)).EndsWith("/" + name)).ToList();
-            return all.FirstOrDefault(g => g.activeInHierarchy) ?? all.FirstOrDefault() ?? throw new ArgumentException("no object named " + name);
+            int hash = name.LastIndexOf('#'), k = 0;
+            bool nth = hash > 0 && int.TryParse(name.Substring(hash + 1), out k);
+            string plain = nth ? name.Substring(0, hash) : name;
+            var all = Engine.Objects().Where(g => g.transform.parent == null).SelectMany(g => g.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject)
+                .Where(g => g.name == plain || plain.Contains('/') && ("/" + Path(g.transform)).EndsWith("/" + plain)).ToList();
+            return all.Where(g => g.activeInHierarchy).Skip(nth ? k - 1 : 0).FirstOrDefault() ?? (nth ? null : all.FirstOrDefault())
+                ?? throw new ArgumentException("no " + (nth ? "active " : "") + "object named " + name);
         }
 
         static Type FindType(string name)
@@ -133,7 +139,15 @@ namespace Example
                             else b.onClick.Invoke();
                             break;
                         }
+                    case "type":
+                        {
+                            InputField field = Find(w[1]).GetComponent<InputField>() ?? throw new ArgumentException(w[1] + " has no InputField");
+                            if (!field.interactable || !field.gameObject.activeInHierarchy) Console.WriteLine(w[1] + " can't be typed into now");
+                            else field.text = rest.Substring(w[1].Length).Trim();
+                            break;
+                        }
                     case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); break;
+                    case "press": Input.mousePosition = new Vector3(F(w[1]), F(w[2]), 0); Input.PressKey(KeyCode.Mouse0); break;
                     case "run": Engine.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
                     case "move": Find(w[1]).transform.position = V(w, 2); break;
                     case "velocity": (Find(w[1]).GetComponent<Rigidbody>() ?? throw new ArgumentException(w[1] + " has no Rigidbody")).velocity = V(w, 2); break;
