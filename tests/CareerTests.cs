@@ -9,10 +9,8 @@ namespace Tests
         MissionManager.Mission Choose(int category, string accept = "AcceptMission")
         {
             Account.instance.TutorialCompleted = 1;
-            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType " + category, "call MissionScreen.SelectMission 0");
-            MissionManager.Mission mission = MissionScreen.instance.categoryCards[0].curMission;
-            Do("call MissionScreen." + accept);
-            return mission;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType " + category, "call MissionScreen.SelectMission 0", "call MissionScreen." + accept);
+            return GameData.instance.curMission;
         }
 
         string Park(string dropOff, string truck)
@@ -95,6 +93,22 @@ namespace Tests
             Do("call EndScreen.Retry");   // the same mission again, with one fresh truck and trailer
             Assert.Single(Object.FindObjectsOfType<Player>());
             Assert.Equal(GameData.instance.MaxHealth, GameData.instance.Health);
+        }
+
+        // J4, J14: a quit drive, a failed one and a quit bus line leave the cards' trailer prefabs whole
+        [Fact]
+        public void TheSameMissionDrivesAgainAfterAQuitAFailureAndABusLine()
+        {
+            Do("click BusLine0", "call MenuManager.PlayArcade", "call MissionScreen.SelectMissionType 0", "call MissionScreen.SelectMission 0",
+                "call MissionScreen.AcceptMission", "run 1", "call MenuManager.CloseToMenu", "run 1");
+            Choose(0);
+            Do("run 1", "call MenuManager.CloseToMenu", "run 1");
+            Choose(0);
+            Do("collide Truck0(Clone) GameManager 150", "call EndScreen.Claim", "run 1");
+            MissionManager.Mission mission = Choose(0);
+            Assert.NotNull(GameData.instance.curTrailer);
+            Park(mission.endLocation.name + "/DropOffPoint", "Truck0(Clone)");
+            Assert.True(mission.Completed);
         }
 
         [Fact]

@@ -124,7 +124,7 @@ namespace Tests
             Do("call EndScreen.WatchVideoReward");
             Assert.Equal(paid, Account.instance.SoftCurrency);   // the first request only fetches a video
             Do("call EndScreen.WatchVideoReward", "call EndScreen.WatchVideoPenalty", "call EndScreen.WatchVideoPenalty");
-            Assert.Equal(paid + mission.VideoReward + mission.Penalty, Account.instance.SoftCurrency);
+            Assert.Equal(paid + mission.VideoReward + GameData.instance.curMission.Penalty, Account.instance.SoftCurrency);
 
             GameData.instance.Fuel = 10;
             Do("call GameManager.OpenFuelShop", "run 1", "call FuelShop.WatchVideo", "call FuelShop.WatchVideo");

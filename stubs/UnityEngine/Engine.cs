@@ -254,6 +254,8 @@ namespace UnityEngine.Host
         static void DoDestroy(Object obj)
         {
             if (obj.destroyed) return;
+            GameObject owner = obj as GameObject ?? (obj as Component)?.gameObject;
+            if (owner != null && owner.transform.root.gameObject.asset) { Debug.LogError("Destroying assets is not permitted to avoid data loss."); return; }   // Unity keeps the asset
             if (obj is Component c)
             {
                 if (c is Transform) { DoDestroy(c.gameObject); return; }

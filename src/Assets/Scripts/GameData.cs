@@ -84,7 +84,8 @@ public class GameData : MonoBehaviour
     public bool IsSeatBeltOn() { return seatBeltOn; }
     public void SetCurrentSpeedLimit(float limit) { CurrentSpeedLimit = limit; }
 
-    public void UpdateMission(MissionManager.Mission mission) { curMission = mission; }
+    // The drive works on its own copy: the chosen mission keeps its trailer prefab when the drive spawns and destroys its trailer
+    public void UpdateMission(MissionManager.Mission mission) { curMission = (MissionManager.Mission)typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(mission, null); }
 
     public void UpdateLastLocation(Location location)
     {
