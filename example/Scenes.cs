@@ -50,6 +50,7 @@ namespace Example
             RoadRulesCityContent(root);
             EffectsContent(root);
             Wire.All(root.gameObject);
+            root.GetComponentInChildren<WorldMap>(true).GenerateWorldMap();   // the editor-time builder, run when the scene was saved
         }
 
         static void HeyzapTest()

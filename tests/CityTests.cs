@@ -165,10 +165,12 @@ namespace Tests
             Assert.False(map.CalculatingGPS.activeSelf);
             Assert.Contains(line.GetPosition(line.positionCount - 1), onNodes("Block01"));
 
-            Do("call InterfaceManager.OpenWorldMap", "call WorldMap.GenerateWorldMap", "run 0.5");
+            Do("call InterfaceManager.OpenWorldMap", "run 0.5");
             WorldMap world = InterfaceManager.instance.worldMap;
             Assert.True(world.gameObject.activeSelf);
-            Assert.Equal(9, world.Tiles.Count);
+            Assert.Equal(Object.FindObjectsOfType<RoadBlock>().Select(b => new Vector3(b.Pivot.position.x, b.Pivot.position.z) / 10).OrderBy(v => v.x).ThenBy(v => v.y), world.Tiles.Select(t => t.rectTransform.localPosition).OrderBy(v => v.x).ThenBy(v => v.y));
+            Assert.Equal(2, world.GasStationIcons.Count);
+            Assert.Equal(new Vector3(0, 20, 0), world.Player.localPosition);
             Assert.False(world.MissionPickup.gameObject.activeSelf);
             Assert.Equal(new Vector3(420, 0, 0) / 10, world.MissionEnd.rectTransform.localPosition);
         }
@@ -230,9 +232,9 @@ namespace Tests
             Assert.Equal(0.2f, TimeManager.instance.SunLight.intensity);
         }
 
-        // J18: cars from the pools on the road nodes around the truck, node to node and on into the next block; far ones go back to the pool
+        // J18: cars on the road nodes around the truck, node to node and on into the next block; far ones are destroyed, new ones start clean
         [Fact]
-        public void TrafficDrivesTheNodesAndGoesBackToItsPools()
+        public void TrafficDrivesTheNodesAndFarCarsGiveWayToNewOnes()
         {
             FreeRide();
             var npcs = WorldManager.instance.ActiveNPCs;
@@ -243,12 +245,13 @@ namespace Tests
             Do("run 20");
             Assert.Contains(npcs, n => startBlocks.ContainsKey(n) && BlockOf(n.fromPoint) != startBlocks[n] && startBlocks[n].RoadBlockConnections.Contains(BlockOf(n.fromPoint)));
 
-            var pooled = SpawnManager.instance.NPCs.SelectMany(c => c.Pool).ToList();
-            Do("move Truck0(Clone) 400 0 400", "run 20");
-            Vector3 truck = GameData.instance.curPlayer.transform.position;
+            var before = npcs.ToList();
+            Do("move Truck0(Clone) 400 0 400", "run 20", "move Truck0(Clone) 0 0 0", "run 20");
             Assert.Equal(8, npcs.Count);
-            Assert.All(npcs, n => Assert.True((n.transform.position - truck).magnitude < 250));
-            Assert.Contains(npcs, n => pooled.Contains(n.gameObject));   // a car that went back to its pool drives again
+            Assert.Contains(before, n => !n);
+            float offRoad(Vector3 a, Vector3 p, Vector3 b) => Vector3.Distance(a, p) + Vector3.Distance(p, b) - Vector3.Distance(a, b);
+            Assert.All(npcs, n => Assert.True(offRoad(n.fromPoint.transform.position, n.transform.position, n.toPoint.transform.position) < 0.1f));   // between its nodes
+            Assert.All(npcs, n => { n.GetComponent<NPCTrafficLightResponder>().OnLightChanged(TrafficAIBase.LightState.Red); Assert.Equal(0f, n.MoveSpeed); });
 
             Do("collide Sedan(Clone) Truck0(Clone)");
             Assert.False(Example.Host.Find("Sedan(Clone)").GetComponent<Rigidbody>().isKinematic);

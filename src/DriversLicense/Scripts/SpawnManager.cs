@@ -66,7 +66,6 @@ public class SpawnManager : MonoBehaviour
 		{
 			go = Instantiate(NPCs[carIndex].Car,Vector3.zero,Quaternion.identity) as GameObject;   // Spawn the car
             go.transform.parent = transform;    // Set its parent to be the spawnmanager
-            NPCs[carIndex].Pool.Add(go);    // Keep it in its pool for reuse
 		}
 		return go;  // Return spawned car
 	}
@@ -79,7 +78,7 @@ public class SpawnManager : MonoBehaviour
     {
         if (carToDelete != null)
         {
-            carToDelete.SetActive(false);  // Put the no longer used car back in its pool
+            Destroy(carToDelete);  // Destroy the no longer used car
         }
     }
 }
