@@ -59,7 +59,7 @@ namespace Tests
         [Fact]
         public void ProgressLastsBetweenRuns()
         {
-            StartWith(("SoftCurrency", 30000), ("PlayerLevel", 4));
+            StartWith(("SoftCurrency", 30000), ("PlayerLevel", 4), ("CurrentTime", 722));
             Do("click FacebookButton", "call TopBar.MutePressed true",
                "call TopBar.UpgradeLicense", "run 1", "call LicenseUpgrade.BuyBLicense true", "run 1", "call ConfirmPurchase.ProcessPayment", "run 1");
             Restart();
@@ -70,6 +70,7 @@ namespace Tests
             Assert.Contains("License: ClassB License", texts);
             Assert.Contains("SoundMuted = 1", Do("show Account.SoundMuted"));
             Assert.Contains("FacebookButton can't be pressed now", Do("click FacebookButton"));
+            Assert.Equal(722, Account.instance.lastRecordedTime);   // the clock lasts through a run without a drive
         }
 
         [Fact]
@@ -120,6 +121,8 @@ namespace Tests
             Assert.Contains("Experience = 250", Do("show Account.Experience"));
             StartWith(("PlayerLevel", 29), ("Experience", 6000));
             Assert.Contains("RewardText: +10", Do("texts LevelUpScreen"));
+            StartWith(("PlayerLevel", 30), ("Experience", 7000));
+            Assert.Equal(30, Account.instance.PlayerLevel);   // no level past MaxLevel
         }
 
         [Fact]

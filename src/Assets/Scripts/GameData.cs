@@ -53,6 +53,8 @@ public class GameData : MonoBehaviour
         instance = this;
     }
 
+    void Start() { UpdateTime(Account.instance.lastRecordedTime / 60, Account.instance.lastRecordedTime % 60); }
+
     public void UpdateTime(int newHour, int newMinute)
     {
         hour = newHour;

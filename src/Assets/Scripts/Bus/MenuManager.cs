@@ -293,6 +293,7 @@ public class MenuManager : MonoBehaviour
     #region Experience and Level
 
     public void CheckLevelUp() {
+        if (Account.instance.PlayerLevel >= Account.instance.MaxLevel) return;
         int next = Constants.instance.ExperienceRequired[Account.instance.PlayerLevel];
         Account.instance.CheckExperience(next);
     }
