@@ -1,4 +1,4 @@
-// CityScene's part of the career missions: the parking spot where the truck hooks its trailer (two wheel triggers).
+// CityScene's part of the career missions: the parking spot where the truck hooks its trailer (two wheel triggers), the Christmas trailer.
 using UnityEngine;
 
 namespace Example
@@ -11,6 +11,8 @@ namespace Example
             spot.AddComponent<BoxCollider>().isTrigger = true;
             spot.AddComponent<DropOff>();
             root.GetComponentInChildren<GameManager>().TrailerParkingSpot = spot;
+            GameObject gift = root.GetComponentInChildren<SpawnManager>().ChristmasTrailer = Trailer(0);
+            gift.name = "ChristmasTrailer";
         }
     }
 }

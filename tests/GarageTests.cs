@@ -228,14 +228,14 @@ namespace Tests
         }
 
         [Fact]
-        public void TheChristmasOfferIsShownOnceAndItsMissionNeedsThePack()
+        public void TheChristmasOfferIsShownFromTheSecondStartUntilClosed()
         {
-            PlayerPrefs.SetInt("vginstsecondtime", 1);   // the interstitial plugin's mark of a second start
-            Do("call ChristmasPopup/ChristmasPopup.CheckPopup");
+            Assert.True(MenuManager.instance.christmasPopup == null);   // not on a new game
+            Restart();
             Assert.True(MenuManager.instance.christmasPopup.gameObject.activeSelf);
+            Assert.Contains("purchase of '" + Scenes.SantaTruckPack + "' started", Do("click ClaimChristmas"));
             Do("click CloseChristmas");
             Restart();
-            Do("call ChristmasPopup/ChristmasPopup.CheckPopup");
             Assert.True(MenuManager.instance.christmasPopup == null);
         }
     
@@ -276,7 +276,11 @@ namespace Tests
             Do("click ChristmasMission");
             Assert.True(GameData.instance.curMission.isChristmas);
             Assert.Equal("CityScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-            Do("call MissionManager.CompleteMission", "call EndScreen.Claim", "run 1", "call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "run 0.1");
+            string park = "trigger TrailerParkingSpot Truck6(Clone)", drop = "trigger " + GameData.instance.curMission.endLocation.name + "/DropOffPoint Truck6(Clone)";
+            Do(park, park, "run 0.1");
+            Assert.Equal("ChristmasTrailer(Clone)", GameData.instance.curTrailer.name);
+            Assert.Contains("CashReward: " + GameData.instance.curMission.Reward + ",-", Do(drop, drop, "run 0.1", "texts EndScreen"));
+            Do("call EndScreen.Claim", "run 1", "call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "run 0.1");
             Assert.True(Host.Find("ChristmasMission/Locked").activeSelf);
             Assert.Contains("New mission in: ", Do("texts ChristmasMission"));
         }

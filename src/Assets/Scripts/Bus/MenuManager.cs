@@ -79,6 +79,8 @@ public class MenuManager : MonoBehaviour
     // Use this for initialization
     void Start() {
         SetMenu();
+        PlayerPrefs.SetInt("vginstsecondtime", PlayerPrefs.HasKey("vginstsecondtime") ? 1 : 0);
+        christmasPopup.CheckPopup();
     }
 
 #endregion
