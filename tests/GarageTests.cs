@@ -106,6 +106,11 @@ namespace Tests
             Assert.Equal("Matte Red", Paint(spawned).name);
             Assert.Equal("Decal2", spawned.GetComponent<DecalModifier>().DecalFaces[1].sprite.name);
             Assert.Equal("TRUCK 1", spawned.transform.Find("Plate").GetComponent<TextMesh>().text);
+
+            Database.instance.AllTrucks[1].myStats.Unlocked = true;   // truck 0 stays equipped
+            Do("click NextTruck", "click Customize", "run 0.1", "click LicensePlate", "run 0.5", "click MattePaint", "run 0.5", "click Item2");
+            Buy("call CustomizationHandler.UpgradeSelected true");
+            Assert.Equal(2, Database.instance.AllTrucks[1].myStats.MatteMaterial);   // after the plate tab, still the truck shown
         }
 
         [Fact]

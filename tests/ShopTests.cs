@@ -47,6 +47,9 @@ namespace Tests
             Assert.Contains("Garage/TruckName: Goliath", Do("texts Garage"));
             Assert.Contains("HardCurrency = 150", Gold());
             Assert.Contains("Filled/Name: Santa Claus", Do("call MenuManager.SetEmpire true", "click EmployeesButton", "run 0.5", "texts MyEmployees"));
+            string drive = Do("call MenuManager.PlayFreeRide");   // no banner with the no-ads pack
+            Assert.Contains("Analytics screen: 'FreeRide'", drive);
+            Assert.DoesNotContain("Banner ad shown", drive);
         }
 
         // Bought non-consumables are marked in the shop and never offered again; consumables stay on offer.

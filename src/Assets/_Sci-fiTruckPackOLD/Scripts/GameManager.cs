@@ -132,7 +132,7 @@ public class GameManager : MonoBehaviour {
 		}
 		
 		AnalyticsManager.instance.CreateScreen(GameData.instance.gameState.ToString());
-		AdsManager.Instance.bannerAd.Show();
+		if (Account.instance.NoAds != 1) AdsManager.Instance.bannerAd.Show();
 	}
 
 	public void QuitGame(){

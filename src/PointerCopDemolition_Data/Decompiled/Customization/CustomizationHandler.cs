@@ -607,7 +607,7 @@ public class CustomizationHandler : MonoBehaviour
 
     public void ShowLicensePlate()
     {
-        CurrentTruck = Database.instance.AllTrucks[Account.instance.CurrentTruck].GetComponent<Stats>();
+        CurrentTruck = Database.instance.AllTrucks[Garage.instance.CurrentVehicleIndex].GetComponent<Stats>();
         currentOption = CustomizationOptions.LicensePlate;
         LicensePlateEditorText.text = CurrentTruck.licensePlate;
 
