@@ -107,6 +107,12 @@ namespace Tests
             Assert.Equal("TRUCK 1", spawned.transform.Find("Plate").GetComponent<TextMesh>().text);
             Do("call Garage.CloseGarage", "call MenuManager.PlayFreeRide", "run 0.1");
             Assert.Equal("TRUCK 1", GameData.instance.curPlayer.transform.Find("Plate").GetComponent<TextMesh>().text);
+            Do("call GameManager.QuitGame", "run 1", "call MenuManager.OpenGarage", "run 0.1");
+
+            Database.instance.AllTrucks[1].myStats.Unlocked = true;   // truck 0 stays equipped
+            Do("click NextTruck", "click Customize", "run 0.1", "click LicensePlate", "run 0.5", "click MattePaint", "run 0.5", "click Item2");
+            Buy("call CustomizationHandler.UpgradeSelected true");
+            Assert.Equal(2, Database.instance.AllTrucks[1].myStats.MatteMaterial);   // after the plate tab, still the truck shown
         }
 
         [Fact]
@@ -229,14 +235,14 @@ namespace Tests
         }
 
         [Fact]
-        public void TheChristmasOfferIsShownOnceAndItsMissionNeedsThePack()
+        public void TheChristmasOfferIsShownFromTheSecondStartUntilClosed()
         {
-            PlayerPrefs.SetInt("vginstsecondtime", 1);   // the interstitial plugin's mark of a second start
-            Do("call ChristmasPopup/ChristmasPopup.CheckPopup");
+            Assert.True(MenuManager.instance.christmasPopup == null);   // not on a new game
+            Restart();
             Assert.True(MenuManager.instance.christmasPopup.gameObject.activeSelf);
+            Assert.Contains("purchase of '" + Scenes.SantaTruckPack + "' started", Do("click ClaimChristmas"));
             Do("click CloseChristmas");
             Restart();
-            Do("call ChristmasPopup/ChristmasPopup.CheckPopup");
             Assert.True(MenuManager.instance.christmasPopup == null);
         }
     
@@ -277,7 +283,11 @@ namespace Tests
             Do("click ChristmasMission");
             Assert.True(GameData.instance.curMission.isChristmas);
             Assert.Equal("CityScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-            Do("call MissionManager.CompleteMission", "call EndScreen.Claim", "run 1", "call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "run 0.1");
+            string park = "trigger TrailerParkingSpot Truck6(Clone)", drop = "trigger " + GameData.instance.curMission.endLocation.name + "/DropOffPoint Truck6(Clone)";
+            Do(park, park, "run 0.1");
+            Assert.Equal("ChristmasTrailer(Clone)", GameData.instance.curTrailer.name);
+            Assert.Contains("CashReward: " + GameData.instance.curMission.Reward + ",-", Do(drop, drop, "run 0.1", "texts EndScreen"));
+            Do("call EndScreen.Claim", "run 1", "call MenuManager.PlayRealistic", "call MissionScreen.SelectCategory 2", "run 0.1");
             Assert.True(Host.Find("ChristmasMission/Locked").activeSelf);
             Assert.Contains("New mission in: ", Do("texts ChristmasMission"));
         }

@@ -79,6 +79,8 @@ public class MenuManager : MonoBehaviour
     // Use this for initialization
     void Start() {
         SetMenu();
+        PlayerPrefs.SetInt("vginstsecondtime", PlayerPrefs.HasKey("vginstsecondtime") ? 1 : 0);
+        christmasPopup.CheckPopup();
     }
 
 #endregion
@@ -293,6 +295,7 @@ public class MenuManager : MonoBehaviour
     #region Experience and Level
 
     public void CheckLevelUp() {
+        if (Account.instance.PlayerLevel >= Account.instance.MaxLevel) return;
         int next = Constants.instance.ExperienceRequired[Account.instance.PlayerLevel];
         Account.instance.CheckExperience(next);
     }
