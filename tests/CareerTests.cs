@@ -112,6 +112,36 @@ namespace Tests
         }
 
         [Fact]
+        public void APickupOverHarboursOnlyRoutesPaysTheBaseReward()
+        {
+            // Harbour's class A places (Farm, Factory) are both 400 away and 566 apart: every pickup route is the average one
+            Account.instance.TutorialCompleted = 1;
+            Do("call MenuManager.PlayRealistic", "call MissionScreen.SelectMissionType 2", "call MissionScreen.SelectMission 0");
+            Assert.Contains("CashReward: " + Constants.instance.BaseRewards[2] + ",-", Do("texts MissionScreen"));
+        }
+
+        [Fact]
+        public void APickupMissionNeverEndsWhereItsCargoIs()
+        {
+            Account.instance.TutorialCompleted = 1;
+            Account.instance.PlayerLevel = 3;
+            Do("call MenuManager.PlayRealistic");
+            Assert.All(GameData.instance.GeneratedMissions, m => Assert.NotSame(m.cargoLocation, m.endLocation));
+        }
+
+        [Fact]
+        public void APickupsDistanceIsItsTwoLegsAtTheClassSpeed()
+        {
+            Account.instance.TutorialCompleted = 1;
+            Account.instance.License = Account.LicenseType.ClassB;
+            Do("call MenuManager.PlayRealistic");
+            MissionManager.Mission m = GameData.instance.GeneratedMissions[6];
+            Assert.Equal(MissionManager.MissionCategory.PickUpTrailer, m.curCategory);
+            float legs = (m.cargoLocation.transform.position - m.startLocation.transform.position).magnitude + (m.endLocation.transform.position - m.cargoLocation.transform.position).magnitude;
+            Assert.Equal(Mathf.RoundToInt(legs / (7.6f - 2.4f)), m.Distance);
+        }
+
+        [Fact]
         public void TheDayAndNightCardsLockByTheSavedTime()
         {
             Account.instance.TutorialCompleted = 1;

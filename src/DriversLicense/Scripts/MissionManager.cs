@@ -98,7 +98,7 @@ public class MissionManager : MonoBehaviour
 
                 if (possibleLocations.Contains(specialCargoLocation))   // Remove the special location from the list of possible locations if it is contained in the list, so it can't be chosen as end location
                 {
-                    possibleLocations.Remove(specialCargoLocation);
+                    possibleLocations.RemoveAll(l => l == specialCargoLocation);
                 }
 
                 if (possibleLocations.Count == 0)   // Edge case. This occurs when the cargolocation has no connections left, so we need to start one away from cargolocation
@@ -123,10 +123,10 @@ public class MissionManager : MonoBehaviour
                     d3 += (specialCargoLocation.transform.position - loc.transform.position).magnitude;
                 }
                 d2 /= startloc.Connections[availableLicense].Connections.Count;
-                d3 = d2 / possibleLocations.Count;
+                d3 /= possibleLocations.Count;
 
-                d += d2 / 7.6f - availableLicense * 2.4f;
-                d += d3 / 7.6f - availableLicense * 2.4f;
+                d += d2 / (7.6f - availableLicense * 2.4f);
+                d += d3 / (7.6f - availableLicense * 2.4f);
 
                 mission.endLocation = possibleLocations[index]; // Assign the chosen end location
                 mission.cargoLocation = specialCargoLocation;   // Assign the previously set cargo location
@@ -138,8 +138,8 @@ public class MissionManager : MonoBehaviour
                 {
                     float d5 = (mission.startLocation.transform.position - mission.cargoLocation.transform.position).magnitude;
                     float d6 = (mission.cargoLocation.transform.position - mission.endLocation.transform.position).magnitude;
-                    d4 += d5 / 7.6f - availableLicense * 2.4f;
-                    d4 += d6 / 7.6f - availableLicense * 2.4f;
+                    d4 += d5 / (7.6f - availableLicense * 2.4f);
+                    d4 += d6 / (7.6f - availableLicense * 2.4f);
                 }
                 else
                 {
@@ -408,7 +408,7 @@ public class MissionManager : MonoBehaviour
 
         int endTime = System.DateTime.Now.Hour * 60 + System.DateTime.Now.Minute;  // Get current time
 
-        AchievementManager.instance.IncrementAchievement(AchievementManager.AchievementType.PlayTime, endTime - startTime); // Add mission time to the timeplayed achievement
+        AchievementManager.instance.IncrementAchievement(AchievementManager.AchievementType.PlayTime, (endTime - startTime + 1440) % 1440); // Add mission time to the timeplayed achievement
 
         Account.instance.Save();    // Save account
     }

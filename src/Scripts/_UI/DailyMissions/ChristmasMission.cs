@@ -43,7 +43,7 @@ public class ChristmasMission : MonoBehaviour {
 
             int resetTime = 86400;
             int secondsSinceMidnight = System.DateTime.Now.Hour * 3600 + System.DateTime.Now.Minute * 60 + System.DateTime.Now.Second;
-            int difference = (cooldownStartTime + resetTime) - secondsSinceMidnight;
+            int difference = resetTime - secondsSinceMidnight;
 
             // Check if current time is greater than reset time
             if (cooldownStartTime + resetTime <= secondsSinceMidnight) {
