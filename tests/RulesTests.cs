@@ -116,6 +116,15 @@ namespace Tests
         }
 
         [Fact]
+        public void OnlyThePlayerCrashesAndLeavingASpeedZoneEndsItsChecks()
+        {
+            StartDrive();
+            Assert.DoesNotContain("Crash", Do("collide Barrier Pole"));
+            Assert.Contains("Notification: Speedlimit Exceeded", Do("trigger SpeedZone50 " + Truck, "velocity " + Truck + " 0 0 20", "run 2.5"));
+            Assert.DoesNotContain("Speedlimit", Do("exit SpeedZone50 " + Truck, "run 3"));
+        }
+
+        [Fact]
         public void NotificationsDropRepeatsInsideTheAntiSpamIntervalAndStayOffOutsideGradedDrives()
         {
             StartDrive();
@@ -197,6 +206,14 @@ namespace Tests
                 Assert.Equal(open, Host.Find(card).GetComponent<Button>().interactable);
             Assert.Contains("\"Completed\":true", PlayerPrefs.GetString("Bus Line 3_MissionData"));
             Assert.Contains("\"Completed\":false", PlayerPrefs.GetString("Bus Line 4_MissionData"));
+        }
+
+        [Fact]
+        public void CompletingABusLineAgainKeepsTheNextOnesRecord()
+        {
+            GameData.instance.MissionSave.Save("Bus Line 2", true);
+            GameData.instance.MissionSave.Save("Bus Line 1", true);
+            Assert.Contains("\"Completed\":true", PlayerPrefs.GetString("Bus Line 2_MissionData"));
         }
 
         [Fact]

@@ -27,6 +27,7 @@ public class MissionManagerTest : MonoBehaviour {
 		{
 			print("Is Completed : false");
 			print("Grade : ");
+			return;
 		}
 		Debug.Log (LoadData.LevelName);
         Debug.Log(LoadData.Score);

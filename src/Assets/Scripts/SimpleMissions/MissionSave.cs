@@ -36,7 +36,7 @@ namespace WelbeVel.SimpleMissions
                 {
                     if (missionDatabase.LevelName != Database.RegularMissions[19].name)
                     {
-                        missionDatabase.LevelName = Database.RegularMissions[i + 1].name;
+                        missionDatabase = Database.Load(Database.RegularMissions[i + 1].name);
                     }
                         missionDatabase.Unlocked = true;
                         Database.Save(missionDatabase);

@@ -188,7 +188,7 @@ public class DrivingSchoolRoadRules : RoadRuleMediator {
 	}
 
 	private bool IsDark(int hour) {
-		if(hour > StartLightHour && hour < StartDarkHour) {
+		if(hour >= StartLightHour && hour < StartDarkHour) {
 			return false;
 		}
 		return true;

@@ -95,7 +95,7 @@ public class GameOverScreen : MonoBehaviour
         AnalyticsManager.instance.CreateEvent("Mission", "Failed");
 
         int curTime = DateTime.Now.Hour * 60 + DateTime.Now.Minute;
-        int duration = curTime - _startTime;
+        int duration = (curTime - _startTime + 24 * 60) % (24 * 60);
 
         AchievementManager.instance.IncrementAchievement(AchievementManager.AchievementType.PlayTime, duration);
         Account.instance.Save();

@@ -24,6 +24,7 @@ namespace WelbeVel.RoadRules.Impl {
 		protected virtual void Awake() {
 			if(instance != null) {
 				Destroy (this.gameObject);
+				return;
 			}
 
 			instance = this;

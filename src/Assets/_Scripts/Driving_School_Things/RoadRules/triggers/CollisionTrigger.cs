@@ -20,6 +20,9 @@ namespace WelbeVel.RoadRules.Impl.Triggers {
 
 		protected override void OnCollisionEnter(Collision collision) {
 			base.OnCollisionEnter (collision);
+			if(TriggerResponse != TriggerResponse.Enter || !collision.gameObject.tag.Equals(ResponseOnTag)) {
+				return;
+			}
 
 			Checking ();
 		}

@@ -17,6 +17,7 @@ namespace WelbeVel.RoadRules.Impl.Triggers {
 		private bool isChecking;
 		private bool resetCheck;
 		private float timer;
+		private IEnumerator check;
 
 		public void SetCurrentSpeed(float speed) {
 			this.curSpeed = speed;
@@ -34,7 +35,7 @@ namespace WelbeVel.RoadRules.Impl.Triggers {
 			GameData.instance.SetCurrentSpeedLimit(speedLimit);
 
 			isChecking = true;
-			StartCoroutine (Check());
+			StartCoroutine (check = Check());
 		}
 
 		protected void OnTriggerExit(Collider other) {
@@ -43,7 +44,9 @@ namespace WelbeVel.RoadRules.Impl.Triggers {
 			}
 
 			isChecking = false;
-			StopCoroutine (Check());
+			resetCheck = false;
+			timer = 0;
+			StopCoroutine (check);
 		}
 
 		private IEnumerator Check() {
@@ -67,8 +70,8 @@ namespace WelbeVel.RoadRules.Impl.Triggers {
 				resetCheck = false;
 				isChecking = true;
 				timer = 0;
-				StopCoroutine (Check());
-				StartCoroutine (Check());
+				StopCoroutine (check);
+				StartCoroutine (check = Check());
 			}
 		}
 	}
