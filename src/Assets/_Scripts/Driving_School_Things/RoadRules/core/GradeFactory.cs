@@ -8,13 +8,13 @@ namespace WelbeVel.RoadRules.Impl {
 		private const float GradeD = 0.2f;
 
 		public virtual Grade GetGrade(float value) {
-			if(value <= 59F) {
+			if(value < 60F) {
 				return new Grade('F');
-			} else if(value >= 60F && value <= 69F) {
+			} else if(value >= 60F && value < 70F) {
 				return new Grade('D');
-			} else if(value >= 70F && value <= 79F) {
+			} else if(value >= 70F && value < 80F) {
 				return new Grade('C');
-			} else if(value >= 80F && value <= 89F) {
+			} else if(value >= 80F && value < 90F) {
 				return new Grade('B');
 			} else if(value >= 90F && value <= 100F) {
 				return new Grade('A');
