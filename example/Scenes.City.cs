@@ -37,7 +37,7 @@ namespace Example
                 gm.CarCameras.Add(cam);
             }
             gm.gpsCamera = Add<CarCameras>(gm.transform, "GPSCamera");
-            gm.interfaceManager = Hud(root, blocks[0]);
+            gm.interfaceManager = Hud(root, blocks[blocks.Count / 2]);
             gm.Pause = Add<Pause>(root).gameObject;
             gm.Pause.AddComponent<CanvasGroup>();
             gm.fuelShop = FuelShop(root, "FuelShop");

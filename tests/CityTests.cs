@@ -190,7 +190,15 @@ namespace Tests
             Do("run 1");
             Assert.Equal("Block00 Block01 Block11 Block21 Block20", Route());
 
-            var big = new RoadBlock[8, 8];   // a bigger map than the city's: too many equally short ways
+            RoadBlock[,] big = BigMap();
+            GameData.instance.UpdateGPSBlocks(big[0, 0], big[7, 7]);
+            Assert.Contains("Possible routes exceeds 400, aborting", Do("run 2"));
+        }
+
+        /// <summary>A bigger map than the city's, east of it: 8×8 road blocks with too many equally short ways.</summary>
+        static RoadBlock[,] BigMap()
+        {
+            var big = new RoadBlock[8, 8];
             for (int i = 0; i < 8; i++)
                 for (int j = 0; j < 8; j++)
                 {
@@ -200,8 +208,84 @@ namespace Tests
                     if (i > 0) { big[i, j].RoadBlockConnections.Add(big[i - 1, j]); big[i - 1, j].RoadBlockConnections.Add(big[i, j]); }
                     if (j > 0) { big[i, j].RoadBlockConnections.Add(big[i, j - 1]); big[i, j - 1].RoadBlockConnections.Add(big[i, j]); }
                 }
+            return big;
+        }
+
+        static void Cut(string a, string b)
+        {
+            Block(a).RoadBlockConnections.Remove(Block(b));
+            Block(b).RoadBlockConnections.Remove(Block(a));
+        }
+
+        // J16: after a search gives up past 400 possible routes, its indicator is off and the next search finds its route
+        [Fact]
+        public void ASearchAfterGivingUpStillFindsItsRoute()
+        {
+            FreeRide();
+            RoadBlock[,] big = BigMap();
             GameData.instance.UpdateGPSBlocks(big[0, 0], big[7, 7]);
-            Assert.Contains("Possible routes exceeds 400, aborting", Do("run 2"));
+            Do("run 2");
+            Assert.False(GPSMap.instance.CalculatingGPS.activeSelf);
+            GameData.instance.UpdateGPSBlocks(Block("Block00"), Block("Block10"));
+            Do("run 0.5");
+            Assert.Equal("Block00 Block10", Route());
+        }
+
+        // J16: a search whose every way runs into a dead end (Block10, cut from Block20 and Block11) stops and gives up
+        [Fact]
+        public void ARouteSearchIntoADeadEndStops()
+        {
+            FreeRide();
+            Cut("Block10", "Block20");
+            Cut("Block10", "Block11");
+            GameData.instance.UpdateGPSBlocks(Block("Block00"), Block("Block20"));
+            Do("run 1");
+            Assert.False(GPSMap.instance.CalculatingGPS.activeSelf);
+            Assert.Equal("Block00", Route());
+        }
+
+        // J16: a route round cut roads passes no block twice
+        [Fact]
+        public void ARouteRoundCutRoadsPassesNoBlockTwice()
+        {
+            FreeRide();
+            Cut("Block01", "Block02");
+            Cut("Block12", "Block22");
+            GameData.instance.UpdateGPSBlocks(Block("Block22"), Block("Block02"));
+            Do("run 2");
+            Assert.Equal("Block02", Route().Split(' ').Last());
+            Assert.Equal(GPS.instance.fastestRoute.Count, GPS.instance.fastestRoute.Distinct().Count());
+        }
+
+        // J16: a new target while the GPS still searches for the last one gets its own route, not a mix of the two searches
+        [Fact]
+        public void ANewTargetDuringTheSearchGetsItsOwnRoute()
+        {
+            FreeRide();
+            GameData.instance.UpdateGPSBlocks(Block("Block00"), Block("Block20"));
+            GameData.instance.UpdateGPSBlocks(Block("Block00"), Block("Block02"));
+            Do("run 1");
+            Assert.Equal("Block00 Block01 Block02", Route());
+        }
+
+        // J16: the world map's centre block is the city's centre, the one with the gas stations
+        [Fact]
+        public void TheWorldMapsCentreBlockIsTheCitysCentre()
+        {
+            FreeRide();
+            Assert.Equal("Block11", InterfaceManager.instance.worldMap.centerBlock.name);
+        }
+
+        // J16: the minimap shows the gas station of a block that has only one
+        [Fact]
+        public void TheMinimapShowsABlocksOnlyGasStation()
+        {
+            FreeRide();
+            Block("Block11").myGasStations.RemoveAt(1);
+            Do("move Truck0(Clone) 200 0 200", "run 0.5");
+            Assert.Equal("Block11", GameData.instance.curBlock.name);
+            Assert.True(GPSMap.instance.GasStationIcon.gameObject.activeSelf);
+            Assert.All(GPSMap.instance.NeighbourMaps, m => Assert.True(m.gameObject.activeSelf));
         }
 
         // J17: 30 seconds a game hour; the sun turns 15 degrees an hour, its light peaks at noon, the fog follows the period

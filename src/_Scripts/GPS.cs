@@ -49,6 +49,7 @@ public class GPS : MonoBehaviour {
             return;
         }
 		if(!fastestRoute.Contains(GameData.instance.curBlock) && GameData.instance.curBlock != GameData.instance.endBlock){
+			StopCoroutine("CalcFastestRoute");
 			StartCoroutine("CalcFastestRoute");
 			curRoadBlockIndex = 0;
 		}else{
@@ -59,6 +60,7 @@ public class GPS : MonoBehaviour {
 	
 	public void SetGPS(){
 		if(GameData.instance.startBlock != GameData.instance.endBlock){
+			StopCoroutine("CalcFastestRoute");
 			StartCoroutine("CalcFastestRoute");
 		}else{
 			gpsEnabled = false;
@@ -208,6 +210,7 @@ public class GPS : MonoBehaviour {
 		
 		fastestRoute.Clear();
 		fastestRoute.Add(startBlock);
+		possibleRoutes.Clear();
 		
 		RoadBlock curBlock = startBlock;
 		Vector2 targetIndex = GetIndex(endBlock);
@@ -264,7 +267,7 @@ public class GPS : MonoBehaviour {
 						}
 					}
 
-					if(value == bestValue){
+					if(value == bestValue && !possibleRoutes[i].Seed.Contains(connection)){
 						closestBlocks.Add(connection);
 					}
 				}
@@ -276,6 +279,10 @@ public class GPS : MonoBehaviour {
 					possibleRoutes[i].prevBlock = possibleRoutes[i].curBlock;
 					possibleRoutes[i].curBlock = closestBlocks[0];
 					possibleRoutes[i].Seed.Add(closestBlocks[0]);
+				}else if(closestBlocks.Count == 0){
+					//A dead end, this route can't go on
+					possibleRoutes.RemoveAt(i);
+					i--;
 				}else{
 					bool doSuperBreak = false;
 					
@@ -286,6 +293,7 @@ public class GPS : MonoBehaviour {
 						}else{
 							curRoute = new Route();
 							curRoute.Seed = new List<RoadBlock>(possibleRoutes[i].Seed);
+							curRoute.curBlock = possibleRoutes[i].curBlock;
 							
 							possibleRoutes.Add(curRoute);
 						}
@@ -301,9 +309,15 @@ public class GPS : MonoBehaviour {
 				//Break out of loop when we have more than 400 possibilities
 				if(possibleRoutes.Count > 400){
 					Debug.LogError("Possible routes exceeds 400, aborting");
+					GPSMap.instance.CalculatingGPS.SetActive(false);
 					doBreak = true;
 					break;
 				}
+			}
+			//No route can go on, give up
+			if(possibleRoutes.Count == 0 && !doBreak){
+				GPSMap.instance.CalculatingGPS.SetActive(false);
+				doBreak = true;
 			}
 			yield return new WaitForSeconds(0.1f);
 		}

@@ -183,7 +183,8 @@ public class GPSMap : MonoBehaviour {
     void SetGasStation(RoadBlock block)
     {
         SetLocationIcon(block, GasStationIcon, block.myGasStations[0].transform);
-        SetLocationIcon(block, GasStationIcon2, block.myGasStations[1].transform);
+        if (block.myGasStations.Count > 1)
+            SetLocationIcon(block, GasStationIcon2, block.myGasStations[1].transform);
     }
 
     void SetLocation(RoadBlock block)

@@ -148,6 +148,7 @@ public class WorldMap : MonoBehaviour {
 		}
 
 		Location.gameObject.SetActive (false);
+		GasStation.gameObject.SetActive (false);
 	}
 
 	RoadBlock GetCenterBlock() {
