@@ -156,7 +156,7 @@ public class EmployeeManager : MonoBehaviour {
 
     public void RemoveTrucker(TruckerSlot mySlot, SlotState myState) {
         RectTransform parentContainer = null;
-        int amount = OwnedTruckers.Count + 1;
+        int amount = OwnedTruckers.Count;
         switch (myState) {
             case SlotState.Empty:
                 OwnedTruckers.Remove(mySlot);
@@ -465,6 +465,9 @@ public class EmployeeManager : MonoBehaviour {
                     }
                 }
                 if(list.Count == 0) {
+                    if(trucker.myData.myTruck != null) {
+                        trucker.myData.myTruck.myStats.inUse = false;
+                    }
                     Debug.Log("Set Trucker Job Index: " + trucker.myData.humanName + ", Index: " + -1);
                     trucker.myData.onJob = -1;
                     trucker.myData.myTruck = null;

@@ -36,8 +36,8 @@ public class JobFunctions : MonoBehaviour
         startDay = DateTime.Now.DayOfYear;
         startTime = DateTime.Now.Hour * 3600 + DateTime.Now.Minute * 60 + DateTime.Now.Second;
         endDay = DateTime.Now.DayOfYear + Mathf.FloorToInt((myJob.timeAmount + startTime) / 86400);
-        endTime = startTime + (int)myJob.timeAmount;
-        myJob.timeEnd = endTime;
+        endTime = (startTime + (int)myJob.timeAmount) % 86400;
+        myJob.timeEnd = endDay * 86400 + endTime;
 
         SetAvatar();
         JobManager.instance.Save();
@@ -69,12 +69,12 @@ public class JobFunctions : MonoBehaviour
     public void GetChecked()
     {
         int nowTime = DateTime.Now.Hour * 3600 + DateTime.Now.Minute * 60 + DateTime.Now.Second;
-        if (Mathf.Abs(DateTime.Now.DayOfYear - endDay) < 0)
+        if (DateTime.Now.DayOfYear - endDay > 0)
         {
             Debug.Log(Mathf.Abs(DateTime.Now.DayOfYear - endDay));
             preEndingCall();
         }
-        else if (Mathf.Abs(DateTime.Now.DayOfYear - endDay) >= 0 && nowTime >= endTime)
+        else if (DateTime.Now.DayOfYear - endDay >= 0 && nowTime >= endTime)
         {
             preEndingCall();
         }
@@ -144,9 +144,9 @@ public class JobFunctions : MonoBehaviour
         JobManager.instance.StartCoroutine(JobManager.instance.GiveThreeJobs(myTruckData));
         mySlot.AssignJobRect.GetComponent<Button>().interactable = true;
         mySlot.AssignTruckRect.gameObject.SetActive(true);
-        Time.timeScale = 1;
         Debug.Log(myTruckData.truckIndex);
         updateTime();
+        Time.timeScale = 1;
         EmployeeManager.instance.SetAvailable(myTruckData.truckIndex);
         JobManager.instance.jobExecutions.Remove(this);
         Destroy(myAvatar.gameObject);
@@ -169,7 +169,7 @@ public class JobFunctions : MonoBehaviour
 
         int fullLenght = (int)myJob.myRoute.totalLength;
         float percentByUnit = (100 / myJob.timeAmount);
-        float percentElapsed = (nowTime - startTime) * percentByUnit; //How much has it passed
+        float percentElapsed = ((DateTime.Now.DayOfYear - startDay) * 86400 + nowTime - startTime) * percentByUnit; //How much has it passed
         float distanceElapsedBetweenAandB = fullLenght * (percentElapsed / 100);
 
         float distance = 0;

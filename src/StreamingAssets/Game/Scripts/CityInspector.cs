@@ -74,7 +74,7 @@ public class CityInspector : MonoBehaviour
     {
         while (gameObject.activeSelf)
         {
-            int timeLeft = myData.timeEnd - ((System.DateTime.Now.Hour * 3600) + (System.DateTime.Now.Minute * 60) + (System.DateTime.Now.Second));
+            int timeLeft = myData.timeEnd - ((System.DateTime.Now.DayOfYear * 86400) + (System.DateTime.Now.Hour * 3600) + (System.DateTime.Now.Minute * 60) + (System.DateTime.Now.Second));
             timeLoc.text = string.Format("{0:0}:{1:00}:{2:00}", Mathf.Floor(timeLeft / 3600), Mathf.Floor((timeLeft % 3600) / 60), Mathf.Floor((timeLeft % 3600) % 60));
 
             if(timeLeft < 0)

@@ -100,7 +100,7 @@ public class TruckerSlot : MonoBehaviour
         bool Continue = true;
         while (isActiveAndEnabled && newData.onJob != -1 && Continue)
         {
-            int timeLeft = newData.timeEnd - ((System.DateTime.Now.Hour * 3600) + (System.DateTime.Now.Minute * 60) + (System.DateTime.Now.Second));
+            int timeLeft = newData.timeEnd - ((System.DateTime.Now.DayOfYear * 86400) + (System.DateTime.Now.Hour * 3600) + (System.DateTime.Now.Minute * 60) + (System.DateTime.Now.Second));
             TimeLeftLoc.text = string.Format("{0:0}:{1:00}:{2:00}", Mathf.Floor(timeLeft / 3600), Mathf.Floor((timeLeft % 3600) / 60), Mathf.Floor((timeLeft % 3600) % 60));
 
             if (timeLeft <= 0)

@@ -121,16 +121,14 @@ public class EmpireManager : MonoBehaviour {
 
     IEnumerator updateMonth() {
         // initialize timer
-        int timeLeft = lastChecked.Hour * 3600 + lastChecked.Minute * 60 + lastChecked.Second + 86400 -
-            (DateTime.Now.Hour * 3600 + DateTime.Now.Minute * 60 + DateTime.Now.Second);
+        int timeLeft = (int)(lastChecked.AddDays(1) - DateTime.Now).TotalSeconds;
         timeTillMonth.text = string.Format("{0:0}:{1:00}:{2:00}", (Mathf.Floor(timeLeft / 3600)), (Mathf.Floor((timeLeft % 3600) / 60)), (Mathf.Floor((timeLeft % 3600) % 60)));
         if (timeLeft > 86400) {
             PayEmployees();
             yield return null;
         }
         while (UIManager.instance.MainMenuWindow.windowOpend && EmpireCanvas.gameObject.activeInHierarchy) {
-            timeLeft = lastChecked.Hour * 3600 + lastChecked.Minute * 60 + lastChecked.Second + 86400 -
-                (DateTime.Now.Hour * 3600 + DateTime.Now.Minute * 60 + DateTime.Now.Second);
+            timeLeft = (int)(lastChecked.AddDays(1) - DateTime.Now).TotalSeconds;
             timeTillMonth.text = string.Format("{0:0}:{1:00}:{2:00}", (Mathf.Floor(timeLeft / 3600)), (Mathf.Floor((timeLeft % 3600) / 60)), (Mathf.Floor((timeLeft % 3600) % 60)));
 
 
@@ -250,7 +248,7 @@ public class EmpireManager : MonoBehaviour {
 
     void Load() {
         // LOAD THE TIME PREF
-        long temp = Convert.ToInt64(PlayerPrefs.GetString("lastPayDay"));
+        long temp = Convert.ToInt64(PlayerPrefs.GetString("lastPayDay", "0"));
         Debug.Log(temp);
         lastChecked = DateTime.FromBinary(temp);
         Debug.Log(lastChecked);
