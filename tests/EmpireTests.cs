@@ -24,10 +24,12 @@ namespace Tests
             return offers;
         }
 
-        /// <summary>The hired trucker takes truck 0 (Scout) and its first job.</summary>
-        void StartFirstJob()
+        /// <summary>The hired trucker takes truck 0 (Scout) and its first job, lasting the given seconds if any.</summary>
+        void StartFirstJob(float seconds = 0)
         {
-            Do(Slot + "toTrucks", "run 0.1", "click Vehicle0", "click EquipOK", Slot + "ToJobs", "run 0.1", "call JobSlot(Clone)/JobSlot.AssignTrucker");
+            Do(Slot + "toTrucks", "run 0.1", "click Vehicle0", "click EquipOK", Slot + "ToJobs", "run 0.1");
+            if (seconds > 0) EmployeeManager.instance.OwnedTruckers[0].myData.myCustomJobs[0].timeAmount = seconds;
+            Do("call JobSlot(Clone)/JobSlot.AssignTrucker");
         }
 
         static string Text(string texts, string path) { return Regex.Match(texts, Regex.Escape(path) + ": (.*)").Groups[1].Value; }
@@ -181,6 +183,38 @@ namespace Tests
         }
 
         [Fact]
+        public void AJobCollectedDuringADriveLetsTheDriveGoOn()
+        {
+            HireFirstOffer();
+            StartFirstJob(2);
+            Do("call MenuManager.PlayFreeRide", "run 3");
+            Assert.Contains("JobResult/Trucker", Do("texts PopupParent"));
+            Assert.Equal(0, Time.timeScale);
+            Do("call JobFunctions.EndingCall", "run 0.1");
+            Assert.Equal(1, Time.timeScale);
+        }
+
+        [Fact]
+        public void ATwoDayJobEndsOnItsDayAndIsHalfwayAfterADay()
+        {
+            HireFirstOffer();
+            StartFirstJob(2 * 86400);
+            Do("run 1");
+            JobFunctions job = JobManager.instance.jobExecutions[0];
+            Assert.Equal((job.startDay + 2, job.startTime), (job.endDay, job.endTime));
+            Assert.Contains("TimeLeft: 4", Do("texts MyEmployees"));
+            Assert.DoesNotContain("JobResult", Do("texts PopupParent"));
+
+            // A day later: the avatar is halfway and a day is left.
+            RestartAfter(() => { foreach (string k in new[] { "startDay0", "endDay0" }) PlayerPrefs.SetInt(k, PlayerPrefs.GetInt(k) - 1);
+                PlayerPrefs.SetInt("myJobendTimeAmount0", PlayerPrefs.GetInt("myJobendTimeAmount0") - 86400); });
+            job = JobManager.instance.jobExecutions[0];
+            Vector3 halfway = (job.myJob.locA.transform.position + job.myJob.locB.transform.position) / 2;
+            Assert.InRange(Vector3.Distance(halfway, Host.Find("TruckerAvatar").transform.position), 0, 1);
+            Assert.Matches("TruckerJob/TimeLeft: (23:59|24:00)", Do("call MenuManager.SetEmpire true", "click WorldMapButton", "call JobEnd(Clone)/JobFunctions.HighlightProgress true", "texts CityInspector"));
+        }
+
+        [Fact]
         public void MissedPayDaysAreEachPaidOnTheNextStart()
         {
             int wage = int.Parse(Text(HireFirstOffer(), "ForHire/TruckerSlot(Clone)/Filled/Wage"));
@@ -191,6 +225,27 @@ namespace Tests
 
             Restart();
             Assert.Equal(money - 3 * wage, Money());
+        }
+
+        [Fact]
+        public void PayDayComesWhileTheEmpireWindowIsOpen()
+        {
+            int wage = int.Parse(Text(HireFirstOffer(), "ForHire/TruckerSlot(Clone)/Filled/Wage"));
+            int money = Money();
+            RestartAfter(() => PlayerPrefs.SetString("lastPayDay", DateTime.Now.AddDays(-1).AddSeconds(2).ToBinary().ToString()));
+            Do("call MenuManager.SetEmpire true", "run 0.1");
+            Assert.Equal(money, Money());
+            Thread.Sleep(3000);
+            Do("run 2.5");
+            Assert.Equal(money - wage, Money());
+        }
+
+        [Fact]
+        public void AnEmpireWhosePayDayWasNeverSavedLoads()
+        {
+            Do("call MenuManager.SetEmpire true", "click WorldMapButton", "click Utrecht", "click PlaceHQ");
+            RestartAfter(() => PlayerPrefs.DeleteKey("lastPayDay"));
+            Assert.Equal("HeadquarterLocation = Utrecht", Do("show EmpireManager.HeadquarterLocation").Trim());
         }
 
         [Fact]
