@@ -253,8 +253,9 @@ namespace Tests
             Assert.All(npcs, n => Assert.True(offRoad(n.fromPoint.transform.position, n.transform.position, n.toPoint.transform.position) < 0.1f));   // between its nodes
             Assert.All(npcs, n => { n.GetComponent<NPCTrafficLightResponder>().OnLightChanged(TrafficAIBase.LightState.Red); Assert.Equal(0f, n.MoveSpeed); });
 
-            Do("collide Sedan(Clone) Truck0(Clone)");
-            Assert.False(Example.Host.Find("Sedan(Clone)").GetComponent<Rigidbody>().isKinematic);
+            string car = npcs[0].name;
+            Do("collide " + car + " Truck0(Clone)");
+            Assert.False(Example.Host.Find(car).GetComponent<Rigidbody>().isKinematic);
             Do("call GameManager.QuitGame");
             Assert.Empty(npcs);
         }
@@ -275,6 +276,20 @@ namespace Tests
             responder.enabled = false;
             responder.OnLightChanged(TrafficAIBase.LightState.Red);
             Assert.Equal(12f, car.MoveSpeed);
+        }
+
+        // J18: a car turning sharply at a node, long after it set off, eases down from its speed instead of stopping at once
+        [Fact]
+        public void TrafficEasesIntoASharpTurn()
+        {
+            FreeRide();
+            Do("run 3", "seed 2");
+            NPC car = WorldManager.instance.ActiveNPCs[0];
+            car.SetNode(GameData.instance.curBlock.myNodeNetwork.Nodes.First(n => n.name == "East2"), 0);
+            Assert.NotEqual("East3", car.toPoint.name);   // a turn, not straight on
+            Vector3 at = car.transform.position;
+            Do("run 0.02");
+            Assert.InRange((car.transform.position - at).magnitude, 0.19f, 0.2f);   // still nearly 10 a second
         }
 
         // J19

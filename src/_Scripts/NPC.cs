@@ -71,8 +71,8 @@ public class NPC : MonoBehaviour {
             float t = Mathf.Clamp01((Time.time - moveStart) / accelerationRate);
             curSpeed = Mathf.Clamp(MoveSpeed * brakeCurve.Evaluate(t), 0.0f, MoveSpeed);
         }else if(slowDownSpeed != curSpeed){
-			float t = Mathf.Clamp01((Time.time - moveStart) / accelerationRate);
-            curSpeed = Mathf.Clamp(MoveSpeed + slowDownDifference * brakeCurve.Evaluate(t), 0.0f, MoveSpeed);
+			float t = Mathf.Clamp01((Time.time - slowDownStart) / accelerationRate);
+            curSpeed = Mathf.Clamp(slowDownSpeed - slowDownDifference * (1-brakeCurve.Evaluate(t)), 0.0f, MoveSpeed);
 		}
 		
 		
