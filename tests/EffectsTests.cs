@@ -83,6 +83,14 @@ namespace Tests
             Do("run 1.9");
             Assert.Equal(5, cam.yawAngle);
             Do("run 0.2");
+            Assert.InRange(cam.yawAngle, 1, 4.9f);                // easing back, not at once
+            Do("run 1");
+            Assert.Equal(0, cam.yawAngle);
+            orbit.OnDrag(new PointerEventData { delta = new Vector2(-10, 0) });
+            orbit.OnEndDrag(new PointerEventData());
+            Do("run 2.1");
+            Assert.InRange(cam.yawAngle, 355.1f, 359);            // the short way, on through 360
+            Do("run 1");
             Assert.Equal(0, cam.yawAngle);
         }
 

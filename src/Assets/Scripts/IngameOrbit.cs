@@ -41,9 +41,10 @@ public class IngameOrbit : MonoBehaviour, IDragHandler, IEndDragHandler
 
 	IEnumerator toZero(){
 		yield return new WaitForSeconds(timeTillReset);
+		float start = Time.time;
 		while(target.yawAngle != 0.0f && !dragging && target.MayOrbit){
 			Debug.Log("turning to zero");
-			target.yawAngle = Mathf.Lerp (target.yawAngle,0.0f, Time.time);
+			target.yawAngle = Mathf.Lerp (target.yawAngle,target.yawAngle > 180.0f ? 360.0f : 0.0f, Time.time - start) % 360.0f;
 			yield return 0;
 		}
 		yield return null;
