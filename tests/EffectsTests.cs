@@ -153,6 +153,8 @@ namespace Tests
             Assert.True(lamp.rigidBody.isKinematic);
             Assert.False(lamp.rigidBody.useGravity);
             Assert.Equal(new Vector3(20, 0, 40), lamp.DestrObject.position);
+            lamp.SetLight(true);                                  // reset: its light may come on again
+            Assert.True(Host.Find("LampLight").activeSelf);
         }
 
         [Fact]

@@ -16,6 +16,7 @@ public class Destructible : MonoBehaviour {
 
 		rigidBody.isKinematic = true;
 		rigidBody.useGravity = false;
+		isDestroyed = false;
 
 		DestrObject.transform.position = transform.position;
 		DestrObject.transform.localEulerAngles = new Vector3 (-90, 0, 0);
