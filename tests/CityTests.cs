@@ -215,7 +215,7 @@ namespace Tests
             Assert.Equal("12:10", Text("TimeLabel"));
             TimeManager time = TimeManager.instance;
             Assert.Equal(2.5f, time.Sun.eulerAngles.z, 0);   // turning towards it over a second
-            Assert.Equal(1f, time.SunLight.intensity);
+            Assert.Equal(1 - 0.8f / 36, time.SunLight.intensity, 4);   // 10 minutes past its peak
             Assert.Equal(100 - 50 / 36f, RenderSettings.fogStartDistance, 1);
             Assert.Equal(600 - 200 / 36f, RenderSettings.fogEndDistance, 1);
         }

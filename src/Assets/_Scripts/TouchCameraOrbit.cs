@@ -16,7 +16,7 @@ public class TouchCameraOrbit : MonoBehaviour
 
     void OnEnable()
     {
-        var newratio = (1200 / Screen.width);
+        var newratio = (1200f / Screen.width);
 
         newHorizontal = Mathf.Clamp(horizontalSpeed / newratio, 0.25f, 1f);
     }
@@ -65,7 +65,7 @@ public class TouchCameraOrbit : MonoBehaviour
                     }
 
 
-                    h = h + (newHorizontal * (Time.deltaTime * 100 * Mathf.Sign(delta.x)));
+                    h = h + (newHorizontal * (Time.deltaTime * 100 * (delta.x == 0 ? 0 : Mathf.Sign(delta.x))));
                     v = verticalSpeed * delta.y;
                     transform.Rotate(-v, 0, 0);
 

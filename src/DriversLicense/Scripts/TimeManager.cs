@@ -145,7 +145,7 @@ public class TimeManager : MonoBehaviour
         int hourMult = 6 - Mathf.Abs(12 - GameData.instance.Hour);  // Depending on the current time, a delta value is calculated which determines the new intensity. For the parameters in this script
                                                                     // Between 0:00 and 12:00 the day is incresing in hours, but decreasing in minutes, between 12:00 and 0:00 it's vice versa.
         float newHour = minIntensity + intensityPerHour * hourMult; // Calculate full hour intensity change
-        float newMinute = intensityPerMinute * GameData.instance.Minute * (GameData.instance.Hour <= 12 ? 1 : -1); // Calculate full minute intensity change, also calculate the increase or decrease based on if the current time is between 0:00 and 12:00 or 12:00 and 0:00 
+        float newMinute = intensityPerMinute * GameData.instance.Minute * (GameData.instance.Hour < 12 ? 1 : -1); // Calculate full minute intensity change, also calculate the increase or decrease based on if the current time is between 0:00 and 12:00 or 12:00 and 0:00 
         SunLight.intensity = Mathf.Clamp(newHour + newMinute, minIntensity, maxIntensity);  // Set the new intensity
 
         skyboxMaterial.SetFloat("_DayNightBlend", SunLight.intensity);  // Update skybox material
