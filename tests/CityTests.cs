@@ -131,6 +131,20 @@ namespace Tests
             Assert.Equal(MenuManager.instance.ConvertToMoney(1088), GameManager.instance.emergencyFuel.SoftPrice.text);
         }
 
+        // J15: opening the fuel shop again keeps one pulse on its video button, 100x100 up to 120x150
+        [Fact]
+        public void ReopeningTheFuelShopKeepsItsVideoButtonPulse()
+        {
+            FreeRide();
+            for (int i = 0; i < 3; i++)
+                Do("trigger GasStation1 Truck0(Clone)", "trigger GasStation1 Truck0(Clone)", "run 1.1", "call FuelShop/FuelShop.CloseFuelShop",
+                    "exit GasStation1 Truck0(Clone)", "exit GasStation1 Truck0(Clone)", "run 1");
+            RectTransform button = GameManager.instance.fuelShop.VideoRewardButton;
+            float x = 0, y = 0;
+            for (int i = 0; i < 100; i++) { Do("run 0.02"); x = Mathf.Max(x, button.sizeDelta.x); y = Mathf.Max(y, button.sizeDelta.y); }
+            Assert.True(x <= 120.01f && y <= 150.01f, x + " " + y);
+        }
+
         // J16: a career delivery (truck 0 starts hooked) routes from the start location's block to the end location's
         [Fact]
         public void GpsRoutesOverTheBlocksAndTheMapsFollow()

@@ -19,6 +19,7 @@ public class FuelShop : MonoBehaviour {
     public RectTransform VideoRewardButton;
 
     bool emergency;
+    Tween sizeTween;
 
     public void Init() {
         if (instance != null) {
@@ -52,8 +53,10 @@ public class FuelShop : MonoBehaviour {
         SoftPrice.text = MenuManager.instance.ConvertToMoney(softCost);
         HardPrice.text = MenuManager.instance.ConvertToMoney(hardCost);
         MissingFuel.text = "Current Fuel = <color=red>" + Mathf.RoundToInt(GameData.instance.Fuel * 2) + "</color> / " + GameData.instance.MaxFuel * 2;
-            VideoRewardButton.DOSizeDelta(new Vector2(VideoRewardButton.sizeDelta.x * 1.2f, VideoRewardButton.sizeDelta.y * 1.5f), 1.5f).SetLoops(-1);
+        if (sizeTween == null) {
+            sizeTween = VideoRewardButton.DOSizeDelta(new Vector2(VideoRewardButton.sizeDelta.x * 1.2f, VideoRewardButton.sizeDelta.y * 1.5f), 1.5f).SetLoops(-1);
             VideoRewardButton.GetComponent<Image>().DOFade(0, 1.5f).SetLoops(-1);
+        }
 
         emergency = isEmergency;
         
