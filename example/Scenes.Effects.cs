@@ -58,7 +58,7 @@ namespace Example
             Wire.Child(props.transform, "Bench"); Wire.Child(props.transform, "Bin");
             var industrial = Add<BatcherRuntime>(root, "IndustrialArea");
             Wire.Child(Wire.Child(industrial.transform, "Industrial").transform, "Factory");
-            industrial.testingbuttonTexture = new Texture { name = "BatchButton" };
+            industrial.testingbuttonTexture = new Texture2D(1, 1) { name = "BatchButton" };
 
             var lamp = Add<Destructible>(root, "Lamppost");
             lamp.transform.position = new Vector3(20, 0, 40);

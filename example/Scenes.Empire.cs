@@ -132,7 +132,7 @@ namespace Example
             empire.empireLevelDisplay = new[] { Label(stats, "HQLevel", "0") };
             empire.StageImage = Wire.Add<RawImage>(stats, "Stage");
             empire.StageImageIcon = Wire.Add<Image>(stats, "StageIcon");
-            empire.StageSprite = Enumerable.Range(1, 5).Select(i => new Texture { name = "HQStage" + i }).ToArray();
+            empire.StageSprite = Enumerable.Range(1, 5).Select(i => new Texture2D(1, 1) { name = "HQStage" + i }).ToArray();
             empire.StageSpriteicon = Enumerable.Range(1, 5).Select(i => new Sprite { name = "HQIcon" + i }).ToArray();
             empire.resetImage = new Sprite { name = "CityIcon" };
             Press(stats, "RemoveHQ", empire.removeHeadquarters);

@@ -5,7 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Texture : Object { }
+    public class Texture : Object { protected Texture() { } }
+    public class Texture2D : Texture { public Texture2D(int width, int height) { } }
     public class Sprite : Object { }
     public class AudioClip : Object { }
 

@@ -35,6 +35,7 @@ public class SideWindow : MonoBehaviour {
 		float amt = end - start;
 		amt *= 99999f;
 		myParent.anchoredPosition = new Vector2 (Mathf.Clamp (amt, min, max), 0);
+		isOpened = myParent.anchoredPosition.x == max;
 	}
 
 	public void AutoOpen() {
