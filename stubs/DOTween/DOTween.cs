@@ -44,6 +44,13 @@ namespace DG.Tweening
             if (active) Evaluate(elapsed / duration);
         }
 
+        // Kill(complete): a finite tween first jumps to its end and calls back; an endless one is only killed
+        internal void Kill(bool complete)
+        {
+            if (complete && active && loops >= 0) { if (!started) { started = true; Begin(); } completedLoops = loops - 1; Evaluate(1f); Complete(); }
+            active = false;
+        }
+
         void Complete()
         {
             active = false;
@@ -84,6 +91,13 @@ namespace DG.Tweening
             tweens.Add(t);
         }
 
+        internal static int Kill(object target, bool complete)
+        {
+            int killed = 0;
+            foreach (Tween t in tweens.ToArray()) if (t.active && ReferenceEquals(t.target, target)) { t.Kill(complete); killed++; }
+            return killed;
+        }
+
         static void Tick()
         {
             float dt = Time.deltaTime;
@@ -112,6 +126,8 @@ namespace DG.Tweening
         static float F(float a, float b, float t) { return a + (b - a) * t; }
         static Vector2 V2(Vector2 a, Vector2 b, float t) { return a + (b - a) * t; }
         static float Add(float a, float b) { return a + b; }
+
+        public static int DOKill(this Component target, bool complete = false) { return TweenRunner.Kill(target, complete); }
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {

@@ -77,12 +77,14 @@ public class CustomizationHandler : MonoBehaviour
         for (int i = 0; i < ItemDisplayContainer.transform.childCount; i++)
         {
             GameObject item = ItemDisplayContainer.transform.GetChild(i).gameObject;
+            item.GetComponent<CanvasGroup>().DOKill();
 
             ItemDisplayContainer.transform.GetChild(i).GetComponent<CanvasGroup>().DOFade(0.0f, 0.1f)
                 .OnComplete(()=> {
                     removeCount--;
 
                     GameObject truck = item;
+                    truck.transform.DOKill(true);
                     truck.transform.SetParent(null, false);
                     truck.SetActive(false);
                     pool.Set(truck);
