@@ -139,7 +139,7 @@ public class HeyzapTest : MonoBehaviour
 		};
 	}
 
-	void OnDisable()
+	void OnDestroy()
 	{
 		if(_showInterstitialButton!=null)
 		{
