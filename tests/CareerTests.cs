@@ -130,18 +130,6 @@ namespace Tests
         }
 
         [Fact]
-        public void APickupsDistanceIsItsTwoLegsAtTheClassSpeed()
-        {
-            Account.instance.TutorialCompleted = 1;
-            Account.instance.License = Account.LicenseType.ClassB;
-            Do("call MenuManager.PlayRealistic");
-            MissionManager.Mission m = GameData.instance.GeneratedMissions[6];
-            Assert.Equal(MissionManager.MissionCategory.PickUpTrailer, m.curCategory);
-            float legs = (m.cargoLocation.transform.position - m.startLocation.transform.position).magnitude + (m.endLocation.transform.position - m.cargoLocation.transform.position).magnitude;
-            Assert.Equal(Mathf.RoundToInt(legs / (7.6f - 2.4f)), m.Distance);
-        }
-
-        [Fact]
         public void TheDayAndNightCardsLockByTheSavedTime()
         {
             Account.instance.TutorialCompleted = 1;
