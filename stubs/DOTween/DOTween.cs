@@ -118,7 +118,7 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static void Kill(this Tween t) { if (t != null) t.active = false; }
+        public static void Kill(this Tween t, bool complete = false) { if (t != null) t.Kill(complete); }
     }
 
     public static class ShortcutExtensions
