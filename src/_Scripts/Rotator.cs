@@ -2,20 +2,20 @@ using UnityEngine;
 
 public class Rotator : MonoBehaviour {
 	public Transform objectToRotate;
-	private bool enabled = true;
+	private bool isVisible = true;
 	public float speed = 5f;
 	public enum Axis { X,Y,Z };
 	public Axis myAxis;
 	
 	void OnBecameVisible () {
-		enabled = true;
+		isVisible = true;
 	}
 	void OnBecameInvisible () {
-		enabled = false;
+		isVisible = false;
 	}
 	
 	void Update () {
-		if (!enabled) return;
+		if (!isVisible) return;
 		float rx = objectToRotate.eulerAngles.x;
 		float ry = objectToRotate.eulerAngles.y;
 		float rz = objectToRotate.eulerAngles.z;
