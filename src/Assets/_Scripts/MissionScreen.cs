@@ -1,4 +1,3 @@
-// CONTINUATION FOR GAMEMANAGER
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -74,10 +73,10 @@ public class MissionScreen : MonoBehaviour
                     }
                     else
                     {
-                        int cooldownTimeInMinutes = 3600; //60 minutes = cooldown time.
+                        int cooldownTimeInSeconds = 3600; //60 minutes = cooldown time.
                         int currentTime = (System.DateTime.Now.Hour * 3600) + (System.DateTime.Now.Minute * 60) + (System.DateTime.Now.Second);
-                        int timeLeft = (daily.cooldownStartTime + cooldownTimeInMinutes) - currentTime;
-                        if (daily.cooldownStartTime + cooldownTimeInMinutes <= currentTime)
+                        int timeLeft = (daily.cooldownStartTime + cooldownTimeInSeconds) - currentTime;
+                        if (daily.cooldownStartTime + cooldownTimeInSeconds <= currentTime)
                         {
                             //Cooldown completed
                             TimerCompleted(daily, i);
