@@ -228,8 +228,8 @@ public class NPC : MonoBehaviour {
 		startPos = fromPoint.transform.position;
 		endPos = toPoint.transform.position;
 		
-		float dot = Vector3.Angle(endPos - transform.position, transform.forward);
-		float amount = (dot / 25) * 0.5f;
+		float angle = Vector3.Angle(endPos - transform.position, transform.forward);
+		float amount = (angle / 25) * 0.5f;
 		
 		slowDownSpeed = Mathf.Clamp(MoveSpeed - (amount*MoveSpeed), 0.0f, MoveSpeed);
 		slowDownDifference = slowDownSpeed - curSpeed;
