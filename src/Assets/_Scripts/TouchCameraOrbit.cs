@@ -8,17 +8,17 @@ public class TouchCameraOrbit : MonoBehaviour
     public float horizontalSpeed = 1.0f;
     public float verticalSpeed = 1.0f;
     public int MaxSMoveSpeed = 4;
-    private float newHorizontal;
+    private float scaledHorizontalSpeed;
     private Vector3 delta = Vector3.zero;
 
     private Vector3 lastPos = Vector3.zero;
-    private float lastHorizontal = -1.0f;
+    private float lastVerticalSign = -1.0f;
 
     void OnEnable()
     {
         var newratio = (1200f / Screen.width);
 
-        newHorizontal = Mathf.Clamp(horizontalSpeed / newratio, 0.25f, 1f);
+        scaledHorizontalSpeed = Mathf.Clamp(horizontalSpeed / newratio, 0.25f, 1f);
     }
 
     void Update()
@@ -65,11 +65,11 @@ public class TouchCameraOrbit : MonoBehaviour
                     }
 
 
-                    h = h + (newHorizontal * (Time.deltaTime * 100 * (delta.x == 0 ? 0 : Mathf.Sign(delta.x))));
+                    h = h + (scaledHorizontalSpeed * (Time.deltaTime * 100 * (delta.x == 0 ? 0 : Mathf.Sign(delta.x))));
                     v = verticalSpeed * delta.y;
                     transform.Rotate(-v, 0, 0);
 
-                    lastHorizontal = Mathf.Sign(delta.y);
+                    lastVerticalSign = Mathf.Sign(delta.y);
                 }
             }
         }
