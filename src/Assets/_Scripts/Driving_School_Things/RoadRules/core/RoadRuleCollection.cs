@@ -109,9 +109,7 @@ namespace WelbeVel.RoadRules.Impl {
 				throw new ArgumentNullException ("description");
 			}
 
-			Score sc = GetScore (description);
-
-			return new MissionScore (sc, this.gradeFactory);
+			return new MissionScore (GetScore (description), this.gradeFactory);
 		}
 
 		public IMissionScore GetTotalMissionScore() {
