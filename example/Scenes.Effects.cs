@@ -1,4 +1,4 @@
-// The host's scenes: the city's camera, touch and effect behaviours (J25, J26), one object each with what it needs.
+// The host's scenes: the city's camera, touch and effect behaviours, one object each with what it needs.
 using TruckControls;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,7 +10,7 @@ namespace Example
     {
         static partial void EffectsContent(Transform root)
         {
-            // J25: the zoomable map camera, its held UI and a button that rescales with it.
+            // The zoomable map camera, its held UI and a button that rescales with it.
             var map = Add<Camera>(root, "MapCamera");
             var pinch = map.gameObject.AddComponent<PinchZoom>();
             pinch.myCamera = map;
@@ -44,7 +44,7 @@ namespace Example
             var cull = Add<Camera>(root, "CullCamera").gameObject.AddComponent<LayerDistance>();
             cull.Layer = "Props";
 
-            // J26: effects.
+            // Effects.
             var paint = Add<ColorModifier>(root, "Paint");
             paint.Objects = new Renderer[] { Add<MeshRenderer>(paint.transform, "Cab"), Add<MeshRenderer>(paint.transform, "Body") };
 
