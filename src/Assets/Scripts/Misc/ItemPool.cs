@@ -12,7 +12,7 @@ public class ItemPool {
 		if (pool.Count > 0) {
 			return pool.Pop();
 		} else {
-			return (GameObject) MonoBehaviour.Instantiate (Prefab); 
+			return MonoBehaviour.Instantiate (Prefab); 
 		}
 	}
 

@@ -86,7 +86,7 @@ public class WorldMap : MonoBehaviour {
 		}
 
 		while (Tiles.Count != allBlocks.Count) {
-			GameObject TileClone = Instantiate (Tile.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject TileClone = Instantiate (Tile.gameObject, Vector3.zero, Quaternion.identity);
 			TileClone.transform.parent = Tile.transform.parent;
 			TileClone.transform.localScale = Tile.transform.localScale;
 			TileClone.GetComponent<RectTransform> ().sizeDelta = Tile.rectTransform.sizeDelta;
@@ -127,7 +127,7 @@ public class WorldMap : MonoBehaviour {
 		}
 		GasStationIcons.Clear ();
 		foreach (Location location in FindObjectsOfType (typeof(Location)) as Location []) {
-			GameObject Clone = Instantiate (Location.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject Clone = Instantiate (Location.gameObject, Vector3.zero, Quaternion.identity);
 			Clone.transform.parent = Location.transform.parent;
 			Clone.transform.localScale = Location.transform.localScale;
 			Image icon = Clone.GetComponent<Image>();
@@ -137,7 +137,7 @@ public class WorldMap : MonoBehaviour {
 			icon.rectTransform.localPosition = vector * tileSize;
 		}
 		foreach (GasStation img in FindObjectsOfType (typeof(GasStation)) as GasStation []) {
-			GameObject Clone = Instantiate (GasStation.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject Clone = Instantiate (GasStation.gameObject, Vector3.zero, Quaternion.identity);
 			Clone.transform.parent = Location.transform.parent;
 			Clone.transform.localScale = Location.transform.localScale;
 			Image icon = Clone.GetComponent<Image>();

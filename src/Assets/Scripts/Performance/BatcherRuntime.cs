@@ -53,7 +53,7 @@ public class BatcherRuntime : MonoBehaviour {
 
 	
 	void CreateStaticCopy(){
-		IndustrialCopy = Instantiate(IndustrialParent, IndustrialParent.transform.position, IndustrialParent.transform.rotation) as GameObject;
+		IndustrialCopy = Instantiate(IndustrialParent, IndustrialParent.transform.position, IndustrialParent.transform.rotation);
 		
 		IndustrialCopy.name = IndustrialParent.name + "_Batched";
 		IndustrialCopy.transform.parent = IndustrialParent.transform.parent;

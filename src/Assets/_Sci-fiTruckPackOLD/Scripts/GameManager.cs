@@ -79,7 +79,7 @@ public class GameManager : MonoBehaviour {
 		int t = GameData.instance.IsTutorial ? 4 : (GameData.instance.curMission.WithTruck == -1 ? Account.instance.CurrentTruck : GameData.instance.curMission.WithTruck);
 		GameObject p = Instantiate (Database.instance.AllTrucks[t].gameObject,
 															Vector3.zero,
-															Quaternion.identity) as GameObject;
+															Quaternion.identity);
 		Debug.Log("Player : " + p);
 		
 		Transform SpawnPosition;

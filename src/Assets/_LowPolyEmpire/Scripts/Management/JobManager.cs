@@ -56,7 +56,7 @@ public class JobManager : MonoBehaviour
 
 	private GameObject CreateNewJob()
 		{
-		GameObject jobNew = Instantiate(JobPrefab,jobContainer.position, Quaternion.identity) as GameObject;
+		GameObject jobNew = Instantiate(JobPrefab,jobContainer.position, Quaternion.identity);
 		jobNew.transform.parent = jobContainer.transform;
 		jobNew.transform.localScale = new Vector3(1, 1, 1);
 		jobNew.transform.SetAsLastSibling();
@@ -94,7 +94,7 @@ public class JobManager : MonoBehaviour
 			}
 		EmployeeManager.instance.toMyEmployees();
 
-		GameObject tmpJobEnd = Instantiate(JobEndPrefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject tmpJobEnd = Instantiate(JobEndPrefab, transform.position, Quaternion.identity);
 		tmpJobEnd.transform.SetParent(TruckerDatabase.instance.transform, false);
 		jobExecutions.Add(tmpJobEnd.GetComponent<JobFunctions>());
 		tmpJobEnd.GetComponent<JobFunctions>().truckerIndex = jobCount;
@@ -197,7 +197,7 @@ public class JobManager : MonoBehaviour
 		for (int i = 0; i < myCount; i++)
 			{
 
-			GameObject jobEnd = Instantiate(JobEndPrefab, transform.position, Quaternion.identity) as GameObject;
+			GameObject jobEnd = Instantiate(JobEndPrefab, transform.position, Quaternion.identity);
 			jobEnd.transform.SetParent(TruckerDatabase.instance.transform, false);
 			JobFunctions tmpJobEnd = jobEnd.GetComponent<JobFunctions>();
 			jobExecutions.Add(tmpJobEnd);
