@@ -24,8 +24,6 @@ public class WorldMap : MonoBehaviour {
 
 	public void OpenWorldMap() {
 
-		RoadBlock curBlock = GameData.instance.curBlock;
-
 		FadeManager.instance.DoFade (null, GetComponent<CanvasGroup> (), null);
 
 		if (GameData.instance.curMission.startLocation != null) {
@@ -59,8 +57,6 @@ public class WorldMap : MonoBehaviour {
 
 		Player.localPosition = playerpos * tileSize;
 		Player.localEulerAngles = new Vector3 (0, 0, -GameData.instance.curPlayer.transform.eulerAngles.y);
-
-		RoadBlock block = GameData.instance.curBlock;
 	}
 
 	public void CloseWorldMap() {
@@ -109,8 +105,8 @@ public class WorldMap : MonoBehaviour {
 			tile.rectTransform.localPosition = vector * tileSize;
 
 			int rotation = Mathf.RoundToInt (block.transform.eulerAngles.y);
-			int abs = Mathf.Abs(rotation) != 0 && Mathf.Abs(rotation) != 180 ? -180 : 0;
-			tile.rectTransform.localEulerAngles = new Vector3(0, 0, block.transform.eulerAngles.y + abs);
+			int offset = Mathf.Abs(rotation) != 0 && Mathf.Abs(rotation) != 180 ? -180 : 0;
+			tile.rectTransform.localEulerAngles = new Vector3(0, 0, block.transform.eulerAngles.y + offset);
 			tile.sprite = block.GPSMap;
 		}
 
@@ -136,13 +132,13 @@ public class WorldMap : MonoBehaviour {
 			Vector2 vector = new Vector2 (location.transform.position.x / 200, location.transform.position.z / 200);
 			icon.rectTransform.localPosition = vector * tileSize;
 		}
-		foreach (GasStation img in FindObjectsOfType (typeof(GasStation)) as GasStation []) {
+		foreach (GasStation station in FindObjectsOfType (typeof(GasStation)) as GasStation []) {
 			GameObject Clone = Instantiate (GasStation.gameObject, Vector3.zero, Quaternion.identity);
 			Clone.transform.parent = Location.transform.parent;
 			Clone.transform.localScale = Location.transform.localScale;
 			Image icon = Clone.GetComponent<Image>();
 			GasStationIcons.Add (icon);
-			Vector2 vector = new Vector2 (img.transform.position.x / 200, img.transform.position.z / 200);
+			Vector2 vector = new Vector2 (station.transform.position.x / 200, station.transform.position.z / 200);
 			icon.rectTransform.localPosition = vector * tileSize;
 			Clone.SetActive (true);
 		}
