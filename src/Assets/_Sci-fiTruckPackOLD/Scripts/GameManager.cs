@@ -21,8 +21,8 @@ public class GameManager : MonoBehaviour {
 		if (instance != null) return;
 		instance = this;
 		
-		foreach (var car in CarCameras){
-			car.enabled = false;
+		foreach (var cam in CarCameras){
+			cam.enabled = false;
 		}
 		
 		interfaceManager.Init();
@@ -76,11 +76,11 @@ public class GameManager : MonoBehaviour {
 			myTutorialManager.StartTutorialAfterLoading();
 		}
 
-		int t = GameData.instance.IsTutorial ? 4 : (GameData.instance.curMission.WithTruck == -1 ? Account.instance.CurrentTruck : GameData.instance.curMission.WithTruck);
-		GameObject p = Instantiate (Database.instance.AllTrucks[t].gameObject,
+		int truckIndex = GameData.instance.IsTutorial ? 4 : (GameData.instance.curMission.WithTruck == -1 ? Account.instance.CurrentTruck : GameData.instance.curMission.WithTruck);
+		GameObject playerTruck = Instantiate (Database.instance.AllTrucks[truckIndex].gameObject,
 															Vector3.zero,
 															Quaternion.identity);
-		Debug.Log("Player : " + p);
+		Debug.Log("Player : " + playerTruck);
 		
 		Transform SpawnPosition;
 		if (!GameData.instance.IsTutorial) {
@@ -108,10 +108,10 @@ public class GameManager : MonoBehaviour {
 		}
 			
 		//--setting Player Position
-		p.transform.position = SpawnPosition.position;
-		p.transform.rotation = SpawnPosition.rotation;
+		playerTruck.transform.position = SpawnPosition.position;
+		playerTruck.transform.rotation = SpawnPosition.rotation;
 
-		GameData.instance.curPlayer = p.GetComponent<Player>();
+		GameData.instance.curPlayer = playerTruck.GetComponent<Player>();
 		GameData.instance.curPlayer.SetValues();
 		
 		//WorldManager		
@@ -212,14 +212,13 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	public void GetDamage(float damage){
-		float t = GameData.instance.Health;
-		float nt = t-damage;
-		if (nt < 0){
-			GameData.instance.Health = nt;
+		float newHealth = GameData.instance.Health-damage;
+		if (newHealth < 0){
+			GameData.instance.Health = newHealth;
 			GameData.instance.curMission.Completed = false;
 			EndScreen.instance.ShowEndScreen();
 		} else {
-			GameData.instance.UpdateHealth(nt);
+			GameData.instance.UpdateHealth(newHealth);
 		}
 	}
 	
