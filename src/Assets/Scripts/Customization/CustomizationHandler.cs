@@ -83,11 +83,10 @@ public class CustomizationHandler : MonoBehaviour
                 .OnComplete(()=> {
                     removeCount--;
 
-                    GameObject truck = item;
-                    truck.transform.DOKill(true);
-                    truck.transform.SetParent(null, false);
-                    truck.SetActive(false);
-                    pool.Set(truck);
+                    item.transform.DOKill(true);
+                    item.transform.SetParent(null, false);
+                    item.SetActive(false);
+                    pool.Set(item);
 
                    if(removeCount == 0)
                     {
@@ -105,7 +104,7 @@ public class CustomizationHandler : MonoBehaviour
                     item.transform.localScale = Vector3.one;
                     item.GetComponent<CanvasGroup>().alpha = 1.0f;
                 })
-                .SetDelay((1.0f - ((float)i / (float)removeCount)) * 2.0f);
+                .SetDelay((1.0f - ((float)i / removeCount)) * 2.0f);
 
         }
     }
@@ -254,12 +253,10 @@ public class CustomizationHandler : MonoBehaviour
             }
 
             itemBtn.ButtonComp.onClick.RemoveAllListeners();
-            int tempI = i;
-            BuyItem tempItem = itemBtn;
+            int temp = i;
+            BuyItem tempBtn = itemBtn;
             itemBtn.ButtonComp.onClick.AddListener(() =>
                                             {
-                                                BuyItem tempBtn = tempItem;
-                                                int temp = tempI;
                                                 bool isTempBought = Database.instance.GetMatteMaterialAvailability(temp);
 
                                                 SetPriceTag(Database.instance.CarMatteHard[temp], 
@@ -337,12 +334,10 @@ public class CustomizationHandler : MonoBehaviour
             }
 
             itemBtn.ButtonComp.onClick.RemoveAllListeners();
-            int tempI = i;
-            BuyItem tempItem = itemBtn;
+            int temp = i;
+            BuyItem tempBtn = itemBtn;
             itemBtn.ButtonComp.onClick.AddListener(() =>
                                             {
-                                                BuyItem tempBtn = tempItem;
-                                                int temp = tempI;
                                                 bool isTempBought = Database.instance.GetMetalMaterialAvailability(temp);
 
                                                 if (Account.instance.PlayerLevel >= 5)
@@ -426,12 +421,10 @@ public class CustomizationHandler : MonoBehaviour
             }
 
             itemBtn.ButtonComp.onClick.RemoveAllListeners();
-            int tempI = i;
-            BuyItem tempItem = itemBtn;
+            int temp = i;
+            BuyItem tempBtn = itemBtn;
             itemBtn.ButtonComp.onClick.AddListener(() =>
             {
-                BuyItem tempBtn = tempItem;
-                int temp = tempI;
                 bool isTempBought = Database.instance.GetDecalAvailability(temp);
 
                 SetPriceTag(Database.instance.DecalHard[temp],
@@ -508,12 +501,10 @@ public class CustomizationHandler : MonoBehaviour
             }
 
             itemBtn.ButtonComp.onClick.RemoveAllListeners();
-            int tempI = i;
-            BuyItem tempItem = itemBtn;
+            int temp = i;
+            BuyItem tempBtn = itemBtn;
             itemBtn.ButtonComp.onClick.AddListener(() =>
             {
-                BuyItem tempBtn = tempItem;
-                int temp = tempI;
                 bool isTempBought = Database.instance.GetHornAvailability(temp);
 
                 SetPriceTag(Database.instance.CarHornHard[temp],
