@@ -9,7 +9,6 @@ public class CustomizationSetup : MonoBehaviour {
 	void Setup()
     {
 		DecalModifier dm = GetComponent<DecalModifier>();
-		ColorModifier  cm = GetComponent<ColorModifier>();
 		MaterialModifier  mm = GetComponent<MaterialModifier>();
 		LicenseModifier  lm = GetComponent<LicenseModifier>();
 		Stats  sm = GetComponent<Stats> ();
@@ -28,7 +27,7 @@ public class CustomizationSetup : MonoBehaviour {
 			}
 
 			if (lm != null)
-            lm.SetPlateText(GetComponent<Stats>().licensePlate);
+            lm.SetPlateText(sm.licensePlate);
 
     }
 
