@@ -187,14 +187,14 @@ public class JobManager : MonoBehaviour
 	public void Load()
 	{
 		jobCount = PlayerPrefs.GetInt("JobCount", 0);
-		int myCount = PlayerPrefs.GetInt("ExecutionProgramCount", 0);
+		int executionCount = PlayerPrefs.GetInt("ExecutionProgramCount", 0);
 
 
 		foreach (JobFunctions f in (JobFunctions[])GameObject.FindObjectsOfType(typeof(JobFunctions)))
 			{
 			Destroy(f.gameObject);
 			}
-		for (int i = 0; i < myCount; i++)
+		for (int i = 0; i < executionCount; i++)
 			{
 
 			GameObject jobEnd = Instantiate(JobEndPrefab, transform.position, Quaternion.identity);
@@ -207,16 +207,16 @@ public class JobManager : MonoBehaviour
 			tmpJobEnd.endTime = PlayerPrefs.GetInt("endTime" + i, 0);
 			tmpJobEnd.truckerIndex = PlayerPrefs.GetInt("truckerID" + i, 0);
 			tmpJobEnd.myJob = new JobData();
-			foreach (TruckerSlot cooltruck in EmployeeManager.instance.OwnedTruckers)
+			foreach (TruckerSlot truckslot in EmployeeManager.instance.OwnedTruckers)
 				{
-				if (cooltruck.myData != null)
-				if (cooltruck.myData.onJob == tmpJobEnd.truckerIndex)
+				if (truckslot.myData != null)
+				if (truckslot.myData.onJob == tmpJobEnd.truckerIndex)
 					{
 
 					//IMPORTANT!
-					tmpJobEnd.myTruckData = cooltruck.myData;
-					tmpJobEnd.mySlot = cooltruck;
-					tmpJobEnd.myJob.myTrucker = cooltruck.myData;
+					tmpJobEnd.myTruckData = truckslot.myData;
+					tmpJobEnd.mySlot = truckslot;
+					tmpJobEnd.myJob.myTrucker = truckslot.myData;
 					
 					Debug.Log(tmpJobEnd);
 					Debug.Log(tmpJobEnd.myTruckData);

@@ -58,8 +58,8 @@ public class MapManager : MonoBehaviour
 
 	public void DeSelectTruck()
 		{
-		List<JobFunctions> localCopy = JobManager.instance.jobExecutions;
-		foreach (JobFunctions job in localCopy)
+		List<JobFunctions> jobs = JobManager.instance.jobExecutions;
+		foreach (JobFunctions job in jobs)
 			{
 			job.HighlightProgress(false);
 			}
@@ -69,12 +69,12 @@ public class MapManager : MonoBehaviour
 		{
 		while (myWindow.gameObject.activeSelf)
 			{
-			List<JobFunctions> localCopy = JobManager.instance.jobExecutions;
+			List<JobFunctions> jobs = JobManager.instance.jobExecutions;
 			if (Application.isEditor)
 				{
 				Debug.Log("updating Positions");
 				}
-			foreach (JobFunctions job in localCopy)
+			foreach (JobFunctions job in jobs)
 				{
 				job.ShowJobProgress();
 				}
