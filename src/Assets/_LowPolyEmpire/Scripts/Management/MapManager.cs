@@ -58,8 +58,7 @@ public class MapManager : MonoBehaviour
 
 	public void DeSelectTruck()
 		{
-		List<JobFunctions> jobs = JobManager.instance.jobExecutions;
-		foreach (JobFunctions job in jobs)
+		foreach (JobFunctions job in JobManager.instance.jobExecutions)
 			{
 			job.HighlightProgress(false);
 			}
@@ -69,12 +68,11 @@ public class MapManager : MonoBehaviour
 		{
 		while (myWindow.gameObject.activeSelf)
 			{
-			List<JobFunctions> jobs = JobManager.instance.jobExecutions;
 			if (Application.isEditor)
 				{
 				Debug.Log("updating Positions");
 				}
-			foreach (JobFunctions job in jobs)
+			foreach (JobFunctions job in JobManager.instance.jobExecutions)
 				{
 				job.ShowJobProgress();
 				}
