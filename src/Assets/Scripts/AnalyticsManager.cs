@@ -13,7 +13,7 @@ public class AnalyticsManager : MonoBehaviour {
 
     public void CreateEvent(string Category, string Name)
     {
-        GoogleAnalyticsV4.instance.LogEvent(Category, Name, string.Empty, (long)0);
+        GoogleAnalyticsV4.instance.LogEvent(Category, Name, string.Empty, 0);
     }
 
     public void CreateScreen(string Name)

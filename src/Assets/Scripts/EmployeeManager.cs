@@ -105,7 +105,7 @@ public class EmployeeManager : MonoBehaviour {
 
     GameObject CreateNewTrucker(RectTransform parent) {
         // Create the object
-        GameObject newSlot = Instantiate(SlotPrefab, parent.position, Quaternion.identity) as GameObject;
+        GameObject newSlot = Instantiate(SlotPrefab, parent.position, Quaternion.identity);
         newSlot.transform.parent = parent.transform;
         newSlot.transform.localScale = new Vector3(1, 1, 1);
         // Move the new slot to the end

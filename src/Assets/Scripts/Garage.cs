@@ -73,7 +73,7 @@ public class Garage : MonoBehaviour
 
 		for(int i=0; i<PreviewInstances.Length; i++)
 		{
-			PreviewInstances[i]=(GameObject)Instantiate(Database.instance.AllTrucks[i].gameObject);
+			PreviewInstances[i]=Instantiate(Database.instance.AllTrucks[i].gameObject);
 			PreviewInstances[i].GetComponent<TruckControls.SoundController>().enabled = false;
 			PreviewInstances[i].transform.parent = Trucks[i].transform;
 			PreviewInstances[i].GetComponent<AudioListener>().enabled = false;

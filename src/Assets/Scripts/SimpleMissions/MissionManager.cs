@@ -36,7 +36,7 @@ namespace WelbeVel.SimpleMissions
                 throw new NullReferenceException("currentPrefab");
             }
             Debug.Log("Loaded");
-            GameObject go =  (GameObject)Instantiate(currentPrefab, Vector3.zero, currentPrefab.transform.rotation);
+            GameObject go =  Instantiate(currentPrefab, Vector3.zero, currentPrefab.transform.rotation);
             go.SetActive(true);
             currentMission = go.GetComponent<Missions>();
             currentMission.Name = Name;

@@ -34,7 +34,7 @@ public class HeyzapTest : MonoBehaviour
 		// init pool
 		for(int i = 0; i < _limit+_limitOverflowSafe; i++)
 		{
-			GameObject o = Instantiate(_labelPrefab) as GameObject;
+			GameObject o = Instantiate(_labelPrefab);
 			o.SetActive(false);
 			o.transform.SetParent(transform);
 			o.GetComponent<RectTransform>().localScale = Vector3.one;
