@@ -28,18 +28,18 @@ namespace WelbeVel.SimpleMissions
             
         }
 
-        public void SaveUnlocked(string data, MissionSaveData missionDatabase)
+        public void SaveUnlocked(string levelName, MissionSaveData saveData)
         {
             for (int i = 0; i < Database.RegularMissions.Length; i++)
             {
-                if (Database.RegularMissions[i].name == data)
+                if (Database.RegularMissions[i].name == levelName)
                 {
-                    if (missionDatabase.LevelName != Database.RegularMissions[19].name)
+                    if (saveData.LevelName != Database.RegularMissions[19].name)
                     {
-                        missionDatabase = Database.Load(Database.RegularMissions[i + 1].name);
+                        saveData = Database.Load(Database.RegularMissions[i + 1].name);
                     }
-                        missionDatabase.Unlocked = true;
-                        Database.Save(missionDatabase);
+                        saveData.Unlocked = true;
+                        Database.Save(saveData);
                 }
             }
         }
