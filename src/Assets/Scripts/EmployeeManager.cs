@@ -64,11 +64,11 @@ public class EmployeeManager : MonoBehaviour {
         MakeNewOffer();
         MakeNewOffer();
 
-        int startIndex = 1; // start at 1 because of the default starting truck
+        int vehicleCount = 1; // start at 1 because of the default starting truck
         for (int i = 0; i < Database.instance.AllTrucks.Count; i++) {
             if (Database.instance.AllTrucks[i].myStats.Unlocked) {
                 UnlockTruck(i);
-                startIndex++;
+                vehicleCount++;
             }
         }
 
@@ -79,7 +79,7 @@ public class EmployeeManager : MonoBehaviour {
         JobManager.instance.Load();
 
         // resize job container
-        resize(truckContainer, startIndex);
+        resize(truckContainer, vehicleCount);
     }
 
     public void AddEployeeSlots() {
@@ -320,13 +320,13 @@ public class EmployeeManager : MonoBehaviour {
             }
         }
 
-        int startIndex = 1; // start at 1 because of the default starting truck
+        int vehicleCount = 1; // start at 1 because of the default starting truck
         for (int i = 0; i < Database.instance.AllTrucks.Count; i++) {
             if (Database.instance.AllTrucks[i].myStats.Unlocked) {
-                startIndex++;
+                vehicleCount++;
             }
         }
-        resize(truckContainer, startIndex);
+        resize(truckContainer, vehicleCount);
     }
 
     #region saveLoad
