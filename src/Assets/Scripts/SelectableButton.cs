@@ -8,7 +8,7 @@ public class SelectableButton : UIBehaviour
     public Vector2 scalingFactor;
     private Vector2 normSize;
     private RectTransform myRect;
-    private float camDeltaSize;
+    private float lastCameraSize;
 
     void Start()
     {
@@ -19,7 +19,7 @@ public class SelectableButton : UIBehaviour
 
     public void ScaleOnCamera()
     {
-        camDeltaSize = myCamera.orthographicSize;
+        lastCameraSize = myCamera.orthographicSize;
         Debug.Log(myCamera.aspect);
         float height = myCamera.orthographicSize * 2;
         float width = myCamera.orthographicSize * 2;
@@ -32,7 +32,7 @@ public class SelectableButton : UIBehaviour
 
     public virtual void Update()
     {
-        if (myCamera.orthographicSize != camDeltaSize)
+        if (myCamera.orthographicSize != lastCameraSize)
         {
             ScaleOnCamera();
         }
