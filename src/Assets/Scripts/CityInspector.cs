@@ -30,29 +30,29 @@ public class CityInspector : MonoBehaviour
         currSelected = info;
         CityValuesParent.SetActive(true);
 
-        RectTransform coool = connectionsLVL1.GetComponent<RectTransform>();
+        RectTransform lvl1Rect = connectionsLVL1.GetComponent<RectTransform>();
         connectionsLVL1.text = string.Empty;
         for (int i = 0; i < info.lvl1connections.Length; i++)
         {
             connectionsLVL1.text += (info.lvl1connections[i].cityName + "\n");
         }
-        coool.sizeDelta = new Vector2(coool.sizeDelta.x, connectionsLVL1.preferredHeight);
+        lvl1Rect.sizeDelta = new Vector2(lvl1Rect.sizeDelta.x, connectionsLVL1.preferredHeight);
 
-        RectTransform coo = connectionsLVL2.GetComponent<RectTransform>();
+        RectTransform lvl2Rect = connectionsLVL2.GetComponent<RectTransform>();
         connectionsLVL2.text = string.Empty;
         for (int i = 0; i < info.lvl2connections.Length; i++)
         {
             connectionsLVL2.text += (info.lvl2connections[i].cityName + "\n");
         }
-        coo.sizeDelta = new Vector2(coo.sizeDelta.x, connectionsLVL2.preferredHeight);
+        lvl2Rect.sizeDelta = new Vector2(lvl2Rect.sizeDelta.x, connectionsLVL2.preferredHeight);
 
-        RectTransform co = connectionsLVL3.GetComponent<RectTransform>();
+        RectTransform lvl3Rect = connectionsLVL3.GetComponent<RectTransform>();
         connectionsLVL3.text = string.Empty;
         for (int i = 0; i < info.lvl3connections.Length; i++)
         {
             connectionsLVL3.text += (info.lvl3connections[i].cityName + "\n");
         }
-        co.sizeDelta = new Vector2(co.sizeDelta.x, connectionsLVL3.preferredHeight);
+        lvl3Rect.sizeDelta = new Vector2(lvl3Rect.sizeDelta.x, connectionsLVL3.preferredHeight);
     }
 
     public void SetTruckerJobInspector(JobData myJob, TruckerData myTrucker)
