@@ -91,25 +91,25 @@ public class TruckerData
         return true;
     }
 
-    private Sprite getSprite(int Set = -1)
+    private Sprite getSprite(int faceIndex = -1)
     {
         if (hasPenis)
         {
-            if (Set == -1)
+            if (faceIndex == -1)
             {
-                Set = UnityEngine.Random.Range(0, TruckerDatabase.instance.maleTruckerFaces.Count - 1);
+                faceIndex = UnityEngine.Random.Range(0, TruckerDatabase.instance.maleTruckerFaces.Count - 1);
             }
-            imgIndex = Set;
-            return TruckerDatabase.instance.maleTruckerFaces[Set];
+            imgIndex = faceIndex;
+            return TruckerDatabase.instance.maleTruckerFaces[faceIndex];
         }
         else
         {
-            if (Set == -1)
+            if (faceIndex == -1)
             {
-                Set = UnityEngine.Random.Range(0, TruckerDatabase.instance.femaleTruckerFaces.Count);
+                faceIndex = UnityEngine.Random.Range(0, TruckerDatabase.instance.femaleTruckerFaces.Count);
             }
-            imgIndex = Set;
-            return TruckerDatabase.instance.femaleTruckerFaces[Set];
+            imgIndex = faceIndex;
+            return TruckerDatabase.instance.femaleTruckerFaces[faceIndex];
         }
     }
 
@@ -136,13 +136,13 @@ public class TruckerData
 
     private int getLevel()
     {
-        int cooll = 0;
-        for (int i = 0; i <= cooll; i++)
+        int level = 0;
+        for (int i = 0; i <= level; i++)
         {
-            if (myXP > Mathf.Pow(1.2f, cooll) * 700)
-                cooll++;
+            if (myXP > Mathf.Pow(1.2f, level) * 700)
+                level++;
         }
-        return cooll;
+        return level;
     }
 
     private int getWage ()

@@ -219,12 +219,12 @@ public class TruckerSlot : MonoBehaviour
             if (myData.myXP > Mathf.Pow(1.2f, level) * 700)
                 level++;
         }
-        float levnmo = Mathf.Pow(1.2f, level - 1) * 700;
-        float levpmo = Mathf.Pow(1.2f, level) * 700;
-        float levelMax = levpmo - levnmo;
+        float levelStartXp = Mathf.Pow(1.2f, level - 1) * 700;
+        float levelEndXp = Mathf.Pow(1.2f, level) * 700;
+        float levelMax = levelEndXp - levelStartXp;
         float oneperc = 1.0f / levelMax;
 
-        Xpbar.value = (myData.myXP - levnmo) * oneperc;
+        Xpbar.value = (myData.myXP - levelStartXp) * oneperc;
     }
     
     public void toHire()
