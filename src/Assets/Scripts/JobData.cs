@@ -75,24 +75,24 @@ public class JobData
     {
         int level = UnityEngine.Random.Range(1, Account.instance.EmpireStage - 1);
         level = Mathf.Clamp(level, 1, 3);
-        CityInfo tempHelper = locA;
+        CityInfo destination = locA;
         switch (level)
         {
             case 1:
-                tempHelper = locA.lvl1connections[UnityEngine.Random.Range(0, locA.lvl1connections.Length)];
+                destination = locA.lvl1connections[UnityEngine.Random.Range(0, locA.lvl1connections.Length)];
                 break;
             case 2:
-                tempHelper = locA.lvl2connections[UnityEngine.Random.Range(0, locA.lvl2connections.Length)];
+                destination = locA.lvl2connections[UnityEngine.Random.Range(0, locA.lvl2connections.Length)];
                 break;
             case 3:
-                tempHelper = locA.lvl3connections[UnityEngine.Random.Range(0, locA.lvl3connections.Length)];
+                destination = locA.lvl3connections[UnityEngine.Random.Range(0, locA.lvl3connections.Length)];
                 break;
             default:
-                tempHelper = locA.lvl1connections[UnityEngine.Random.Range(0, locA.lvl1connections.Length)];
+                destination = locA.lvl1connections[UnityEngine.Random.Range(0, locA.lvl1connections.Length)];
                 break;
         }
-        locB = tempHelper;
-        return tempHelper.cityName;
+        locB = destination;
+        return destination.cityName;
     }
 
     private string getMissionName()
@@ -122,12 +122,12 @@ public class JobData
 
     public int getMoney()
     {
-        float tempinfo = 1.0f;
+        float santaBonus = 1.0f;
         if(myTrucker.humanName == "Santa Claus")
         {
-            tempinfo = 1.5f;
+            santaBonus = 1.5f;
         }
-        return (int)(myRoute.totalLength * (1.2f * myTrucker.myLevel) * tempinfo);
+        return (int)(myRoute.totalLength * (1.2f * myTrucker.myLevel) * santaBonus);
     }
 
     public Route getRoute()
