@@ -77,7 +77,7 @@ public class EmpireManager : MonoBehaviour {
         SetEmpireBalance();
 
         MapManager.instance.mapInspector.PlaceEmpireBtn.gameObject.SetActive(false);
-        SetEmpireLoction(Account.instance.BaseLocation);
+        SetEmpireLocation(Account.instance.BaseLocation);
 
         Debug.Log("UNLOCKED");
 
@@ -141,7 +141,7 @@ public class EmpireManager : MonoBehaviour {
         yield return null;
     }
 
-    private void SetEmpireLoction(int index) {
+    private void SetEmpireLocation(int index) {
         HeadquarterLocation = CityDatabase.instance.cityDataList[index];
         EmpireStats.gameObject.SetActive(true);
         setHQ(HeadquarterLocation);
@@ -248,12 +248,12 @@ public class EmpireManager : MonoBehaviour {
 
     void Load() {
         // LOAD THE TIME PREF
-        long temp = Convert.ToInt64(PlayerPrefs.GetString("lastPayDay", "0"));
-        Debug.Log(temp);
-        lastChecked = DateTime.FromBinary(temp);
+        long lastPayDay = Convert.ToInt64(PlayerPrefs.GetString("lastPayDay", "0"));
+        Debug.Log(lastPayDay);
+        lastChecked = DateTime.FromBinary(lastPayDay);
         Debug.Log(lastChecked);
 
-        if (temp == 0) { // so that it will reset at the beginning
+        if (lastPayDay == 0) { // so that it will reset at the beginning
             lastChecked = System.DateTime.Now;
             Save();
         }
