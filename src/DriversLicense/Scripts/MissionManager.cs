@@ -110,49 +110,49 @@ public class MissionManager : MonoBehaviour
                 }
 
                 int index = Account.instance.PlayerLevel == 0 ? 0 : Random.Range(0, possibleLocations.Count);  // Choose a random, to be end location
-                float d = 0;    // Contains the combined reference distance used for the reward
-                float d2 = 0;   // Contains the average distance between the start location and its connections
-                float d3 = 0;   // Contains the distance value between cargo and possible end locations
+                float referenceDistance = 0;    // Contains the combined reference distance used for the reward
+                float startConnectionsDistance = 0;   // Contains the average distance between the start location and its connections
+                float endConnectionsDistance = 0;   // Contains the distance value between cargo and possible end locations
 
                 foreach(Location loc in startloc.Connections[availableLicense].Connections)
                 {
-                    d2 += (startloc.transform.position - loc.transform.position).magnitude;
+                    startConnectionsDistance += (startloc.transform.position - loc.transform.position).magnitude;
                 }
                 foreach(Location loc in possibleLocations)
                 {
-                    d3 += (specialCargoLocation.transform.position - loc.transform.position).magnitude;
+                    endConnectionsDistance += (specialCargoLocation.transform.position - loc.transform.position).magnitude;
                 }
-                d2 /= startloc.Connections[availableLicense].Connections.Count;
-                d3 /= possibleLocations.Count;
+                startConnectionsDistance /= startloc.Connections[availableLicense].Connections.Count;
+                endConnectionsDistance /= possibleLocations.Count;
 
-                d += d2 / (7.6f - availableLicense * 2.4f);
-                d += d3 / (7.6f - availableLicense * 2.4f);
+                referenceDistance += startConnectionsDistance / (7.6f - availableLicense * 2.4f);
+                referenceDistance += endConnectionsDistance / (7.6f - availableLicense * 2.4f);
 
                 mission.endLocation = possibleLocations[index]; // Assign the chosen end location
                 mission.cargoLocation = specialCargoLocation;   // Assign the previously set cargo location
                 mission.curTrailer = curTrailer;    // Assign the previously set trailer
 
-                float d4 = 0;   //Propper Distance
+                float distance = 0;   //Propper Distance
 
                 if (curCategory == MissionCategory.PickUpTrailer)
                 {
-                    float d5 = (mission.startLocation.transform.position - mission.cargoLocation.transform.position).magnitude;
-                    float d6 = (mission.cargoLocation.transform.position - mission.endLocation.transform.position).magnitude;
-                    d4 += d5 / (7.6f - availableLicense * 2.4f);
-                    d4 += d6 / (7.6f - availableLicense * 2.4f);
+                    float pickupDistance = (mission.startLocation.transform.position - mission.cargoLocation.transform.position).magnitude;
+                    float deliveryDistance = (mission.cargoLocation.transform.position - mission.endLocation.transform.position).magnitude;
+                    distance += pickupDistance / (7.6f - availableLicense * 2.4f);
+                    distance += deliveryDistance / (7.6f - availableLicense * 2.4f);
                 }
                 else
                 {
-                    d4 = (mission.startLocation.transform.position - mission.endLocation.transform.position).magnitude;  // Calculate distance
-                    d4 /= 7.6f - availableLicense * 2.4f;   // Adjust distance according to average speed of truck class
+                    distance = (mission.startLocation.transform.position - mission.endLocation.transform.position).magnitude;  // Calculate distance
+                    distance /= 7.6f - availableLicense * 2.4f;   // Adjust distance according to average speed of truck class
                 }
 
 
-                mission.Distance = Mathf.RoundToInt(d4); // Round to nearest integer
+                mission.Distance = Mathf.RoundToInt(distance); // Round to nearest integer
 
                 int reward = Constants.instance.BaseRewards[i] * (availableLicense+1); //Because License starts at 0.
                 reward += (reward / 3) * (int)Account.instance.License;
-                reward = Mathf.RoundToInt(reward * (d4 / d));   // Calculate and round final reward
+                reward = Mathf.RoundToInt(reward * (distance / referenceDistance));   // Calculate and round final reward
                 mission.Reward = reward;    // Assign reward
                 mission.VideoReward = reward / 2;   // Assign video reward
                 mission.XPReward = Mathf.RoundToInt(Constants.instance.BaseXPReward * Mathf.Pow(Constants.instance.XpModifier[i], Account.instance.PlayerLevel));   // Calculate and round xp reward
@@ -208,13 +208,13 @@ public class MissionManager : MonoBehaviour
         for(int i = 0; i < 3; i++)  // Iterate per truck license class
         {
             DailyMission daily = Database.instance.AllDailies[i];   // A daily mission is the same every day, but has rewards per day
-            int day = i;    // Current day is equal to license class
+            int licenseClass = i;    // The daily's license class
             GameObject curTrailer = Database.instance.AllTrailers[Random.Range(i * 3, i * 3 + 3)];  // Determing the curTrailer at random
 
             Mission curMission = new Mission(); // Next mission variable
             curMission.startLocation = startloc;    // Set the previous location as startlocation
 
-            List<Location> possibleEndLocations = new List<Location>(startloc.Connections[day].Connections);    // Select possible endlocations
+            List<Location> possibleEndLocations = new List<Location>(startloc.Connections[licenseClass].Connections);    // Select possible endlocations
 
             curMission.endLocation = possibleEndLocations[Random.Range(0, possibleEndLocations.Count)]; // Choose random end location
 
@@ -227,7 +227,7 @@ public class MissionManager : MonoBehaviour
 
             float dist = 0;                 // Calculate distance between start location and end location
             dist = (curMission.startLocation.transform.position - curMission.endLocation.transform.position).magnitude;      // Calculate distance
-            dist /= 7.6f - day * 2.4f;      // Adjust distance according to average speed of truck class
+            dist /= 7.6f - licenseClass * 2.4f;      // Adjust distance according to average speed of truck class
 
             curMission.Distance = Mathf.RoundToInt(dist);   // Round the distance
             curMission.Reward = rew;        // Assign reward
