@@ -71,7 +71,7 @@ public class MissionManager : MonoBehaviour
         bool christmasCompleted = true; // Determines wether the christmas mission was already chosen
         Location startloc = GameData.instance.LastLocation;  // Start connection location for the current mission
         int availableLicense = (int)Account.instance.License; //What cargo class is available to start              
-        GameObject curTrailer = Database.instance.AllTrailers[Random.Range((int)Account.instance.License * 3, (int)Account.instance.License * 3 + 3)];    // The trailer prefab for the current mission
+        GameObject curTrailer = Database.instance.AllTrailers[Random.Range(availableLicense * 3, availableLicense * 3 + 3)];    // The trailer prefab for the current mission
 
         for (int i = 0; i < System.Enum.GetValues(typeof(MissionCategory)).Length; i++)     // Mission category iterator
         {
@@ -151,14 +151,14 @@ public class MissionManager : MonoBehaviour
                 mission.Distance = Mathf.RoundToInt(distance); // Round to nearest integer
 
                 int reward = Constants.instance.BaseRewards[i] * (availableLicense+1); //Because License starts at 0.
-                reward += (reward / 3) * (int)Account.instance.License;
+                reward += (reward / 3) * availableLicense;
                 reward = Mathf.RoundToInt(reward * (distance / referenceDistance));   // Calculate and round final reward
                 mission.Reward = reward;    // Assign reward
                 mission.VideoReward = reward / 2;   // Assign video reward
                 mission.XPReward = Mathf.RoundToInt(Constants.instance.BaseXPReward * Mathf.Pow(Constants.instance.XpModifier[i], Account.instance.PlayerLevel));   // Calculate and round xp reward
                 mission.BreachFee = 25; // Assign breach fee
                 mission.curCategory = curCategory;  // Assign current mission category
-                mission.CargoClass = (int)Account.instance.License; // Assign cargo class
+                mission.CargoClass = availableLicense; // Assign cargo class
 
                 if (christmasCompleted)
                 {

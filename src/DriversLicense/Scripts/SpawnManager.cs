@@ -32,7 +32,7 @@ public class SpawnManager : MonoBehaviour
     /// </summary>
     /// <returns></returns>
     public GameObject SpawnChristmasTruck() {
-        GameObject truck = Instantiate(ChristmasTrailer, Vector3.zero, Quaternion.identity) as GameObject;   // Spawn the trailer prefab normally, but at a different position
+        GameObject truck = Instantiate(ChristmasTrailer, Vector3.zero, Quaternion.identity);   // Spawn the trailer prefab normally, but at a different position
         return truck;   // Return spawned truck
     }
 
@@ -42,7 +42,7 @@ public class SpawnManager : MonoBehaviour
     /// <returns></returns>
     public GameObject SpawnTrailer()
     {
-        GameObject trailer = Instantiate(GameData.instance.curMission.curTrailer,Vector3.zero,Quaternion.identity) as GameObject;   // Spawn the trailer prefab normally, but at a different position
+        GameObject trailer = Instantiate(GameData.instance.curMission.curTrailer,Vector3.zero,Quaternion.identity);   // Spawn the trailer prefab normally, but at a different position
         return trailer; // Return spawned truck
     }
 
@@ -64,7 +64,7 @@ public class SpawnManager : MonoBehaviour
 		}
 		if(!go)     // No unused cars found
 		{
-			go = Instantiate(NPCs[carIndex].Car,Vector3.zero,Quaternion.identity) as GameObject;   // Spawn the car
+			go = Instantiate(NPCs[carIndex].Car,Vector3.zero,Quaternion.identity);   // Spawn the car
             go.transform.parent = transform;    // Set its parent to be the spawnmanager
 		}
 		return go;  // Return spawned car

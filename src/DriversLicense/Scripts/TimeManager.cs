@@ -40,7 +40,7 @@ public class TimeManager : MonoBehaviour
 
         instance = this;
 
-        minutePerRealSecond = (float)60 / (float)SecondsToHoursRatio;
+        minutePerRealSecond = 60f / SecondsToHoursRatio;
         intensityPerHour = (maxIntensity - minIntensity) / 6;
         intensityPerMinute = intensityPerHour / 60;
     }

@@ -274,7 +274,7 @@ public class TutorialManager : MonoBehaviour
     {
         Viewports.SetActive(false); // Hide interface element
         TimeWindow.SetActive(false);    // Hide interface element
-        GameObject trailer = Instantiate(Database.instance.AllTrailers[0], CargoSpawnLocation.position, CargoSpawnLocation.rotation) as GameObject;  // Spawn the cargo trailer at its spawn location
+        GameObject trailer = Instantiate(Database.instance.AllTrailers[0], CargoSpawnLocation.position, CargoSpawnLocation.rotation);  // Spawn the cargo trailer at its spawn location
         GameData.instance.curMission.curTrailer = trailer;
         GameManager.instance.TrailerParkingSpot.transform.position = trailer.GetComponent<Trailer>().ParkingSpotLocation.position;   // The truck hooks it at its parking spot
         GameManager.instance.TrailerParkingSpot.SetActive(true);
