@@ -132,7 +132,7 @@ public class TimeManager : MonoBehaviour
     {
         startTime = Time.time;  // Assigns current time for interpolation calculations
         startAngle = Sun.eulerAngles.z; // Assigns current sun angle for interpolation calculations
-        toAngle = GameData.instance.Hour * 15 + AnglePerMinute * GameData.instance.Minute - 180;    // Calculates the new angle for interpolation calculations
+        toAngle = AnglePerHour * GameData.instance.Hour + AnglePerMinute * GameData.instance.Minute - 180;    // Calculates the new angle for interpolation calculations
 
         SetIntensity(); // Update the sun intensity
     }
