@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 using UnityEngine.UI;
 
 public class ChristmasPopup : MonoBehaviour {
@@ -13,7 +12,6 @@ public class ChristmasPopup : MonoBehaviour {
             if (PlayerPrefs.GetInt("vginstsecondtime") == 1) {
                 ShowPopup();
             } else {
-                Dictionary<string, string> customParams = new Dictionary<string, string>();
                 Destroy(gameObject);
             }
         } else {
