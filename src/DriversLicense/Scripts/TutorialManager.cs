@@ -253,7 +253,7 @@ public class TutorialManager : MonoBehaviour
     /// This fades in an empire tutorial window (unused)
     /// </summary>
     /// <param name="tut"></param>
-    void OpenEmpireTurorial(GameObject tut)
+    void OpenEmpireTutorial(GameObject tut)
     {
     }
     #endregion
