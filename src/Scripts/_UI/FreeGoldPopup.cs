@@ -10,9 +10,9 @@ public class FreeGoldPopup : MonoBehaviour {
         int counter = PlayerPrefs.GetInt("FreeGoldCounter", 0);
 
         if (counter == 1) {
-            int currentTime = System.DateTime.Now.DayOfYear;
+            int currentDay = System.DateTime.Now.DayOfYear;
 
-            if (currentTime != PlayerPrefs.GetInt("FreeGoldDay", -1)) {
+            if (currentDay != PlayerPrefs.GetInt("FreeGoldDay", -1)) {
                 Show();
             }
         } else {
