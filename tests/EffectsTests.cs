@@ -52,7 +52,7 @@ namespace Tests
             var panel = Get<CameraTouchPanel>("TouchPanel");
             Transform turntable = Host.Find("Turntable").transform;
             panel.OnPointerDown(new PointerEventData());
-            Assert.False(((Behaviour)turntable.GetComponent<Rotator>()).enabled);
+            Assert.False(turntable.GetComponent<Rotator>().enabled);
             float before = turntable.eulerAngles.y;
             panel.OnDrag(new PointerEventData { delta = new Vector2(100, 0) });
             Do("run 0.02");
@@ -62,7 +62,7 @@ namespace Tests
             Do("run 1");
             Assert.Equal(settled, turntable.eulerAngles.y, 2);   // the drag force has faded out
             panel.OnPointerUp(new PointerEventData());
-            Assert.True(((Behaviour)turntable.GetComponent<Rotator>()).enabled);
+            Assert.True(turntable.GetComponent<Rotator>().enabled);
         }
 
         [Fact]
